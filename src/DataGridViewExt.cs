@@ -1,0 +1,75 @@
+using System;
+using System.Windows.Forms;
+
+namespace RenreTor
+{
+    public class DataGridViewExt : DataGridView
+    {
+        public event EventHandler OnLeaveExt;
+        public event EventHandler OnLostFocusExt;
+        public event EventHandler OnGotFocusExt;
+        public event MouseEventHandler OnMouseDoubleClickExt;
+        public event DataGridViewCellMouseEventHandler OnColumnHeaderMouseDoubleClickExt;
+
+        public int rowHeaderHeight;
+
+        public DataGridViewExt()
+            : base()
+        {
+            // Each event gets an empty handler, so the _On methods can raise them without a null
+            // check.
+            OnLeaveExt += new EventHandler(DataGridViewExt_OnLeaveExt);
+            OnLostFocusExt += new EventHandler(DataGridViewExt_OnLostFocusExt);
+            OnGotFocusExt += new EventHandler(DataGridViewExt_OnGotFocusExt);
+            OnMouseDoubleClickExt += new MouseEventHandler(DataGridViewExt_OnMouseDoubleClickExt);
+            OnColumnHeaderMouseDoubleClickExt += new DataGridViewCellMouseEventHandler(DataGridViewExt_OnColumnHeaderMouseDoubleClickExt);
+        }
+
+        public void _OnLeave(EventArgs e) { OnLeaveExt(this, e); }
+        public void _OnLostFocus(EventArgs e) { OnLostFocusExt(this, e); }
+        public void _OnGotFocus(EventArgs e) { OnGotFocusExt(this, e); }
+        public void _OnMouseDoubleClick(MouseEventArgs e) { OnMouseDoubleClickExt(this, e); }
+        public void _OnColumnHeaderMouseDoubleClick(DataGridViewCellMouseEventArgs e) { OnColumnHeaderMouseDoubleClickExt(this, e); }
+
+        /// <summary>
+        /// Leave, LostFocus and GotFocus do not call the base method, so the standard Leave,
+        /// LostFocus and GotFocus events of this grid never fire. Only the Ext events do.
+        /// </summary>
+        protected override void OnLeave(EventArgs e) { _OnLeave(e); }
+        protected override void OnLostFocus(EventArgs e) { _OnLostFocus(e); }
+        protected override void OnGotFocus(EventArgs e) { _OnGotFocus(e); }
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            // Unlike the focus overrides, the base runs first, so the normal MouseDoubleClick
+            // event still fires before the Ext event.
+            base.OnMouseDoubleClick(e);
+            _OnMouseDoubleClick(e);
+        }
+
+        /// <summary>
+        /// The base method is skipped, so ColumnHeaderMouseDoubleClick handlers on this grid are
+        /// never raised.
+        /// </summary>
+        protected override void OnColumnHeaderMouseDoubleClick(DataGridViewCellMouseEventArgs e) { _OnColumnHeaderMouseDoubleClick(e); }
+
+        protected void DataGridViewExt_OnLeaveExt(object sender, EventArgs e)
+        {
+        }
+
+        protected void DataGridViewExt_OnLostFocusExt(object sender, EventArgs e)
+        {
+        }
+
+        protected void DataGridViewExt_OnGotFocusExt(object sender, EventArgs e)
+        {
+        }
+
+        protected void DataGridViewExt_OnMouseDoubleClickExt(object sender, MouseEventArgs e)
+        {
+        }
+
+        protected void DataGridViewExt_OnColumnHeaderMouseDoubleClickExt(object sender, DataGridViewCellMouseEventArgs e)
+        {
+        }
+    }
+}

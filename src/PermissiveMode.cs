@@ -1,0 +1,8 @@
+namespace RenreTor
+{
+    /// <summary>
+    /// Enumeration of permissive modes
+    /// </summary>
+    public enum PermissiveMode { SingleBand, MultiBand, Reservice };
+   
+}

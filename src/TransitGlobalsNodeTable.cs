@@ -1,0 +1,350 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace RenreTor
+{
+    /// <summary>
+    /// A one-column table of four rows: detector slack, adjust threshold, and the free and
+    /// coordinated alternate sequence choices. Rows 0-1 are text values; rows 2-3 use the drop-down
+    /// list.
+    /// </summary>
+    public class TransitGlobalsNodeTable:DropDownNodeTable
+    {
+        public VarsTransitGlobals vars = new VarsTransitGlobals();
+
+        public int DetectorSlack { get { return vars.DetectorSlack; } set { vars.DetectorSlack = value; } }
+        public int DetectorThreshold { get { return vars.DetectorThreshold; } set { vars.DetectorThreshold = value; } }
+        public int FreeAltSequence { get { return vars.FreeAltSequence; } set { vars.FreeAltSequence = value; } }
+        public int CoordAltSequence { get { return vars.CoordAltSequence; } set { vars.CoordAltSequence = value; } }
+
+        /// <summary>
+        /// Baseline copy of vars, used by revert and by GetStoredValueAsString when ver is false;
+        /// it is refreshed after each write.
+        /// </summary>
+        private VarsTransitGlobals bVars = new VarsTransitGlobals();
+
+
+        public TransitGlobalsNodeTable(Panel p, RBCGUI mParent):base(p, mParent)
+        {
+            setupListBox(p, sgList);
+
+            gridLabel.Text = "Transit Globals";
+            labelSize.Width += 20;
+            labelSize.Height = 0;
+
+
+            grid.Name = "transitglobals";
+            grid.TopLeftHeaderCell.Value = "";
+            grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader;
+            grid.RowHeadersWidth += 30;
+            grid.CellClick += new DataGridViewCellEventHandler(grid_CellClick);
+            grid.CellEnter += new DataGridViewCellEventHandler(grid_CellEnter);
+            
+        }
+
+        protected override void setListBox(string rowHeader, int colIdx)
+        {
+            
+            sgList.Items.Clear();
+            sgList.SelectionMode = SelectionMode.One;
+            // The match is on the exact row header text from addRows, so renaming a row there
+            // breaks this branch.
+            if (rowHeader == "Free Alt. Sequence" || rowHeader == "Coord. Alt. Sequence")
+            {
+                // Pattern lists are single-selection, so a click closes them at once. Entry order
+                // matches the ParseAltSequence numbering, from 0 = None to 8.
+                sgList.Width = 80;
+                sgList.Items.Add("None");
+                for (int i = 1; i <= 8; i++)
+                {
+                    sgList.Items.Add("Pattern " + i);
+                }
+            }
+            else
+            {
+                sgList.SelectionMode = SelectionMode.MultiExtended;
+                for (int i = 0; i < 16; i++)
+                {
+                    if (sgNums[i] > 0)
+                    {
+                        sgList.Items.Add("" + sgNums[i]);
+                    }
+                    else if (sgNums[i] == -1)
+                    {
+                        sgList.Items.Add("D" + (i + 1));
+                    }
+                }
+                sgList.CollectionMap = sgNums;
+            }
+        }
+
+        public override void Show()
+        {
+            gridLabel.Show();
+            grid.Show();
+        }
+
+        public override void Hide()
+        {
+            gridLabel.Hide();
+            grid.Hide();
+        }
+
+        public override void readFromFile(Reader reader)
+        {
+            clear();
+            grid.CancelEdit();
+            vars.readFromFile(reader);
+        }
+
+        /// <summary>
+        /// Pulls the grid values into vars before writing, then makes the written state the new
+        /// baseline.
+        /// </summary>
+        public override bool writeToFile(Writer writer)
+        {
+            bVars.Copy(vars);
+            grid.EndEdit();
+            // The body reads only fixed cells, so each of the 16 passes produces the same result.
+            for (int i = 0; i < 16; i++)
+            {
+                string freeAlt = "";
+                string coordAlt = "";
+                int d = 0, t = 0;
+                getCell(0, 0, ref d);
+                DetectorSlack = d;
+                getCell(1, 0, ref t);
+                DetectorThreshold = t;
+                getCell(2, 0, ref freeAlt);
+                FreeAltSequence = ParseAltSequence(freeAlt);
+                getCell(3, 0, ref coordAlt);
+                CoordAltSequence = ParseAltSequence(coordAlt);
+            }
+            vars.writeToFile(writer);
+            bVars.Copy(vars);
+            return true;
+        }
+
+        public override bool writeDirectToFile(Writer writer)
+        {
+            vars.writeToFile(writer);
+            return true;
+        }
+    
+        protected override void addColumns()
+        { 
+            ExtendedDGVColumn col2 = new ExtendedDGVColumn();
+            col2.HeaderText = " ";
+            col2.Name = "Value";
+            col2.SortMode = DataGridViewColumnSortMode.NotSortable;
+            col2.Width = 38;
+            col2.MinimumWidth = 38;
+            col2.Resizable = DataGridViewTriState.False;
+            columnsDisplayed++;
+            grid.Columns.Add(col2);
+        }
+        protected override void addRows()
+        {
+            addTextRow("Detector Slack", true);
+            addTextRow("Detector Adjust Threshold", true);
+            addTextRow("Free Alt. Sequence", false);
+            addTextRow("Coord. Alt. Sequence", false);
+        }
+
+        public override void clear()
+        {
+            if (!locked)
+            {
+                Lock();
+                clear(grid);
+                UnLock();
+            }
+            vars.clear();
+            bVars.clear();
+        }
+
+        public override void revert()
+        {
+            vars.Copy(bVars);
+        }
+
+        /// <summary>
+        /// Any text not listed, including "" and "D" entries, maps to 0 (None).
+        /// </summary>
+        public int ParseAltSequence(string str)
+        {
+            switch(str)
+            {
+                default:
+                    return 0;
+                case "None":
+                    return 0;
+                case "Pattern 1":
+                    return 1;
+                case "Pattern 2":
+                    return 2;
+                case "Pattern 3":
+                    return 3;
+                case "Pattern 4":
+                    return 4;
+                case "Pattern 5":
+                    return 5;
+                case "Pattern 6":
+                    return 6;
+                case "Pattern 7":
+                    return 7;
+                case "Pattern 8":
+                    return 8;
+            }
+        
+        }
+
+        /// <summary>
+        /// Values outside 0..8 are shown as "None".
+        /// </summary>
+        public string ParseAltSequence(int str)
+        {
+            switch (str)
+            {
+                default:
+                    return "None";
+                case 0:
+                    return "None";
+                case 1:
+                    return "Pattern 1";
+                case 2:
+                    return "Pattern 2";
+                case 3:
+                    return "Pattern 3";
+                case 4:
+                    return "Pattern 4";
+                case 5:
+                    return "Pattern 5";
+                case 6:
+                    return "Pattern 6";
+                case 7:
+                    return "Pattern 7";
+                case 8:
+                    return "Pattern 8";
+            }
+
+        }
+
+        public override void updateSG(int index, int SG)
+        {
+        }
+
+        /// <summary>
+        /// Only rows 0-1 are validated here: the value is turned into an integer through
+        /// getIntValue with 255, written back if the text differs, and 0 is shown as an empty cell.
+        /// Rows 2-3 are handled in grid_CellUpdate.
+        /// </summary>
+        protected override void validateCell(int rowIndex, int colIndex, DataGridViewExt gr)
+        {
+            if (rowIndex < 0 || rowIndex >= gr.Rows.Count || colIndex < 0 || colIndex >= gr.Columns.Count)
+                return;
+
+
+            string str = "";
+            double prev = 0.0;
+            if (rowIndex >= 0 && rowIndex <= 1)//slack and threshold
+            {
+                getCell(rowIndex, colIndex, ref prev);
+                int val = getIntValue(prev, 255);
+                if (val != 0)
+                {
+                    str = "" + val;
+                }
+                if (str != gr.Rows[rowIndex].Cells[colIndex].Value.ToString())
+                {
+                    gr.Rows[rowIndex].Cells[colIndex].Value = str; //rounds it to be an integer
+                }
+                switch (rowIndex)
+                {
+                    case 0:
+                        DetectorSlack = val;
+                        break;
+                    case 1:
+                        DetectorThreshold = val;
+                        break;
+                }
+            }
+            string location = "TransitGlobals::validateCell(" + rowIndex + ", " + colIndex + ")";
+            GUI.MessageContainer.WarningsList.CheckForAnyWarnings(location);
+            GUI.MessageContainer.ErrorsList.CheckForAnyErrors(location);
+        }
+
+        /// <summary>
+        /// Like the base version, but it also parses rows 2 and 3 into FreeAltSequence and
+        /// CoordAltSequence once the selection is applied.
+        /// </summary>
+        protected override void grid_CellUpdate(int rowIndex,int colIndex)
+        {
+            if (!isScheduledForUpdate)
+                return;
+
+            currentGrid.Columns[colIndex].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
+
+            try
+            {
+                if (rowIndex < 0 || colIndex < 0 || rowIndex >= grid.Rows.Count || colIndex >= grid.Columns.Count)
+                    return;
+                if (grid.Rows[rowIndex].Cells[colIndex].GetType() == typeof(ExtendedDGVCell))
+                {
+                    (((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex])).SetSelected(sgListCopy.SelectedItems, sgListCopy.Items);
+                    //calls the validation for the free and coordinated alt. sequence
+                    string str = "";
+                    switch (rowIndex)
+                    {
+                        case 2:
+                            getCell(rowIndex,colIndex,ref str);
+                            FreeAltSequence = ParseAltSequence(str);
+                            break;
+                        case 3:
+                            getCell(rowIndex, colIndex, ref str);
+                            CoordAltSequence = ParseAltSequence(str);
+                            break;
+                    }
+                }
+                sgList.SelectedItems.Clear();
+            }
+            catch (Exception e)
+            {
+            }
+            finally
+            {
+                isScheduledForUpdate = false;
+
+                string location = tableName + "::grid_CellUpdate(" + rowIndex + ", " + colIndex + ")";
+                GUI.MessageContainer.WarningsList.CheckForAnyWarnings(location);
+                GUI.MessageContainer.ErrorsList.CheckForAnyErrors(location);
+            }
+        }
+
+        /// <summary>
+        /// ver true reads the live values, false the baseline; any row other than 0-3 gives "".
+        /// </summary>
+        public override string GetStoredValueAsString(int row, int col, bool ver)
+        {
+            string val = "";
+            VarsTransitGlobals tmpVars = ver ? vars : bVars;
+            switch (row)
+            {
+                case 0:
+                    val = ConvertValToString(tmpVars.DetectorSlack);
+                    break;
+                case 1:
+                    val = ConvertValToString(tmpVars.DetectorThreshold);
+                    break;
+                case 2:
+                    val = ConvertValToString(tmpVars.FreeAltSequence);
+                    break;
+                case 3:
+                    val = ConvertValToString(tmpVars.CoordAltSequence);
+                    break;
+            }
+            return val;
+        }
+    }
+}

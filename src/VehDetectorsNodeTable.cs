@@ -1,0 +1,1038 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using System.Windows.Forms;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using System.Reflection;
+
+namespace RenreTor
+{
+    /// <summary>
+    /// Grid of vehicle detectors: one column per detector, one row per setting. Rows 0-4 are
+    /// numeric, 5-6 drop-down modes, 7-11 signal group sets, 12-13 call IDs. Row order is relied on
+    /// by index throughout the class.
+    /// </summary>
+    public class VehDetectorsNodeTable : DropDownNodeTable
+    {
+        /// <summary>
+        /// vars holds the edited values; bVars keeps the last loaded or saved copy so revert can
+        /// restore it.
+        /// </summary>
+        VarsDetectors vars = new VarsDetectors();
+        VarsDetectors bVars = new VarsDetectors();
+        ExtendedDGVColumn[] phases = new ExtendedDGVColumn[VarsDetectors.maxDetectors];
+        /// <summary>
+        /// Detector numbers already in use, so a number can be rejected when another column has it.
+        /// </summary>
+        ArrayList detNum = new ArrayList();
+        /// <summary>
+        /// Index of the rightmost visible column; starts at 7, so eight columns show, and each
+        /// extend step reveals four more.
+        /// </summary>
+        int lastColumnDisplayed = 7;
+        Button extendButton;
+
+        public int[] DetectorNumber
+        {
+            get
+            {
+                return vars.DetectorNumber;
+            }
+            set
+            {
+                vars.DetectorNumber = value;
+            }
+        }
+        public double[] Delay
+        {
+            get
+            {
+                return vars.Delay;
+            }
+            set
+            {
+                vars.Delay = value;
+            }
+        }
+        public double[] Extend
+        {
+            get
+            {
+                return vars.Extend;
+            }
+            set
+            {
+                vars.Extend = value;
+            }
+        }
+        public double[] CarryOver
+        {
+            get
+            {
+                return vars.CarryOver;
+            }
+            set
+            {
+                vars.CarryOver = value;
+            }
+        }
+        public int[] QueueLimit
+        {
+            get
+            {
+                return vars.QueueLimit;
+            }
+            set
+            {
+                vars.QueueLimit = value;
+            }
+        }
+        public int[] DetectorMode
+        {
+            get
+            {
+                return vars.DetectorMode;
+            }
+            set
+            {
+                vars.DetectorMode = value;
+            }
+        }
+        public int[] AddedInitialMode
+        {
+            get
+            {
+                return vars.AddedInitialMode;
+            }
+            set
+            {
+                vars.AddedInitialMode = value;
+            }
+        }
+        public int[] BalanceCallID
+        {
+            get
+            {
+                return vars.BalanceCallID;
+            }
+            set
+            {
+                vars.BalanceCallID = value;
+            }
+        }
+        public int[] BalanceSubCallID
+        {
+            get
+            {
+                return vars.BalanceSubCallID;
+            }
+            set
+            {
+                vars.BalanceSubCallID = value;
+            }
+        }
+        public List<bool[]> Call
+        {
+            get
+            {
+                return vars.Call;
+            }
+            set
+            {
+                vars.Call = value;
+            }
+        }
+        public List<bool[]> YellowLock
+        {
+            get
+            {
+                return vars.YellowLock;
+            }
+            set
+            {
+                vars.YellowLock = value;
+            }
+        }
+        public List<bool[]> RedLock
+        {
+            get
+            {
+                return vars.RedLock;
+            }
+            set
+            {
+                vars.RedLock = value;
+            }
+        }
+        public List<bool[]> ExtendPhases
+        {
+            get
+            {
+                return vars.ExtendPhases;
+            }
+            set
+            {
+                vars.ExtendPhases = value;
+            }
+        }
+        public List<bool[]> XSwitchPhases
+        {
+            get
+            {
+                return vars.XSwitchPhases;
+            }
+            set
+            {
+                vars.XSwitchPhases = value;
+            }
+        }
+
+        public override int PanelSize
+        {
+            get
+            {
+                return panelWidth;
+            }
+            set
+            {
+                
+                // While more columns can be revealed the extend button sits to the right of the
+                // grid, so its width plus a 4 pixel gap comes off the grid width.
+                if (lastColumnDisplayed != VarsDetectors.maxDetectors - 1)
+                {
+                    this.panelWidth = value - extendButton.Width - 4;
+                    grid.Width = panelWidth;
+                    extendButton.Location = new Point(grid.Location.X + grid.Width, grid.Location.Y);
+                }
+                else
+                {
+                    this.panelWidth = value-4;
+                    grid.Width = panelWidth;
+                }
+            }
+        }
+        public override int yLoc
+        {
+            get
+            {
+                // Matches the 2 pixel offset applied to the label in the setter.
+                return gridLabel.Location.Y - 2;
+            }
+            set
+            {
+                
+                gridLabel.Location = new System.Drawing.Point(2, value + 2);
+                // The grid sits below the label with a 4 pixel gap.
+                grid.Location = new System.Drawing.Point(2, value + gridLabel.Height + 4);
+                if (lastColumnDisplayed != VarsDetectors.maxDetectors - 1)
+                {
+                    extendButton.Location = new Point(grid.Location.X + grid.Width, grid.Location.Y);
+                }
+            }
+        }
+        
+        
+
+        public VehDetectorsNodeTable(Panel p, RBCGUI mParent) : base(p, mParent)
+        {
+
+            extendButton = new Button();
+            extendButton.Name = "extendButton_VehDetectors";
+            lastColumnDisplayed = 7;
+            this.setupListBox(p, sgList);
+
+            gridLabel.Text = "Veh Detectors";
+            grid.Name = "detectorGrid";
+            grid.TopLeftHeaderCell.Value = "Detectors :";
+            grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader;
+            grid.CellClick += this.grid_CellClick;
+            grid.CellEnter += this.grid_CellEnter;
+            grid.Scroll += new ScrollEventHandler(grid_Scroll);
+            grid.ColumnHeadersVisible = false;
+            // Sets the working directory to the application folder before the icon resource is
+            // loaded.
+            Directory.SetCurrentDirectory(Application.StartupPath);
+            extendButton.Image = Image.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream("RenreTor.Graphics.expandplus.ico"));
+            extendButton.Click += extendButton_Click;
+            extendButton.Location = new Point(grid.Location.X + grid.Width, grid.Location.Y);
+            extendButton.Size = new Size(20, grid.Height);
+            extendButton.Visible = false;
+
+            // Removes any extend button left on the shared panel by an earlier instance so only
+            // one is present after the Add below.
+            for(int i = p.Controls.Count-1; i >= 0; i--)
+            {
+                if (p.Controls[i].Name.Equals(extendButton.Name, StringComparison.CurrentCultureIgnoreCase))
+                {
+                    p.Controls.RemoveAt(i);
+                    break;
+                }
+            }
+
+            p.Controls.Add(extendButton);
+            
+        }
+
+        public override int CalculateHeight()
+        {
+            // row heights are all 22, and grid line from the bottom.
+
+            // add 18 pixels for horizontal scroll bar
+            
+            int gridHeight = (grid.Rows.Count * 22) + 3 +((horizShowing == true) ? 18 : 0);
+            return gridHeight;
+        }
+
+        public override void Show()
+        {
+            gridLabel.Show();
+            extendButton.Show();
+            grid.Show();
+            // The button is only shown while columns remain hidden.
+            if (lastColumnDisplayed != VarsDetectors.maxDetectors - 1)
+            {
+                extendButton.Visible = true;
+                extendButton.Location = new Point(grid.Location.X + grid.Width, grid.Location.Y);
+                extendButton.Height = grid.Height;
+                extendButton.Width = 20;
+            }
+            checkHoriz();
+        }
+        
+        public override void Hide()
+        {
+            gridLabel.Hide();
+            grid.Hide();
+            extendButton.Hide();
+        }
+
+        protected override void setListBox(string rowHeader, int colIdx)
+        {
+            // the appropriate list must be loaded here for the drop down selection
+
+            sgList.Items.Clear();
+            sgList.SelectionMode = SelectionMode.One;
+
+            switch (rowHeader)
+            {
+                case "Detector Mode":
+                    sgList.Width = 80;
+                    sgList.Items.Add("No Disconnect");
+                    sgList.Items.Add("Disconnect");
+                    sgList.Items.Add("Disconnect2");
+                    sgList.Items.Add("XSwitchExt");
+                    break;
+                case "Added Initial Mode":
+                    sgList.Width = 80;
+                    sgList.Items.Add("Enabled");
+                    sgList.Items.Add("Disabled");
+                    break;
+                default:
+                    sgList.SelectionMode = SelectionMode.MultiExtended;
+                    // Only the first 16 entries of sgNums are listed; positive entries show their
+                    // number and -1 entries show D followed by the one-based position, other
+                    // values are left out.
+                    for (int i = 0; i < 16; i++)
+                    {
+                        if (sgNums[i] > 0)
+                        {
+                            sgList.Items.Add("" + sgNums[i]);
+                        }
+                        else if (sgNums[i] == -1)
+                        {
+                            sgList.Items.Add("D" + (i + 1));
+                        }
+                        
+                    }
+                    // The map lets list positions be matched back to sgNums entries, since skipped
+                    // slots make list and sgNums positions differ.
+                    sgList.CollectionMap = sgNums;
+                    break;
+            }
+        }
+
+
+        /// <summary>
+        /// Rows 7 to 11 hold signal group sets, so each of their cells is told about the change
+        /// from oldSG to SG.
+        /// </summary>
+        public override void updateSG(int index, int SG)
+        {
+            int oldSG = sgNums[index];
+            sgNums[index] = SG;
+            for (int c = 0; c < grid.Columns.Count; c++)
+            {
+                ((ExtendedDGVCell)grid.Rows[7].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[8].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[9].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[10].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[11].Cells[c]).validate(oldSG, SG, index);
+            }
+        }
+
+        protected override void grid_CellUpdate(int rowIndex, int colIndex)
+        {
+            // Runs only when an update has been scheduled; the finally block clears the flag so
+            // each scheduling yields at most one update.
+            if (!isScheduledForUpdate)
+                return;
+            try
+            {
+                // Only ExtendedDGVCell cells carry drop-down selections; other cells and
+                // out-of-range indexes are ignored.
+                if (rowIndex < 0 || colIndex < 0 || rowIndex >= grid.Rows.Count || colIndex >= grid.Columns.Count || grid.Rows[rowIndex].Cells[colIndex].GetType() != typeof(ExtendedDGVCell))
+                {
+                    return;
+                }
+
+                if (grid.Rows[rowIndex].HeaderCell.Value != null)
+                {
+                    String rowHeader = grid.Rows[rowIndex].HeaderCell.Value.ToString();
+                    // Mode rows take the chosen text, the other rows take a set of selected
+                    // groups.
+                    if (rowHeader == "Detector Mode" ||
+                        rowHeader == "Added Initial Mode")
+                    {
+                        ((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex]).SetTextSelected(sgListCopy.SelectedItems, sgListCopy.Items);
+                    }
+                    else
+                    {
+                        ((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex]).SetSelected(sgListCopy.SelectedItems, sgListCopy.Items);
+                    }
+                }
+                String value = "";
+
+                // Writes the new selection back into the data by row index, so these cases must
+                // follow the row order in addRows.
+                switch (rowIndex)
+                {
+                    case 5:
+                        getCell(rowIndex, colIndex, ref value);
+                        DetectorMode[colIndex] = ParseDetectorMode(value);
+                        break;
+                    case 6:
+                        getCell(rowIndex, colIndex, ref value);
+                        AddedInitialMode[colIndex] = ParseInitial(value);
+                        break;
+                    case 7:
+                        Call[colIndex] = GetCellValue(rowIndex, colIndex, grid);
+                        break;
+                    case 8:
+                        YellowLock[colIndex] = GetCellValue(rowIndex, colIndex, grid);
+                        break;
+                    case 9:
+                        RedLock[colIndex] = GetCellValue(rowIndex, colIndex, grid);
+                        break;
+                    case 10:
+                        ExtendPhases[colIndex] = GetCellValue(rowIndex, colIndex, grid);
+                        break;
+                    case 11:
+                        XSwitchPhases[colIndex] = GetCellValue(rowIndex, colIndex, grid);
+                        break;
+                }
+                sgList.SelectedItems.Clear();
+            }
+            catch { }
+            finally
+            {
+                isScheduledForUpdate = false;
+            }
+        }
+
+        private void extendButton_Click(object sender, EventArgs e)
+        {
+
+            // Finishes the edit in progress on whichever table is current before the columns
+            // change.
+            if (GUI != null)
+            {
+                if (GUI.CurrentTable == null)
+                {
+                    GUI.CurrentTable = this;
+                }
+                else
+                {
+                    GUI.CurrentTable.updateGrid(sender, new EventArgs());
+                    GUI.CurrentTable.grid_cleanup();
+                }
+            }
+            if (lastColumnDisplayed != VarsDetectors.maxDetectors - 1)
+            {
+                // Reveals the next four columns; this assumes the count of columns past index 7 is
+                // a multiple of four, or the loop would run past the last column.
+                for (int i = lastColumnDisplayed + 1; i < lastColumnDisplayed + 5; i++)
+                {
+                    grid.Columns[i].Visible = true;
+                }
+                lastColumnDisplayed += 4;
+            }
+            // Once every column shows, the button is removed and the grid takes its width back
+            // through PanelSize.
+            if (lastColumnDisplayed == VarsDetectors.maxDetectors - 1)
+            {
+                parentPanel.Controls.Remove(extendButton);
+                PanelSize = parentPanel.Width;
+            }
+            checkHoriz();
+        }
+
+        protected override void grid_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            // Only exact equality with this flag set skips painting, so a selected cell with any
+            // other state flag is still painted here.
+            if (e.State == (DataGridViewElementStates.Visible | DataGridViewElementStates.Selected | DataGridViewElementStates.Displayed))
+            {
+                // prevent cell from being painted if it is selected
+                return;
+            }
+            
+            if (e.RowIndex == 0 && e.ColumnIndex > -1)
+            {
+                // indicates block group boundaries along the topmost column
+                Brush b = new LinearGradientBrush(e.CellBounds, Color.White, SystemColors.ButtonFace, LinearGradientMode.Vertical);
+                e.Graphics.FillRectangle(b, e.CellBounds);
+                b.Dispose();
+                e.Paint(e.CellBounds, DataGridViewPaintParts.Border | DataGridViewPaintParts.ContentForeground);
+                e.Handled = true;
+                return;
+            }
+            if (e.RowIndex == 0 && e.ColumnIndex == -1)
+            {
+                Brush b = new LinearGradientBrush(e.CellBounds, Color.White, SystemColors.ButtonFace, LinearGradientMode.ForwardDiagonal);
+                e.Graphics.FillRectangle(b, e.CellBounds);
+                b.Dispose();
+                e.Paint(e.CellBounds, DataGridViewPaintParts.Border | DataGridViewPaintParts.ContentForeground);
+                e.Handled = true;
+                return;
+            }
+            if (e.RowIndex > 0 && e.ColumnIndex == -1)
+            {
+                // indicates row header
+                Brush b = new LinearGradientBrush(e.CellBounds, Color.White, SystemColors.ButtonFace, LinearGradientMode.Horizontal);
+                e.Graphics.FillRectangle(b, e.CellBounds);
+                b.Dispose();
+                e.Paint(e.CellBounds, DataGridViewPaintParts.Border | DataGridViewPaintParts.ContentBackground | DataGridViewPaintParts.ContentForeground);
+                e.Handled = true;
+                return;
+            }
+        }
+
+
+        protected override void addColumns()
+        {
+            for (int i = 0; i < VarsDetectors.maxDetectors; i++)
+            {
+                phases[i] = new ExtendedDGVColumn();
+                phases[i].HeaderText = " ";
+                
+                phases[i].Name = "detector" + (i + 1);
+                phases[i].SortMode = DataGridViewColumnSortMode.NotSortable;
+                phases[i].Width = 38;
+                phases[i].MinimumWidth = 38;
+                phases[i].Resizable = DataGridViewTriState.False;
+                // Wider dividers after every eighth column and narrower ones in the middle of each
+                // group of eight, so detectors read in blocks of four.
+                if (i % 8 == 7)
+                {
+                    phases[i].DividerWidth = 6;
+                }
+                else if (i % 8 == 3)
+                {
+                    phases[i].DividerWidth = 3;
+                }
+                // Counts every column added, hidden ones included.
+                columnsDisplayed++;
+                if (i > lastColumnDisplayed)
+                {
+                    phases[i].Visible = false;
+                }
+            }
+
+            grid.Columns.AddRange(phases);
+        }
+        protected override void addRows()
+        {
+            addTextRow("Detector Number", true);
+            addTextRow("Delay", true);
+            addTextRow("Extend", true);
+            addTextRow("Carry Over", true);
+            addTextRow("Queue Limit", true);
+            addTextRow("Detector Mode", false);
+            addTextRow("Added Initial Mode", false);
+
+            addTextRow("Call", false);
+            addTextRow("Yellow Lock", false);
+            addTextRow("Red Lock", false);
+            addTextRow("Extend SGs", false);
+            addTextRow("XSwitch SGs", false);
+
+            // Mode rows start on the values that parse to 0, matching the data defaults.
+            for (int i = 0; i < grid.Columns.Count; i++)
+            {
+                grid.Rows[5].Cells[i].Value = "No Disconnect";
+                grid.Rows[6].Cells[i].Value = "Disabled";
+            }
+
+            // The call ID rows are added after the defaults above, so they sit at rows 12 and 13.
+            addTextRow("CallID", true);
+            addTextRow("Subtracted CallID", true);
+        }
+
+        protected override void validateCell(int rowIndex, int colIndex, DataGridViewExt gr)
+        {
+            if (rowIndex < 0 || rowIndex >= gr.Rows.Count || colIndex < 0 || colIndex >= gr.Columns.Count)
+                return;
+
+            String value = "";
+
+            switch (rowIndex)
+            {
+                case 0:
+                    
+                    double doubleValue = 0;
+                    getCell(rowIndex, colIndex, ref doubleValue);
+                    
+                    // The entry is clamped through getIntValue with 65535 as limit; 0 or a number
+                    // already used by a different column clears the cell and stores 0.
+                    int det = getIntValue(doubleValue, 65535);
+                    if (det == 0 || (detNum.Contains(det) && DetectorNumber[colIndex] != det))
+                    {
+                        DetectorNumber[colIndex] = 0;
+                        if (rowIndex >= 0 && rowIndex < gr.RowCount && colIndex >= 0 && colIndex < gr.ColumnCount)
+                            gr.Rows[rowIndex].Cells[colIndex].Value = "";
+                    }
+                    else
+                    {
+                        // Re-entering the same number in its own column passes the check above;
+                        // the old number of this column is freed before the new one is recorded.
+                        if (detNum.Contains(DetectorNumber[colIndex]))
+                            detNum.Remove(DetectorNumber[colIndex]);
+                        detNum.Add(det);
+                        DetectorNumber[colIndex] = det;
+                        if (rowIndex >= 0 && rowIndex < gr.RowCount && colIndex >= 0 && colIndex < gr.ColumnCount)
+                            gr.Rows[rowIndex].Cells[colIndex].Value = "" + det;
+                    }
+                    break;
+
+                case 1:
+                case 2:
+                case 3:
+                    double val = 0;
+                    getCell(rowIndex, colIndex, ref val);
+                    // Timing rows go through getDoubleValue with 25.5 as limit; a result of 0
+                    // shows as an empty cell.
+                    double validValue = getDoubleValue(val, 25.5);
+
+                    if (validValue != 0)
+                        value = "" + validValue;
+                    switch (rowIndex)
+                    {
+                        case 1:
+                            Delay[colIndex] = validValue;
+                            break;
+                        case 2:
+                            Extend[colIndex] = validValue;
+                            break;
+                        case 3:
+                            CarryOver[colIndex] = validValue;
+                            break;
+                    }
+                    setMultipleCells(rowIndex, colIndex, value, gr);
+                    break;
+
+                case 4:
+                    String queueValue = "";
+
+                    double dval = 0;
+                    getCell(rowIndex, colIndex, ref dval);
+                    // Queue limit uses 255 as limit and, like the timings, shows 0 as an empty
+                    // cell.
+                    int ival = getIntValue(dval, 255);
+
+                    if (ival != 0)
+                        queueValue = "" + ival;
+                    QueueLimit[colIndex] = ival;
+                    setMultipleCells(rowIndex, colIndex, queueValue, gr);
+                    break;
+
+                case 6:
+                    setMultipleCells(rowIndex, colIndex, gr.Rows[rowIndex].Cells[colIndex].Value, gr);
+                    break;
+
+                // When the Call set is given and Extend SGs (row 10) is still empty, Extend SGs
+                // takes the same groups.
+                case 7:
+                    string yellowValue = "";
+                    getCell(rowIndex, colIndex, ref value);
+                    getCell(10, colIndex, ref yellowValue);
+
+                    if (yellowValue == "")
+                        grid.Rows[10].Cells[colIndex].Value = value;
+
+                    setMultipleCells(rowIndex, colIndex, value, gr);
+                    break;
+
+                case 12:
+                case 13:
+
+                    String validValue2 = "";
+
+                    double orgValue = 0;
+                    getCell(rowIndex, colIndex, ref orgValue);
+                    // Call IDs use 127 as limit.
+                    int validNumVal = getIntValue(orgValue, 127);
+
+                    if (validNumVal != 0)
+                        validValue2 = "" + validNumVal;
+
+                    switch (rowIndex)
+                    {
+                        case 12:
+                            BalanceCallID[colIndex] = validNumVal;
+                            break;
+                        case 13:
+                            BalanceSubCallID[colIndex] = validNumVal;
+                            break;
+                    }
+
+                    setMultipleCells(rowIndex, colIndex, validValue2, gr);
+                    break;
+
+                default:
+                    setMultipleCells(rowIndex, colIndex, gr.Rows[rowIndex].Cells[colIndex].Value, gr);
+                    break;
+            }
+
+            // Re-checks warnings and errors raised for this exact cell, keyed by this source text.
+            string source = "Detectors::validateCell(" + rowIndex + ", " + colIndex + ")";
+            GUI.MessageContainer.WarningsList.CheckForAnyWarnings(source);
+            GUI.MessageContainer.ErrorsList.CheckForAnyErrors(source);
+        }
+
+        /// <summary>
+        /// Unknown codes fall back to No Disconnect so the drop-down always shows a listed value.
+        /// </summary>
+        public String ParseDetectorMode(int i)
+        {
+            switch (i)
+            {
+                case 0:
+                    return "No Disconnect";
+                case 1:
+                    return "Disconnect";
+                case 2:
+                    return "Disconnect2";
+                case 3:
+                    return "XSwitchExt";
+                default:
+                    return "No Disconnect";
+            }
+        }
+
+        /// <summary>
+        /// These strings must match the items added in setListBox; anything else maps to 0.
+        /// </summary>
+        public int ParseDetectorMode(String i)
+        {
+            switch (i)
+            {
+                case "No Disconnect":
+                    return 0;
+                case "Disconnect":
+                    return 1;
+                case "Disconnect2":
+                    return 2;
+                case "XSwitchExt":
+                    return 3;
+                default:
+                    return 0;
+            }
+        }
+
+        /// <summary>
+        /// Any nonzero code counts as Enabled.
+        /// </summary>
+        public String ParseInitial(int i)
+        {
+            if (i == 0)
+                return "Disabled";
+            return "Enabled";
+        }
+
+        public int ParseInitial(String i)
+        {
+            if (i == "Enabled")
+                return 1;
+            return 0;
+        }
+
+        /// <summary>
+        /// ver picks the edited values when true and the last saved copy when false.
+        /// </summary>
+        public override string GetStoredValueAsString(int row, int col, bool ver)
+        {
+            string value = "";
+            VarsDetectors varsDetectors = (ver) ? vars : bVars;
+
+            switch (row)
+            {
+                case 0:
+                    value = ConvertValToString(varsDetectors.DetectorNumber[col]);
+                    break;
+                case 1:
+                    value = ConvertValToString(varsDetectors.Delay[col]);
+                    break;
+                case 2:
+                    value = ConvertValToString(varsDetectors.Extend[col]);
+                    break;
+                case 3:
+                    value = ConvertValToString(varsDetectors.CarryOver[col]);
+                    break;
+                case 4:
+                    value = ConvertValToString(varsDetectors.QueueLimit[col]);
+                    break;
+                case 5:
+                    value = ConvertValToString(varsDetectors.DetectorMode[col]);
+                    break;
+                case 6:
+                    value = ConvertValToString(varsDetectors.AddedInitialMode[col]);
+                    break;
+                case 7:
+                    // The group-set lists may be shorter than the column count; missing entries
+                    // give an empty string.
+                    if (varsDetectors.Call.Count > col)
+                    {
+                        value = ConvertValToString(varsDetectors.Call[col]);
+                    }
+                    break;
+                case 8:
+                    if (varsDetectors.YellowLock.Count > col)
+                    {
+                        value = ConvertValToString(varsDetectors.YellowLock[col]);
+                    }
+                    break;
+                case 9:
+                    if (varsDetectors.RedLock.Count > col)
+                    {
+                        value = ConvertValToString(varsDetectors.RedLock[col]);
+                    }
+                    break;
+                case 10:
+                    if (varsDetectors.ExtendPhases.Count > col)
+                    {
+                        value = ConvertValToString(varsDetectors.ExtendPhases[col]);
+                    }
+                    break;
+                case 11:
+                    if (varsDetectors.XSwitchPhases.Count > col)
+                    {
+                        value = ConvertValToString(varsDetectors.XSwitchPhases[col]);
+                    }
+                    break;
+                case 12:
+                    value = ConvertValToString(varsDetectors.BalanceCallID[col]);
+                    break;
+                case 13:
+                    value = ConvertValToString(varsDetectors.BalanceSubCallID[col]);
+                    break;
+            }
+            return value;
+        }
+
+        public override void clear()
+        {
+            // Grid cells are reset only when not already locked; the data below is cleared in
+            // either case.
+            if (!locked)
+            {
+                Lock();
+                clear(grid);
+                for (int i = 0; i < grid.Columns.Count; i++)
+                {
+                    grid.Rows[5].Cells[i].Value = "No Disconnect";
+                    grid.Rows[6].Cells[i].Value = "Disabled";
+                }
+                UnLock();
+            }
+            detNum.Clear();
+            vars.clear();
+            bVars.clear();
+            // When every column had been revealed the button was removed, so it is put back and
+            // the grid narrowed before the column count resets.
+            if (lastColumnDisplayed == VarsDetectors.maxDetectors - 1 && Parent != null)
+            {
+                Parent.Controls.Add(extendButton);
+                grid.Width -= extendButton.Width;
+                extendButton.Location = new Point(grid.Location.X + grid.Width, grid.Location.Y);
+            }
+            lastColumnDisplayed = 7;
+            for (int i = 0; i < grid.Columns.Count; i++)
+            {
+                grid.Columns[i].Visible = (i <= lastColumnDisplayed);
+            }
+        }
+        public override void revert()
+        {
+            vars.Copy(bVars);
+        }
+
+        public override void readFromFile(Reader reader)
+        {
+            // clear also hides the extra columns, which the loop at the end reveals again as
+            // needed.
+            this.clear();
+
+            grid.CancelEdit();
+            vars.readFromFile(reader);
+            // Extra detector data follows the base block in the file only when 64 detectors are
+            // enabled, so the read order must match writeToFile.
+            if(rbc.Enable64Detectors)
+                vars.readExtFromFile(reader);
+            if (grid.Rows[7].HeaderCell.Value != null)
+            {
+                // The list must be filled with this row's items before setValue maps the stored
+                // sets onto cell text.
+                setListBox(grid.Rows[7].HeaderCell.Value.ToString(), 0);
+                setValue(7, Call, VarsDetectors.maxDetectors);
+            }
+            if (grid.Rows[8].HeaderCell.Value != null)
+            {
+                setListBox(grid.Rows[8].HeaderCell.Value.ToString(), 0);
+                setValue(8, YellowLock, VarsDetectors.maxDetectors);
+            }
+            if (grid.Rows[9].HeaderCell.Value != null)
+            {
+                setListBox(grid.Rows[9].HeaderCell.Value.ToString(), 0);
+                setValue(9, RedLock, VarsDetectors.maxDetectors);
+            }
+            if (grid.Rows[10].HeaderCell.Value != null)
+            {
+                setListBox(grid.Rows[10].HeaderCell.Value.ToString(), 0);
+                setValue(10, ExtendPhases, VarsDetectors.maxDetectors);
+            }
+            if (grid.Rows[11].HeaderCell.Value != null)
+            {
+                setListBox(grid.Rows[11].HeaderCell.Value.ToString(), 0);
+                setValue(11, XSwitchPhases, VarsDetectors.maxDetectors);
+            }
+            // Reveals four columns per step; it only runs when MaxColumn / 4 exceeds 2 and then
+            // takes MaxColumn / 4 - 2 steps, e.g. 24 gives 4 steps and shows columns up to index
+            // 23.
+            if ((int)vars.MaxColumn / 4 > 2)
+            {
+                for (int j = 2; j < (int)vars.MaxColumn / 4; j++)
+                    extendButton_Click(extendButton, new EventArgs());
+            }
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
+        }
+
+        public override bool writeToFile(Writer writer)
+        {
+            bVars.Copy(vars);
+            // Commits the cell being edited so its text is in the grid before values are read
+            // back.
+            grid.EndEdit();
+
+            for (int i = 0; i < VarsDetectors.maxDetectors; i++)
+            {
+                string value = "";
+                string value2 = "";
+
+                // The arrays are filled by ref from the grid, so grid text is what gets saved
+                // whatever was stored earlier.
+                getCell(0, i, ref DetectorNumber[i]);
+                getCell(1, i, ref Delay[i]);
+                getCell(2, i, ref Extend[i]);
+                getCell(3, i, ref CarryOver[i]);
+                getCell(4, i, ref QueueLimit[i]);
+
+                getCell(12, i, ref BalanceCallID[i]);
+                getCell(13, i, ref BalanceSubCallID[i]);
+
+                getCell(5, i, ref value);
+                getCell(6, i, ref value2);
+
+                DetectorMode[i] = ParseDetectorMode(value);
+                AddedInitialMode[i] = ParseInitial(value2);
+            }
+
+            Call = GetValue(7, VarsDetectors.maxDetectors);
+            YellowLock = GetValue(8, VarsDetectors.maxDetectors);
+            RedLock = GetValue(9, VarsDetectors.maxDetectors);
+            ExtendPhases = GetValue(10, VarsDetectors.maxDetectors);
+            XSwitchPhases = GetValue(11, VarsDetectors.maxDetectors);
+
+            vars.writeToFile(writer);
+            if(rbc.Enable64Detectors)
+                vars.writeExtToFile(writer);
+            // The values just written become the new revert point.
+            bVars.Copy(vars);
+            return true;
+        }
+
+        /// <summary>
+        /// Writes the stored values without reading the grid and without the extended block.
+        /// </summary>
+        public override bool writeDirectToFile(Writer writer)
+        {
+            vars.writeToFile(writer);
+            return true;
+        }
+
+        public override void checkHoriz()
+        {
+            base.checkHoriz();
+            try
+            {
+                // Ignores failures while the layout is not yet ready.
+                extendButton.Height = CalculateHeight() - HiddenHeight();
+            } catch { }
+        }
+
+        /// <summary>
+        /// index is one-based; 0 or out of range gives 0.
+        /// </summary>
+        public int getDetectorFromIndex(int index)
+        {
+            if (index <= DetectorNumber.Length && index > 0)
+            {
+                return DetectorNumber[index - 1];
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Returns the one-based column of the detector, or 0 when not found or det is 0.
+        /// </summary>
+        public int getIndexFromDetector(int det)
+        {
+            if (det == 0)
+                return 0;
+            for (int i = 0; i < DetectorNumber.Length; i++)
+            {
+                if (DetectorNumber[i] == det)
+                {
+                    return i+1;
+                }
+            }
+            return 0;
+        }
+
+        public bool isValidDetector(int det)
+        {
+            if(det == 0)
+                return false;
+            for (int i = 0; i < DetectorNumber.Length; i++)
+            {
+                if (DetectorNumber[i] == det)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}
