@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+
+namespace RenreTor
+{
+    /// <summary>
+    /// Coordinated priority settings for eight entries, the coordinated twin of
+    /// VarsFreeRunPriority. Each entry has 16 vehicle and 16 pedestrian phase omit flags, a
+    /// priority mode and an extend limit (default 1).
+    /// </summary>
+    public class VarsCoordinationPriority : Vars
+    {
+        List<bool[]> vehPhase;
+        List<bool[]> pedPhase;
+        int[] priRow, extend;
+
+        public VarsCoordinationPriority()
+            : base()
+        {
+            vehPhase = new List<bool[]>();
+            pedPhase = new List<bool[]>();
+            priRow = new int[8];
+            extend = new int[8];
+
+            for (int i = 0; i < extend.Length; ++i)
+            {
+                vehPhase.Add(new bool[16]);
+                pedPhase.Add(new bool[16]);
+                extend[i] = 1;
+            }
+        }
+
+        /// <summary>
+        /// The integer arrays are cloned; the omit lists share their bool arrays with src.
+        /// </summary>
+        public void Copy(VarsCoordinationPriority src)
+        {
+            this.priRow = (int[])src.PriorityMode.Clone();
+            this.extend = (int[])src.ExtendLimit.Clone();
+            this.vehPhase.Clear();
+            this.pedPhase.Clear();
+            for (int i = 0; i < src.VehiclePhaseOmits.Count; ++i)
+            {
+                this.vehPhase.Add(src.VehiclePhaseOmits[i]);
+            }
+            for (int i = 0; i < src.PedPhaseOmits.Count; ++i)
+            {
+                this.pedPhase.Add(src.PedPhaseOmits[i]);
+            }
+        }
+
+        public List<bool[]> VehiclePhaseOmits { get { return vehPhase; } set { vehPhase = value; } }
+        public List<bool[]> PedPhaseOmits { get { return pedPhase; } set { pedPhase = value; } }
+        public int[] PriorityMode { get { return priRow; } set { priRow = value; } }
+        public int[] ExtendLimit { get { return extend; } set { extend = value; } }
+
+        #region crud
+        public override void readFromFile(Reader reader)
+        {
+            clear();
+            reader.read(this);
+        }
+
+        /// <summary>
+        /// clear leaves the lists empty, so they are padded to 8 rows of 16 flags first.
+        /// </summary>
+        public override bool writeToFile(Writer writer)
+        {
+            fillList(ref vehPhase, 8, 16);
+            fillList(ref pedPhase, 8, 16);
+            writer.write(this);
+            return true;
+        }
+        #endregion
+
+        /// <summary>
+        /// The omit lists are left empty here; writeToFile fills them in again. Extend limits
+        /// return to 1, not 0.
+        /// </summary>
+        public override void clear()
+        {
+            vehPhase.Clear();
+            pedPhase.Clear();
+            Array.Clear(priRow, 0, priRow.Length);
+            Array.Clear(extend, 0, extend.Length);
+            for (int i = 0; i < extend.Length; ++i)
+            {
+                extend[i] = 1;
+            }
+        }
+    }
+}
