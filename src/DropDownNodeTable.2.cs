@@ -6,15 +6,9 @@ namespace RenreTor {
     /// Generic Custom node table
     /// incorporates various drop down menu to determine cell specifics
     /// </summary>
-    public class DropDownNodeTable : CustomNodeTable {
+    public partial class DropDownNodeTable {
         protected DropDownMenu ddMenu;
         DropDownNodeTable mSelf;
-
-        public DropDownNodeTable(Panel p, RBCGUI mParent)
-            : base(p, mParent) {
-            ddMenu = new DropDownMenu();
-            mSelf = this;
-        }
 
         /// <summary>
         /// Writes the chosen text into the current cell, through SetValue when the grid is an

@@ -10,7 +10,7 @@ namespace RenreTor
     /// Grid table whose drop-down cells are edited through a shared list box that appears under the
     /// entered cell and is hidden again on end edit, scroll or cleanup.
     /// </summary>
-    public class DropDownNodeTable: NodeTable
+    public partial class DropDownNodeTable: NodeTable
     {
         protected ListBoxExt sgList = new ListBoxExt();
         /// <summary>
@@ -39,7 +39,8 @@ namespace RenreTor
         public DropDownNodeTable(Panel p, RBCGUI parent)
             : base(p, parent)
         {
-
+            ddMenu = new DropDownMenu();
+            mSelf = this;
         }
 
         /// <summary>

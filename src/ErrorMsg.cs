@@ -88,7 +88,7 @@ namespace RenreTor
 
                                 if (splitLength != cycleLength)
                                 {
-                                    Add(loc.Length > 0 ? loc : "---", "The cycle length:" + cycleLength + " for Pattern:" + (i + 1) + " does not match the accumulated split length:" + splitLength + ".  This may cause problems in the simulation.", ErrorMsg.ClearLevel.Always);
+                                    Add(loc.Length > 0 ? loc : "---", "The cycle length:" + cycleLength + " for Pattern:" + (i + 1) + " does not match the accumulated split length:" + splitLength + ".  This may cause problems in the simulation.", ClearLevel.Always);
                                     retVal = true;
                                 }
                             }

@@ -93,6 +93,7 @@ namespace RenreTor
                 gui.FileName = Path.GetFileName(tspImport1);
                 gui.openFile();
                 gui.importTSP(tspImport2);
+                gui.WriteFile(gui.PathName, gui.FileName, true);
             }
             catch { }
         }

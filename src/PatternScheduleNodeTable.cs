@@ -22,7 +22,7 @@ namespace RenreTor
 
         List<int> scheduledPatterns = new List<int>();
 
-        public PatternScheduleNodeTable(Panel p, OBLENOR mParent)
+        public PatternScheduleNodeTable(Panel p, RBCGUI mParent)
             : base(p, mParent)
         {
             scheduledPatterns.Clear();

@@ -440,8 +440,8 @@ namespace RenreTor
                     setMultipleCells(rowIndex, colIndex, firstArg, gr);
                     break;
                 //DET#
-                case (int)PreemptInputRowNames.DetectorPresence:
-                case (int)PreemptInputRowNames.DetectorClear:
+                case (int)PreemptInputRowNames.Presence:
+                case (int)PreemptInputRowNames.CheckOut:
                     getCell(rowIndex, colIndex, ref firstArg);
                     setMultipleCells(rowIndex, colIndex, firstArg, gr);
                     break;
@@ -497,7 +497,7 @@ namespace RenreTor
 
                 //SEC
                 case (int)PreemptInputRowNames.DelayCallTime:
-                case (int)PreemptInputRowNames.CheckOutLimitTime:
+                case (int)PreemptInputRowNames.CheckoutLimTime:
                     //get the value
                     double tmpD = 0;
                     getCell(rowIndex, colIndex, ref tmpD);
@@ -509,7 +509,7 @@ namespace RenreTor
                     switch (rowIndex)
                     {
                         case (int)PreemptInputRowNames.DelayCallTime: DelayCallTime[colIndex] = numD; break;
-                        case (int)PreemptInputRowNames.CheckOutLimitTime: CheckOutLimitTime[colIndex] = numD; break;
+                        case (int)PreemptInputRowNames.CheckoutLimTime: CheckOutLimitTime[colIndex] = numD; break;
                     }
                     setMultipleCells(rowIndex, colIndex, firstArg, gr);
                     break;

@@ -272,8 +272,8 @@ namespace RenreTor
             sgList.SelectionMode = SelectionMode.One;
             switch (row)
             {
-                case Preempt2RowNames.ZeroSGWalk:
-                case Preempt2RowNames.ZeroSGPedClr:
+                case Preempt2RowNames.ZeroPhaseWalk:
+                case Preempt2RowNames.ZeroPhasePedClr:
                     sgList2.SelectionMode = SelectionMode.MultiExtended;
                     sgList.SelectionMode = SelectionMode.MultiExtended;
                     for (int i = 0; i < 16; i++)
@@ -513,8 +513,8 @@ namespace RenreTor
                 getCell((int)Preempt1RowNames.StartGreen, i, ref StartGreen[i], grid);
                 getCell((int)Preempt1RowNames.StartWalk, i, ref StartWalk[i], grid);
                 getCell((int)Preempt1RowNames.StartPedClr, i, ref StartPedClr[i], grid);
-                getCell((int)Preempt2RowNames.ReserviceInSame, i, ref ReserviceInSame[i], grid2);
-                getCell((int)Preempt2RowNames.ReserviceInAll, i, ref ReserviceInAll[i], grid2);
+                getCell((int)Preempt2RowNames.ReserviceInhSame, i, ref ReserviceInSame[i], grid2);
+                getCell((int)Preempt2RowNames.ReserviceInhAll, i, ref ReserviceInAll[i], grid2);
                 getCell((int)Preempt2RowNames.ServicePriority, i, ref ServicePriority[i], grid2);
                 Enabled[i] = ParseEnabled(val);
                 ExitMode[i] = ParseExitMode(val2);
@@ -526,9 +526,9 @@ namespace RenreTor
             EnablePhases = GetValue((int)Preempt1RowNames.EnablePhases, PreemptSize);
             PreemptInputs = GetinputValue((int)Preempt1RowNames.PreemptInputs, PreemptSize);
             currentGrid = grid2;
-            ZeroPhaseWalk = GetPedValue((int)Preempt2RowNames.ZeroSGWalk, PreemptSize);
-            ZeroPhaseClear = GetPedValue((int)Preempt2RowNames.ZeroSGPedClr, PreemptSize);
-            ZeroPhaseGreen = GetValue((int)Preempt2RowNames.ZeroSGGreen, PreemptSize);
+            ZeroPhaseWalk = GetPedValue((int)Preempt2RowNames.ZeroPhaseWalk, PreemptSize);
+            ZeroPhaseClear = GetPedValue((int)Preempt2RowNames.ZeroPhasePedClr, PreemptSize);
+            ZeroPhaseGreen = GetValue((int)Preempt2RowNames.ZeroPhaseGreen, PreemptSize);
             ZeroOvlGreen = GetOVLValue((int)Preempt2RowNames.ZeroOVLGreen, PreemptSize);
 
             vars.writeToFile(writer);
@@ -1304,21 +1304,21 @@ namespace RenreTor
             VarsPreempt temp = ver ? vars : bVars;
             switch (row)
             {
-                case (int)Preempt2RowNames.ZeroSGWalk:
+                case (int)Preempt2RowNames.ZeroPhaseWalk:
                     if (temp.ZeroPhaseWalk.Count > col)
                     {
                         val = ConvertValToString(temp.ZeroPhaseWalk[col]);
                     }
                     break;
 
-                case (int)Preempt2RowNames.ZeroSGPedClr:
+                case (int)Preempt2RowNames.ZeroPhasePedClr:
                     if (temp.ZeroPhaseClear.Count > col)
                     {
                         val = ConvertValToString(temp.ZeroPhaseClear[col]);
                     }
                     break;
 
-                case (int)Preempt2RowNames.ZeroSGGreen:
+                case (int)Preempt2RowNames.ZeroPhaseGreen:
                     if (temp.ZeroPhaseGreen.Count > col)
                     {
                         val = ConvertValToString(temp.ZeroPhaseGreen[col]);
@@ -1332,11 +1332,11 @@ namespace RenreTor
                     }
                     break;
 
-                case (int)Preempt2RowNames.ReserviceInSame:
+                case (int)Preempt2RowNames.ReserviceInhSame:
                     val = ConvertValToString(temp.ReserviceInSame[col]);
                     break;
 
-                case (int)Preempt2RowNames.ReserviceInAll:
+                case (int)Preempt2RowNames.ReserviceInhAll:
                     val = ConvertValToString(temp.ReserviceInAll[col]);
                     break;
 

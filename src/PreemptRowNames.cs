@@ -39,4 +39,5 @@ namespace RenreTor
     /// Enumeration of row names for Preempt Input Table
     /// </summary>
     public enum PreemptInputRowNames {DetectorType, Presence, CheckIn, CheckOut, CallingPoint, Lateness, DelayCallTime, CheckoutLimTime, LockedCall};
+    public enum PreemptInputDetectorTableTypes { Presence, CheckinCheckout };
     }

@@ -38,6 +38,19 @@ namespace RenreTor
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem printToolStripMenuItem;
+        private System.Windows.Forms.MenuStrip menuStrip1;
+        private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem newFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem openFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveFileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem importTSPParametersToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem revertToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
+        private System.Windows.Forms.ToolStripMenuItem printPreviewToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem1;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
 		private System.Windows.Forms.PropertyGrid propertyGrid2;
 		private System.Windows.Forms.Button btnGlobalValues;
 		private System.Windows.Forms.VScrollBar vScrollBar;
@@ -755,6 +768,7 @@ namespace RenreTor
                 tblOffsetTransDetector = controls.Count - 1;
 
                 basicTable.GUI = this;
+                fillTree();
                 // Runs once all tables exist, so each gets the panel width and the scroll bar sees
                 // the full table height.
                 panel2_Resize(this, new EventArgs());
@@ -810,6 +824,20 @@ namespace RenreTor
             this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
             this.saveFileDialog1 = new System.Windows.Forms.SaveFileDialog();
             this.helpProvider1 = new System.Windows.Forms.HelpProvider();
+            this.menuStrip1 = new System.Windows.Forms.MenuStrip();
+            this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.newFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.importTSPParametersToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.revertToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
+            this.printPreviewToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.menuStrip1.SuspendLayout();
             this.buttonPanel.SuspendLayout();
             this.splitContainer1.Panel1.SuspendLayout();
             this.splitContainer1.Panel2.SuspendLayout();
@@ -882,6 +910,115 @@ namespace RenreTor
             this.notesToolStripMenuItem.Size = new System.Drawing.Size(47, 21);
             this.notesToolStripMenuItem.Text = "&Notes";
             this.notesToolStripMenuItem.Click += new System.EventHandler(this.notesToolStripMenuItem_Click);
+            // 
+            // menuStrip1
+            // 
+            this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.fileToolStripMenuItem,
+            this.aboutToolStripMenuItem,
+            this.toolStripTextBox1,
+            this.notesToolStripMenuItem});
+            this.menuStrip1.Location = new System.Drawing.Point(0, 0);
+            this.menuStrip1.Name = "menuStrip1";
+            this.menuStrip1.Size = new System.Drawing.Size(967, 25);
+            this.menuStrip1.TabIndex = 7;
+            // 
+            // fileToolStripMenuItem
+            // 
+            this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.newFileToolStripMenuItem,
+            this.openFileToolStripMenuItem,
+            this.saveFileToolStripMenuItem,
+            this.saveAstoolStripMenuItem,
+            this.importTSPParametersToolStripMenuItem,
+            this.revertToolStripMenuItem,
+            this.toolStripSeparator2,
+            this.printToolStripMenuItem,
+            this.printPreviewToolStripMenuItem,
+            this.toolStripSeparator1,
+            this.exitToolStripMenuItem});
+            this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
+            this.fileToolStripMenuItem.Size = new System.Drawing.Size(37, 21);
+            this.fileToolStripMenuItem.Text = "&File";
+            this.fileToolStripMenuItem.Click += new System.EventHandler(this.fileToolStripMenuItem_Click);
+            // 
+            // newFileToolStripMenuItem
+            // 
+            this.newFileToolStripMenuItem.Name = "newFileToolStripMenuItem";
+            this.newFileToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
+            this.newFileToolStripMenuItem.Text = "&New File";
+            this.newFileToolStripMenuItem.Click += new System.EventHandler(this.newFileToolStripMenuItem_Click);
+            // 
+            // openFileToolStripMenuItem
+            // 
+            this.openFileToolStripMenuItem.Name = "openFileToolStripMenuItem";
+            this.openFileToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
+            this.openFileToolStripMenuItem.Text = "&Open File";
+            this.openFileToolStripMenuItem.Click += new System.EventHandler(this.openFileToolStripMenuItem_Click);
+            // 
+            // saveFileToolStripMenuItem
+            // 
+            this.saveFileToolStripMenuItem.Name = "saveFileToolStripMenuItem";
+            this.saveFileToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
+            this.saveFileToolStripMenuItem.Text = "Save File";
+            this.saveFileToolStripMenuItem.Click += new System.EventHandler(this.saveFileToolStripMenuItem_Click);
+            // 
+            // importTSPParametersToolStripMenuItem
+            // 
+            this.importTSPParametersToolStripMenuItem.Name = "importTSPParametersToolStripMenuItem";
+            this.importTSPParametersToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
+            this.importTSPParametersToolStripMenuItem.Text = "Import TSP Parameters";
+            this.importTSPParametersToolStripMenuItem.Click += new System.EventHandler(this.importTSPParametersToolStripMenuItem_Click);
+            // 
+            // revertToolStripMenuItem
+            // 
+            this.revertToolStripMenuItem.Name = "revertToolStripMenuItem";
+            this.revertToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
+            this.revertToolStripMenuItem.Text = "Revert";
+            this.revertToolStripMenuItem.Click += new System.EventHandler(this.revertToolStripMenuItem_Click);
+            // 
+            // toolStripSeparator2
+            // 
+            this.toolStripSeparator2.Name = "toolStripSeparator2";
+            this.toolStripSeparator2.Size = new System.Drawing.Size(193, 6);
+            // 
+            // printPreviewToolStripMenuItem
+            // 
+            this.printPreviewToolStripMenuItem.Name = "printPreviewToolStripMenuItem";
+            this.printPreviewToolStripMenuItem.Size = new System.Drawing.Size(196, 22);
+            this.printPreviewToolStripMenuItem.Text = "Print Preview";
+            this.printPreviewToolStripMenuItem.Click += new System.EventHandler(this.printPreviewToolStripMenuItem_Click);
+            // 
+            // aboutToolStripMenuItem
+            // 
+            this.aboutToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.helpToolStripMenuItem1,
+            this.aboutToolStripMenuItem1});
+            this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
+            this.aboutToolStripMenuItem.Size = new System.Drawing.Size(44, 21);
+            this.aboutToolStripMenuItem.Text = "&Help";
+            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
+            // 
+            // helpToolStripMenuItem1
+            // 
+            this.helpToolStripMenuItem1.Name = "helpToolStripMenuItem1";
+            this.helpToolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
+            this.helpToolStripMenuItem1.Text = "Help";
+            this.helpToolStripMenuItem1.Click += new System.EventHandler(this.helpToolStripMenuItem1_Click);
+            // 
+            // aboutToolStripMenuItem1
+            // 
+            this.aboutToolStripMenuItem1.Name = "aboutToolStripMenuItem1";
+            this.aboutToolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
+            this.aboutToolStripMenuItem1.Text = "About";
+            this.aboutToolStripMenuItem1.Click += new System.EventHandler(this.aboutToolStripMenuItem1_Click);
+            // 
+            // contextMenuStrip1
+            // 
+            for (int i = 1; i <= 8; i++) { this.contextMenuStrip1.Items.Add("Pattern " + i); }
+            this.contextMenuStrip1.Items.Add("Free Running");
+            this.contextMenuStrip1.Name = "contextMenuStrip1";
+            this.contextMenuStrip1.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.contextMenuStrip1_ItemClicked);
             // 
             // splitContainer1
             // 
@@ -984,6 +1121,7 @@ namespace RenreTor
             this.btnPattern1.Size = new System.Drawing.Size(189, 19);
             this.btnPattern1.TabIndex = 5;
             this.btnPattern1.Text = "Pattern 1";
+            this.btnPattern1.ContextMenuStrip = this.contextMenuStrip1;
             this.btnPattern1.UseVisualStyleBackColor = true;
             this.btnPattern1.MouseClick += new System.Windows.Forms.MouseEventHandler(this.button2_MouseClick);
             this.btnPattern1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.button2_MouseUp);
@@ -1128,6 +1266,8 @@ namespace RenreTor
             this.Controls.Add(this.btnLogPanel);
             this.Controls.Add(this.panel3);
             this.Controls.Add(this.buttonPanel);
+            this.Controls.Add(this.menuStrip1);
+            this.MainMenuStrip = this.menuStrip1;
             this.helpProvider1.SetHelpNavigator(this, System.Windows.Forms.HelpNavigator.TableOfContents);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.KeyPreview = true;
@@ -1136,6 +1276,16 @@ namespace RenreTor
             this.helpProvider1.SetShowHelp(this, true);
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Ring Barrier Controller";
+            this.Load += new System.EventHandler(this.RBCGUI_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.RBCGUI_FormClosing);
+            this.Resize += new System.EventHandler(this.RBCGUI_Resize);
+            this.DragEnter += new System.Windows.Forms.DragEventHandler(this.RBCGUI_DragEnter);
+            this.DragDrop += new System.Windows.Forms.DragEventHandler(this.RBCGUI_DragDrop);
+            this.DragLeave += new System.EventHandler(this.RBCGUI_DragLeave);
+            this.printDoc.BeginPrint += new System.Drawing.Printing.PrintEventHandler(this.printDoc_BeginPrint);
+            this.printDoc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.printDoc_PrintPage);
+            this.menuStrip1.ResumeLayout(false);
+            this.menuStrip1.PerformLayout();
             this.buttonPanel.ResumeLayout(false);
             this.buttonPanel.PerformLayout();
             this.splitContainer1.Panel1.ResumeLayout(false);
@@ -1799,7 +1949,7 @@ namespace RenreTor
 			case "Preempts": tname = "Preempt"; tn = vPreempts; break;
 			case "Track Clearance 1": tname = "Track Clearance"; tn = vPreempts; break;
 			case "Dwell": tname = "Dwell / Exit"; tn = vPreempts; break;
-			case "Preempt Inputs": tname = "Inputs"; tn = vPreempts; break;
+			case "Preempt Inputs": tname = "Preempt Inputs"; tn = vPreempts; break;
 			case "Transit Priority": tname = "Transit SGs"; tn = vTransitPriority; break;
 			case "Transit Globals": tname = "Transit Globals"; tn = vTransitPriority; break;
 			case "Coordinated": tname = "Coordination Priority"; tn = vTransitPriority; break;
@@ -2929,6 +3079,28 @@ namespace RenreTor
 		}
 
 
+        /// <summary>
+        /// The checked tables lie one under another on one long sheet, and each page shows the
+        /// next stretch of it from printDoc.top. A line cut by the page's bottom (Offset) starts
+        /// the next page.
+        /// </summary>
+        private void printDoc_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
+        {
+            if (printDoc.pageNum++ == 0) { printDoc.top = e.MarginBounds.Top; }
+            Graphics g = e.Graphics;
+            g.TranslateTransform(0, e.MarginBounds.Top - printDoc.top);
+            g.SetClip(new RectangleF(e.MarginBounds.Left, printDoc.top, e.MarginBounds.Width, e.MarginBounds.Height));
+            printDoc.Offset = 0;
+            lastLocation = e.MarginBounds.Top;
+            foreach (TreeNode node in treeView1.Nodes)
+            {
+                foreach (NodeTable t in getSelectedTables(node)) { lastLocation = t.Print(printDoc, g, lastLocation, lastLocation); }
+            }
+            float bottom = printDoc.top + e.MarginBounds.Height;
+            e.HasMorePages = lastLocation + 15 > bottom;
+            printDoc.top = bottom - printDoc.Offset;
+        }
+
 		#endregion
         
 		private void toolStripComboBox2_SelectedIndexChanged(object sender, EventArgs e)
@@ -2941,6 +3113,31 @@ namespace RenreTor
 		}
 
 		#region TreeViewUtility Stuff
+
+        /// <summary>
+        /// The groups and table labels that GetTableFromNode knows, each table with a node per
+        /// grid row, labelled with the row header, in row order.
+        /// </summary>
+        private void fillTree()
+        {
+            List<string> paths = new List<string>(new string[] { @"Base Timing\Timing by SG\Basic", @"Base Timing\Timing by SG\Advanced" });
+            for (int i = 1; i <= 8; i++) { paths.Add(@"Base Timing\Patterns / Coordination\Pattern " + i); }
+            paths.AddRange(new string[] { @"Base Timing\Pattern Schedule", @"Base Timing\Sequence", @"Base Timing\Conflict SGs", @"Base Timing\Overlaps",
+                @"Detectors\Vehicle", @"Detectors\Pedestrian", @"Detectors\Queue", "SC Communication",
+                @"Preempts\Preempt", @"Preempts\Track Clearance", @"Preempts\Dwell / Exit", @"Preempts\Preempt Inputs",
+                @"Transit Priority\Transit SGs", @"Transit Priority\Transit Globals", @"Transit Priority\Coordination Priority", @"Transit Priority\Free Running Priority", @"Transit Priority\Transit Inputs" });
+            foreach (string path in paths)
+            {
+                TreeNodeCollection nodes = treeView1.Nodes;
+                TreeNode node = null;
+                foreach (string part in path.Split('\\'))
+                {
+                    node = GetChildNodeFromParent(nodes, part) ?? nodes.Add(part);
+                    nodes = node.Nodes;
+                }
+                foreach (DataGridViewRow r in GetTableFromNode(node).Grid.Rows) { node.Nodes.Add("" + r.HeaderCell.Value); }
+            }
+        }
 
 		/// <summary>
 		/// Child order is the grid row order, since AfterCheck maps node Index to row. Pattern 8

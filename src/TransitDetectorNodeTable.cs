@@ -554,8 +554,8 @@ namespace RenreTor
             string val = "";
             switch (rowIndex)
             {
-                case (int)TransDetectRowNames.TransDelay: //real
-                case (int)TransDetectRowNames.TransExtend: //real
+                case (int)TransDetectRowNames.TransDetectDelay: //real
+                case (int)TransDetectRowNames.TransDetectExtend: //real
                     {
                         double dVal = 0.0;
                         getCell(rowIndex, colIndex, ref dVal);
@@ -568,10 +568,10 @@ namespace RenreTor
                         }
                         switch (rowIndex)
                         {
-                            case (int)TransDetectRowNames.TransDelay:
+                            case (int)TransDetectRowNames.TransDetectDelay:
                                 DelayTime[colIndex] = dbl;
                                 break;
-                            case (int)TransDetectRowNames.TransExtend:
+                            case (int)TransDetectRowNames.TransDetectExtend:
                                 ExtendTime[colIndex] = dbl;
                                 break;
 
@@ -579,10 +579,10 @@ namespace RenreTor
                         setMultipleCells(rowIndex, colIndex, val, gr);
                         break;
                     }
-                case (int)TransDetectRowNames.TransTravel: //integer
-                case (int)TransDetectRowNames.TransTravelSlack:
-                case (int)TransDetectRowNames.TransAdjStep:
-                case (int)TransDetectRowNames.TransAdjMax:
+                case (int)TransDetectRowNames.TransDetectTravel: //integer
+                case (int)TransDetectRowNames.TransDetectSlack:
+                case (int)TransDetectRowNames.TransDetectAdStep:
+                case (int)TransDetectRowNames.TransDetectAdMax:
                     {
                         double dVal = 0.0;
                         getCell(rowIndex, colIndex, ref dVal);
@@ -594,16 +594,16 @@ namespace RenreTor
                         }
                         switch (rowIndex)
                         {
-                            case (int)TransDetectRowNames.TransTravel:
+                            case (int)TransDetectRowNames.TransDetectTravel:
                                 TravelTime[colIndex] = iVal;
                                 break;
-                            case (int)TransDetectRowNames.TransTravelSlack:
+                            case (int)TransDetectRowNames.TransDetectSlack:
                                 TravelTimeSlack[colIndex] = iVal;
                                 break;
-                            case (int)TransDetectRowNames.TransAdjStep:
+                            case (int)TransDetectRowNames.TransDetectAdStep:
                                 AdjustStep[colIndex] = iVal;
                                 break;
-                            case (int)TransDetectRowNames.TransAdjMax:
+                            case (int)TransDetectRowNames.TransDetectAdMax:
                                 AdjustMax[colIndex] = iVal;
                                 break;
 
@@ -611,7 +611,7 @@ namespace RenreTor
                         setMultipleCells(rowIndex, colIndex, val, gr);
                         break;
                     }
-                case (int)TransDetectRowNames.TransCallingPoint: //boolean
+                case (int)TransDetectRowNames.TransDetectCallingPoint: //boolean
                     {
                         bool boolVal = false;
                         getCell(rowIndex, colIndex, ref boolVal);
@@ -620,16 +620,16 @@ namespace RenreTor
                         // the box locks that cell again.
                         if (!boolVal)
                         {
-                            lockCell((int)TransDetectRowNames.TransLateness, colIndex);
+                            lockCell((int)TransDetectRowNames.TransDetectLateness, colIndex);
                         }
                         else
                         {
-                            unLockCell((int)TransDetectRowNames.TransLateness, colIndex);
+                            unLockCell((int)TransDetectRowNames.TransDetectLateness, colIndex);
                         }
                         setMultipleCells(rowIndex, colIndex, gr.Rows[rowIndex].Cells[colIndex].Value, gr);
                         break;
                     }
-                case (int)TransDetectRowNames.TransLateness: //integer -600 - 600
+                case (int)TransDetectRowNames.TransDetectLateness: //integer -600 - 600
                     {
                         double dVal = 0.0;
                         // While the calling point is off, the stored lateness is kept and the
@@ -650,7 +650,7 @@ namespace RenreTor
 
                         break;
                     }
-                case (int)TransDetectRowNames.TransCheckoutLimit: //integer
+                case (int)TransDetectRowNames.TransDetectCOLimit: //integer
                     {
                         double dVal = 0.0;
                         getCell(rowIndex, colIndex, ref dVal);
@@ -680,28 +680,28 @@ namespace RenreTor
                             getCell(rowIndex, colIndex, ref val);
                             if (ParseDetectorType(val) == 0)
                             {
-                                grid.Rows[(int)TransDetectRowNames.TransPresence].Cells[colIndex].Value = PresenceNumber[colIndex] + "";
-                                grid.Rows[(int)TransDetectRowNames.TransCheckin].Cells[colIndex].Value = "";
-                                grid.Rows[(int)TransDetectRowNames.TransCheckout].Cells[colIndex].Value = "";
+                                grid.Rows[(int)TransDetectRowNames.TransDetectPresence].Cells[colIndex].Value = PresenceNumber[colIndex] + "";
+                                grid.Rows[(int)TransDetectRowNames.TransDetectCheckin].Cells[colIndex].Value = "";
+                                grid.Rows[(int)TransDetectRowNames.TransDetectCheckout].Cells[colIndex].Value = "";
                             }
                             if (ParseDetectorType(val) == 1)
                             {
-                                grid.Rows[(int)TransDetectRowNames.TransPresence].Cells[colIndex].Value = "";
-                                grid.Rows[(int)TransDetectRowNames.TransCheckin].Cells[colIndex].Value = CheckinNumber[colIndex] + "";
-                                grid.Rows[(int)TransDetectRowNames.TransCheckout].Cells[colIndex].Value = CheckoutNumber[colIndex] + "";
+                                grid.Rows[(int)TransDetectRowNames.TransDetectPresence].Cells[colIndex].Value = "";
+                                grid.Rows[(int)TransDetectRowNames.TransDetectCheckin].Cells[colIndex].Value = CheckinNumber[colIndex] + "";
+                                grid.Rows[(int)TransDetectRowNames.TransDetectCheckout].Cells[colIndex].Value = CheckoutNumber[colIndex] + "";
                             }
                             DetectorType[colIndex] = ParseDetectorType(val);
                             setMultipleCells(rowIndex, colIndex, val, gr);
                         }
                         break;
                     }
-                case (int)TransDetectRowNames.TransPresence:
+                case (int)TransDetectRowNames.TransDetectPresence:
                     {
                         getCell(rowIndex, colIndex, ref val);
                         setMultipleCells(rowIndex, colIndex, val, gr);
                         break;
                     }
-                case (int)TransDetectRowNames.TransCheckin: //should only be active if in Checkin/Checkout
+                case (int)TransDetectRowNames.TransDetectCheckin: //should only be active if in Checkin/Checkout
                     {
                         double dVal = 0.0;
                         getCell(rowIndex, colIndex, ref dVal);
@@ -732,7 +732,7 @@ namespace RenreTor
                         }
                         break;
                     }
-                case (int)TransDetectRowNames.TransCheckout:
+                case (int)TransDetectRowNames.TransDetectCheckout:
                     {
                         getCell(rowIndex, colIndex, ref val);
                         setMultipleCells(rowIndex, colIndex, val, gr);
@@ -918,42 +918,42 @@ namespace RenreTor
                         }
                         break;
                     }
-                case (int)TransDetectRowNames.TransDelay:
+                case (int)TransDetectRowNames.TransDetectDelay:
                     {
                         val = ConvertValToString(vd.DelayTime[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransExtend:
+                case (int)TransDetectRowNames.TransDetectExtend:
                     {
                         val = ConvertValToString(vd.ExtendTime[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransTravel:
+                case (int)TransDetectRowNames.TransDetectTravel:
                     {
                         val = ConvertValToString(vd.TravelTime[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransTravelSlack:
+                case (int)TransDetectRowNames.TransDetectSlack:
                     {
                         val = ConvertValToString(vd.TravelTimeSlack[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransAdjStep:
+                case (int)TransDetectRowNames.TransDetectAdStep:
                     {
                         val = ConvertValToString(vd.AdjustStep[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransAdjMax:
+                case (int)TransDetectRowNames.TransDetectAdMax:
                     {
                         val = ConvertValToString(vd.AdjustMax[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransLateness:
+                case (int)TransDetectRowNames.TransDetectLateness:
                     {
                         val = ConvertValToString(vd.Lateness[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransCheckoutLimit:
+                case (int)TransDetectRowNames.TransDetectCOLimit:
                     {
                         val = ConvertValToString(vd.CheckoutLimit[col]);
                         break;
@@ -968,17 +968,17 @@ namespace RenreTor
                         val = ConvertValToString(vd.DetectorType[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransPresence:
+                case (int)TransDetectRowNames.TransDetectPresence:
                     {
                         val = ConvertValToString(vd.PresenceNumber[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransCheckin:
+                case (int)TransDetectRowNames.TransDetectCheckin:
                     {
                         val = ConvertValToString(vd.CheckinNumber[col]);
                         break;
                     }
-                case (int)TransDetectRowNames.TransCheckout:
+                case (int)TransDetectRowNames.TransDetectCheckout:
                     {
                         val = ConvertValToString(vd.CheckoutNumber[col]);
                         break;

@@ -108,7 +108,7 @@ namespace RenreTor
                                             // The break stops after the first ring that fails, so
                                             // each coordinated SG produces at most one message per
                                             // pattern.
-                                            Add(loc.Length > 0 ? loc : "---", "SG:" + coordSGs[j] + " has been marked as coordinated, and was placed in ring:" + ring + ", barrier:" + barrier + ".  However ring:" + k + " does not contain any other SG in barrier:" + barrier + " that is also coordinated.  The signal will run in free mode unless at least one coordinated SG exists in each ring.", WarningMsg.ClearLevel.Always);
+                                            Add(loc.Length > 0 ? loc : "---", "SG:" + coordSGs[j] + " has been marked as coordinated, and was placed in ring:" + ring + ", barrier:" + barrier + ".  However ring:" + k + " does not contain any other SG in barrier:" + barrier + " that is also coordinated.  The signal will run in free mode unless at least one coordinated SG exists in each ring.", ClearLevel.Always);
                                             retVal = true;
                                             break;
                                         }
@@ -137,7 +137,7 @@ namespace RenreTor
                             // converted back to the SG number for the message.
                             if (pnt.WalkRest[j] && !pnt.Coordinated[j])
                             {
-                                Add(loc.Length > 0 ? loc : "---", "Walk Rest Mode is only possible for coordinated SG's, however the SG:" + mParent.GUI.BasicTable.GetSignalGroupFromPhaseNumber(j + 1) + " has been checked for WalkRest, but not for coordinated.  WalkRest will be ignored unless the coordinated box is checked.", WarningMsg.ClearLevel.Always);
+                                Add(loc.Length > 0 ? loc : "---", "Walk Rest Mode is only possible for coordinated SG's, however the SG:" + mParent.GUI.BasicTable.GetSignalGroupFromPhaseNumber(j + 1) + " has been checked for WalkRest, but not for coordinated.  WalkRest will be ignored unless the coordinated box is checked.", ClearLevel.Always);
                                 retVal = true;
                             }
                         }
@@ -186,7 +186,7 @@ namespace RenreTor
                                     // this detector.
                                     if (vehDetectorsTable.ParseInitial(detectTypeString) != 1)
                                     {
-                                        Add(loc.Length > 0 ? loc : "---", (addOne > 0 ? "Added Initial" : "Max Initial") + " has been set for SG:" + sigGrNum + ", but vehDetector:" + (j + 1) + " uses that SG, and does not have AddedInitial enabled.  The mode must be enabled in order to work as added initial.", WarningMsg.ClearLevel.Always);
+                                        Add(loc.Length > 0 ? loc : "---", (addOne > 0 ? "Added Initial" : "Max Initial") + " has been set for SG:" + sigGrNum + ", but vehDetector:" + (j + 1) + " uses that SG, and does not have AddedInitial enabled.  The mode must be enabled in order to work as added initial.", ClearLevel.Always);
                                         retVal = true;
                                     }
                                 }
@@ -210,7 +210,7 @@ namespace RenreTor
                     return retVal;
                 else
                 {
-                    Add(loc.Length > 0 ? loc : "---", "The simulation resolution in VISSIM must be greater than or equal to the controller frequency in order for the simulation to run.  Make sure you set it to at least " + mParent.GUI.Frequency + " before you run it.", WarningMsg.ClearLevel.Always);
+                    Add(loc.Length > 0 ? loc : "---", "The simulation resolution in VISSIM must be greater than or equal to the controller frequency in order for the simulation to run.  Make sure you set it to at least " + mParent.GUI.Frequency + " before you run it.", ClearLevel.Always);
                     retVal = true;
                 }
             } catch { Console.WriteLine("Bad Catch in CheckForNonStandardFrequency"); return true;}
@@ -238,7 +238,7 @@ namespace RenreTor
                         int maxGrn = (int)mParent.GUI.BasicTable.Max1[phase];
                         if (maxGrn < minGrn)
                         {
-                            Add(loc.Length > 0 ? loc : "---", "SG:" + tempSG + " has a MaxGreen of " + maxGrn + "s, but a MinGreen of " + minGrn + "s.  The MinGreen will supersede the Max.", WarningMsg.ClearLevel.Always);
+                            Add(loc.Length > 0 ? loc : "---", "SG:" + tempSG + " has a MaxGreen of " + maxGrn + "s, but a MinGreen of " + minGrn + "s.  The MinGreen will supersede the Max.", ClearLevel.Always);
                             retVal = true;
                         }
                         for (int k = 0; k < 8; k++)//Check each pattern that might be in use
@@ -263,7 +263,7 @@ namespace RenreTor
                                             usedMax = pnt.Max3[phase] ? (int)mParent.GUI.AdvancedTable.Max3[phase] : pnt.Max2[phase] ? (int)mParent.GUI.AdvancedTable.Max2[phase] : (int)mParent.GUI.BasicTable.Max1[phase];
                                         if (usedMax < usedMinGrn)
                                         {
-                                            Add(loc.Length > 0 ? loc : "---", "Pattern:" + (k + 1) + " uses SG:" + tempSG + " with a MaxGreen of " + usedMax + "s, but a MinGreen of " + usedMinGrn + "s.  The MinGreen will supersede the Max.", WarningMsg.ClearLevel.Always);
+                                            Add(loc.Length > 0 ? loc : "---", "Pattern:" + (k + 1) + " uses SG:" + tempSG + " with a MaxGreen of " + usedMax + "s, but a MinGreen of " + usedMinGrn + "s.  The MinGreen will supersede the Max.", ClearLevel.Always);
                                             retVal = true;
                                         }
                                     }
@@ -281,7 +281,7 @@ namespace RenreTor
                                         int availTime = tempSplit - (yellowClr + redClr);
                                         if (availTime < usedMinGrn)
                                         {
-                                            Add(loc.Length > 0 ? loc : "---", "Pattern:" + (k + 1) + " uses SG:" + tempSG + " with a Split of " + tempSplit + "s, and available green time of " + availTime + "s, but its MinGreen is " + usedMinGrn + "s.  The MinGreen will supersede the allotted green time.", WarningMsg.ClearLevel.Always);
+                                            Add(loc.Length > 0 ? loc : "---", "Pattern:" + (k + 1) + " uses SG:" + tempSG + " with a Split of " + tempSplit + "s, and available green time of " + availTime + "s, but its MinGreen is " + usedMinGrn + "s.  The MinGreen will supersede the allotted green time.", ClearLevel.Always);
                                             retVal = true;
                                         }
                                     }
@@ -317,7 +317,7 @@ namespace RenreTor
                                     int phase = mParent.GUI.BasicTable.GetPhaseIndexFromSignalGroupNumber(tempSG) - 1;
                                     if (phase >= 0 && phase < pnt.Splits.Length && pnt.Splits[phase] == 0)
                                     {
-                                        Add(loc.Length > 0 ? loc : "---", "Pattern:" + (i + 1) + " uses SG:" + tempSG + ", which is coordinated, but has a split of 0.  The controller will determine the split time automatically, but it may not be what is desired, or expected.", WarningMsg.ClearLevel.Always);
+                                        Add(loc.Length > 0 ? loc : "---", "Pattern:" + (i + 1) + " uses SG:" + tempSG + ", which is coordinated, but has a split of 0.  The controller will determine the split time automatically, but it may not be what is desired, or expected.", ClearLevel.Always);
                                         retVal = true;
                                     }
                                 }
@@ -353,7 +353,7 @@ namespace RenreTor
                             int maxTime = (int)mParent.GUI.BasicTable.Max1[phase];
                             if (pedLen > maxTime)
                             {
-                                Add(loc.Length > 0 ? loc : "---", "In Free Running Mode with no pattern defined, PedPhase:" + pedPhase + " has a length of " + pedLen + "s, but the SG:" + tempSG + " that it is attached to has a green time of " + maxTime + "s.  The ped phase cannot exceed that limit.", WarningMsg.ClearLevel.Always);
+                                Add(loc.Length > 0 ? loc : "---", "In Free Running Mode with no pattern defined, PedPhase:" + pedPhase + " has a length of " + pedLen + "s, but the SG:" + tempSG + " that it is attached to has a green time of " + maxTime + "s.  The ped phase cannot exceed that limit.", ClearLevel.Always);
                                 retVal = true;
                             }
                             for (int k = 0; k < 8; k++)//Check each pattern that might be in use
@@ -369,7 +369,7 @@ namespace RenreTor
                                         int usedMin = pnt.Globals.cyLen != 0 ? ((int)pnt.Splits[phase] - (int)(mParent.GUI.BasicTable.Yellow[phase] + mParent.GUI.BasicTable.RedClr[phase])) : pnt.AlternativeMax[phase] > 0 ? (int)pnt.AlternativeMax[phase] : pnt.Max3[phase] ? (int)mParent.GUI.AdvancedTable.Max3[phase] : pnt.Max2[phase] ? (int)mParent.GUI.AdvancedTable.Max2[phase] : (int)mParent.GUI.BasicTable.Max1[phase];
                                         if (pedLen > usedMin)
                                         {
-                                            Add(loc.Length > 0 ? loc : "---", "Pattern:" + (k + 1) + " uses PedPhase:" + pedPhase + ", which has a length of " + pedLen + "s, but the SG:" + tempSG + " that it is attached to has a green time of " + usedMin + "s.  The ped phase cannot exceed that limit.", WarningMsg.ClearLevel.Always);
+                                            Add(loc.Length > 0 ? loc : "---", "Pattern:" + (k + 1) + " uses PedPhase:" + pedPhase + ", which has a length of " + pedLen + "s, but the SG:" + tempSG + " that it is attached to has a green time of " + usedMin + "s.  The ped phase cannot exceed that limit.", ClearLevel.Always);
                                             retVal = true;
                                         }
                                     }
@@ -423,7 +423,7 @@ namespace RenreTor
                         }
                         if (isRedundant)
                         {
-                            Add(loc.Length > 0 ? loc : "---", "Pattern Schedule has overlapping start times (t=" + tempVal1 + "sec) for rows {" + tempString2 + ", " + memLoc + "}.  Only the last one will take effect.", WarningMsg.ClearLevel.Always);
+                            Add(loc.Length > 0 ? loc : "---", "Pattern Schedule has overlapping start times (t=" + tempVal1 + "sec) for rows {" + tempString2 + ", " + memLoc + "}.  Only the last one will take effect.", ClearLevel.Always);
                             retVal = true;
                         }
                     }
@@ -450,7 +450,7 @@ namespace RenreTor
                         int phase = mParent.GUI.FindVissimSGFromPhaseIdx(i);
                         if (phase != -1)
                         {
-                            Add(loc.Length > 0 ? loc : "---", "Signal Group Column " + (i + 1) + " had its SG changed from " + phase + " to " + curSig + ".  This will update any signal group associations to signal heads, stop signs, etc. for the original signal group number to the new number within VISSIM.", WarningMsg.ClearLevel.Always);
+                            Add(loc.Length > 0 ? loc : "---", "Signal Group Column " + (i + 1) + " had its SG changed from " + phase + " to " + curSig + ".  This will update any signal group associations to signal heads, stop signs, etc. for the original signal group number to the new number within VISSIM.", ClearLevel.Always);
                             retVal = true;
                         }
                     }
@@ -478,9 +478,9 @@ namespace RenreTor
                                 int phase = mParent.GUI.BasicTable.GetSignalGroupFromPhaseNumber(j+1);
                                 String loc2 = loc.Length > 0 ? loc : "---";
                                 if (phase <= 0)
-                                    Add(loc2, "No Signal Groups have been defined for columns " + (i + 1) + " or " + (j + 1) + ", but these are set as conflicting.", WarningMsg.ClearLevel.Always);
+                                    Add(loc2, "No Signal Groups have been defined for columns " + (i + 1) + " or " + (j + 1) + ", but these are set as conflicting.", ClearLevel.Always);
                                 else
-                                    Add(loc2, "No Signal Group has been defined for column: " + (i + 1) + ", but it is set as conflicting with SG:" + phase + ".", WarningMsg.ClearLevel.Always);
+                                    Add(loc2, "No Signal Group has been defined for column: " + (i + 1) + ", but it is set as conflicting with SG:" + phase + ".", ClearLevel.Always);
                                 retVal = true;
                             }
                 }
@@ -500,21 +500,21 @@ namespace RenreTor
                 switch (mParent.GUI.Level)
                 {
                     case 0:
-                        Add(loc.Length > 0 ? loc : "---", "Your license level does not support any functionality.", WarningMsg.ClearLevel.Always);
+                        Add(loc.Length > 0 ? loc : "---", "Your license level does not support any functionality.", ClearLevel.Always);
                         retVal = true;
                         break;
                     case 1:
-                        Add(loc.Length > 0 ? loc : "---", "Your license level does not support Preempts or Transit Priority.  Values set in these tables will be ignored during simulation.", WarningMsg.ClearLevel.Always);
+                        Add(loc.Length > 0 ? loc : "---", "Your license level does not support Preempts or Transit Priority.  Values set in these tables will be ignored during simulation.", ClearLevel.Always);
                         retVal = true;
                         break;
                     case 2:
-                        Add(loc.Length > 0 ? loc : "---", "Your license level does not support Transit Priority.  Values set in this table will be ignored during simulation.", WarningMsg.ClearLevel.Always);
+                        Add(loc.Length > 0 ? loc : "---", "Your license level does not support Transit Priority.  Values set in this table will be ignored during simulation.", ClearLevel.Always);
                         retVal = true;
                         break;
                     case 3:
                         break;
                     default:
-                        Add(loc.Length > 0 ? loc : "---", "Your license level has somehow become corrupted, and is not recognized as being valid.", WarningMsg.ClearLevel.Always);
+                        Add(loc.Length > 0 ? loc : "---", "Your license level has somehow become corrupted, and is not recognized as being valid.", ClearLevel.Always);
                         retVal = true;
                         break;
                 }
@@ -533,7 +533,7 @@ namespace RenreTor
                 // case-sensitive.
                 if (!mParent.GUI.DefaultPath.ToLower().Equals(mParent.GUI.PathName.ToLower()))
                 {
-                    Add(loc.Length > 0 ? loc : "---", "Your file is not in the correct path: " + mParent.GUI.DefaultPath, WarningMsg.ClearLevel.Always);
+                    Add(loc.Length > 0 ? loc : "---", "Your file is not in the correct path: " + mParent.GUI.DefaultPath, ClearLevel.Always);
                     retVal = true;
                 }
             }
@@ -554,7 +554,7 @@ namespace RenreTor
                     for(int i = 32; i < mParent.GUI.VehDetectorsTable.DetectorNumber.Length; i++)
                         if (mParent.GUI.VehDetectorsTable.DetectorNumber[i] > 0) 
                         {
-                            Add(loc.Length > 0 ? loc : "---", "RBC cannot retain more than 32 detector numbers if the notes field exceeds 93 characters (currently "+mParent.GUI.NoteBox.Length+"), or if the signal controller name exceeds 77 characters (currently "+mParent.GUI.SCName.Length+").", WarningMsg.ClearLevel.Always);
+                            Add(loc.Length > 0 ? loc : "---", "RBC cannot retain more than 32 detector numbers if the notes field exceeds 93 characters (currently "+mParent.GUI.NoteBox.Length+"), or if the signal controller name exceeds 77 characters (currently "+mParent.GUI.SCName.Length+").", ClearLevel.Always);
                             retVal = true;
                             break;
                         }
