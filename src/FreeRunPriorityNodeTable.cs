@@ -208,6 +208,35 @@ namespace RenreTor
             // older than the file to go back to.
             clear();
             vars.readFromFile(reader);
+            fillGrid();
+        }
+
+        /// <summary>
+        /// Writes every cell from vars, the inverse of what writeToFile reads back from the grid.
+        /// </summary>
+        private void fillGrid()
+        {
+            Lock();
+            // The omit lists are empty when the file has no block for them, and setValue and
+            // setPedValue need one entry per column.
+            while (VehiclePhaseOmits.Count < 8)
+            {
+                VehiclePhaseOmits.Add(new bool[16]);
+            }
+            while (PedPhaseOmits.Count < 8)
+            {
+                PedPhaseOmits.Add(new bool[16]);
+            }
+            setValue(0, VehiclePhaseOmits, 8);
+            setPedValue(1, PedPhaseOmits, 8);
+            for (int i = 0; i < 8; i++)
+            {
+                grid.Rows[2].Cells[i].Value = ParsePriorityMode(PriorityMode[i]);
+                grid.Rows[3].Cells[i].Value = ParseFreeRecoveryMode(FreeRecovery[i]);
+                // Shown as validateCell shows it: 0 as an empty cell.
+                grid.Rows[4].Cells[i].Value = (ExtendLimit[i] != 0) ? "" + ExtendLimit[i] : "";
+            }
+            UnLock();
         }
 
         public override bool writeToFile(Writer writer)

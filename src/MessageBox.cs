@@ -110,7 +110,7 @@ namespace RenreTor {
             c[1].Width = 120;
             // grid.Width is still the default here because Dock has not laid the grid out yet.
             // Resize recomputes the width later.
-            c[2].Width = grid.Width - (c[0].Width + c[1].Width + 20);
+            c[2].Width = Math.Max(c[2].MinimumWidth, grid.Width - (c[0].Width + c[1].Width + 20));
 
             for (int i = 0; i < 3; i++) {
                 c[i].Name = "message" + (i + 1);

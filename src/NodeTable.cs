@@ -109,6 +109,7 @@ namespace RenreTor
         public Panel Parent { get { return parentPanel; } }
         public DataGridViewExt Control { get { return grid; } }
         public DataGridViewExt Grid { get { return grid; } }
+        public int GridColumns { get { return grid.ColumnCount; } }
 
         #region layout
         public virtual int Height
@@ -317,13 +318,13 @@ namespace RenreTor
             grid.Rows[row].Cells[col].Style.BackColor = Color.Empty;
         }
 
-        protected string cellText(int row, int col, DataGridViewExt g)
+        private string cellText(int row, int col, DataGridViewExt g)
         {
             object v = (g ?? grid).Rows[row].Cells[col].Value;
             return (v == null) ? "" : v.ToString();
         }
 
-        protected void getCell(int row, int col, ref int val, DataGridViewExt g = null)
+        public void getCell(int row, int col, ref int val, DataGridViewExt g = null)
         {
             double d;
             if (Double.TryParse(cellText(row, col, g), out d))
@@ -332,19 +333,19 @@ namespace RenreTor
                 val = 0;
         }
 
-        protected void getCell(int row, int col, ref double val, DataGridViewExt g = null)
+        public void getCell(int row, int col, ref double val, DataGridViewExt g = null)
         {
             if (!Double.TryParse(cellText(row, col, g), out val))
                 val = 0;
         }
 
-        protected void getCell(int row, int col, ref bool val, DataGridViewExt g = null)
+        public void getCell(int row, int col, ref bool val, DataGridViewExt g = null)
         {
             object v = (g ?? grid).Rows[row].Cells[col].Value;
             val = (v is bool) ? (bool)v : cellText(row, col, g).Equals("True", StringComparison.OrdinalIgnoreCase);
         }
 
-        protected void getCell(int row, int col, ref string val, DataGridViewExt g = null)
+        public void getCell(int row, int col, ref string val, DataGridViewExt g = null)
         {
             val = cellText(row, col, g);
         }

@@ -84,7 +84,35 @@ namespace RenreTor{
         public override void readFromFile(Reader reader){
 			clear();
             vars.readFromFile(reader);
+            fillGrid();
 		}
+
+        /// <summary>
+        /// Writes every cell from vars, the inverse of what writeToFile reads back from the grid.
+        /// </summary>
+        private void fillGrid(){
+            Lock();
+            for (int q = 0; q < 16; ++q){
+                // Shown as validateCell shows them: 0 as an empty cell.
+                grid.Rows[0].Cells[q].Value = (OverlapNumbers[q] != 0) ? OverlapNumbers[q] + "" : "";
+                grid.Rows[1].Cells[q].Value = (DelayGreen[q] != 0) ? DelayGreen[q] + "" : "";
+                grid.Rows[2].Cells[q].Value = (TrailGreen[q] != 0) ? TrailGreen[q] + "" : "";
+                grid.Rows[3].Cells[q].Value = (YellowClr[q] != 0) ? YellowClr[q] + "" : "";
+                grid.Rows[4].Cells[q].Value = (RedClr[q] != 0) ? RedClr[q] + "" : "";
+            }
+
+            setValue(5, ParentPhase);
+            setValue(6, NegativeGreen);
+            setValue(7, DelayEnable);
+            setValue(8, TrailEnable);
+            setValue(9, NegativeVehicle);
+            // setOVLValue always reads 16 entries, and the list is empty when the file has no
+            // block for it.
+            while (NegativeOverlap.Count < 16)
+                NegativeOverlap.Add(new bool[16]);
+            setOVLValue(10, NegativeOverlap);
+            UnLock();
+        }
 
         public override bool writeToFile(Writer writer)
         {

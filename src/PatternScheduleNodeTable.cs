@@ -67,6 +67,33 @@ namespace RenreTor
             clear();
 
             vars.readFromFile(reader);
+            fillGrid();
+        }
+
+        /// <summary>
+        /// Writes every cell from vars, the inverse of what writeToFile reads back from the grid.
+        /// </summary>
+        private void fillGrid()
+        {
+            Lock();
+            for (int i = 0; i < 8; i++)
+            {
+                // Pattern 0 reads back from both "Free" and "", so it is shown as "Free" where the
+                // row is in use (the first row, or a start time is set) and left empty otherwise.
+                if (Schedule[0, i] != 0)
+                    grid.Rows[i].Cells[0].Value = "" + Schedule[0, i];
+                else if (i == 0 || Schedule[1, i] != 0)
+                    grid.Rows[i].Cells[0].Value = "Free";
+                else
+                    grid.Rows[i].Cells[0].Value = "";
+
+                // As validateCell shows it: a zero start time only when the row has a pattern.
+                if (Schedule[1, i] != 0 || grid.Rows[i].Cells[0].Value.ToString() != "")
+                    grid.Rows[i].Cells[1].Value = "" + Schedule[1, i];
+                else
+                    grid.Rows[i].Cells[1].Value = "";
+            }
+            UnLock();
         }
 
         public override bool writeToFile(Writer writer)

@@ -285,6 +285,32 @@ namespace RenreTor
         {
             clear();
             vars.readFromFile(reader);
+            fillGrid();
+        }
+
+        /// <summary>Writes the stored signal groups into both grids, shown as grid_CellUpdate and grid2_CellUpdate show them.</summary>
+        private void fillGrid()
+        {
+            this.Lock();
+            // Lock does not stop grid2's CellValueChanged handler, so it is detached while filling.
+            grid2.CellValueChanged -= new DataGridViewCellEventHandler(grid2_CellEndEdit);
+            try
+            {
+                // A list left short by the file only fills its first columns; the rest stay empty.
+                currentGrid = grid;
+                setValue(0, DwellVehPermit, Math.Min(DwellVehPermit.Count, PreemptSize));
+                setPedValue(1, DwellPedPermit, Math.Min(DwellPedPermit.Count, PreemptSize));
+                setOVLValue(2, DwellOvlPermit, Math.Min(DwellOvlPermit.Count, PreemptSize));
+                currentGrid = grid2;
+                setValue(0, ExitVehPermit, Math.Min(ExitVehPermit.Count, PreemptSize));
+                setPedValue(1, ExitPedPermit, Math.Min(ExitPedPermit.Count, PreemptSize));
+            }
+            finally
+            {
+                currentGrid = grid;
+                grid2.CellValueChanged += new DataGridViewCellEventHandler(grid2_CellEndEdit);
+                this.UnLock();
+            }
         }
 
         /// <summary>

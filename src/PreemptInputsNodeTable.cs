@@ -170,6 +170,28 @@ namespace RenreTor
                 if (CheckOut[i] == 0)
                     CheckOut[i] = 421 + i;
             }
+            fillGrid();
+        }
+
+        /// <summary>Writes the stored input values into the grid, shown as grid_CellUpdate and validateCell show them.</summary>
+        private void fillGrid()
+        {
+            Lock();
+            for (int c = 0; c < grid.Columns.Count; c++)
+            {
+                // As validateCell does for the type: presence shows row 1, check-in/check-out rows 2 and 3.
+                bool checkInOut = DetectorType[c] == (int)PreemptInputDetectorTableTypes.CheckinCheckout;
+                grid.Rows[0].Cells[c].Value = ParseDetectorType(DetectorType[c]);
+                grid.Rows[1].Cells[c].Value = checkInOut ? "" : "" + Presence[c];
+                grid.Rows[2].Cells[c].Value = checkInOut ? "" + CheckIn[c] : "";
+                grid.Rows[3].Cells[c].Value = checkInOut ? "" + CheckOut[c] : "";
+                grid.Rows[4].Cells[c].Value = CallingPoint[c];
+                grid.Rows[5].Cells[c].Value = (CallingPoint[c] || Lateness[c] != 0) ? "" + Lateness[c] : "";
+                grid.Rows[6].Cells[c].Value = (DelayCallTime[c] != 0) ? "" + DelayCallTime[c] : "";
+                grid.Rows[7].Cells[c].Value = (CheckOutLimitTime[c] != 0) ? "" + CheckOutLimitTime[c] : "";
+                grid.Rows[8].Cells[c].Value = ParseLockedCall(LockedCall[c]);
+            }
+            UnLock();
         }
 
         /// <summary>

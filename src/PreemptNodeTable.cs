@@ -483,6 +483,45 @@ namespace RenreTor
             // the previous file survives a partial read.
             clear();
             vars.readFromFile(reader);
+            fillGrid();
+        }
+
+        /// <summary>Writes the stored values into both grids, shown as grid_CellUpdate, grid2_CellUpdate and validateCell show them.</summary>
+        private void fillGrid()
+        {
+            Lock();
+            // Lock does not stop grid2's CellValueChanged handler, so it is detached while filling.
+            grid2.CellValueChanged -= new DataGridViewCellEventHandler(grid2_CellEndEdit);
+            try
+            {
+                for (int i = 0; i < PreemptSize; i++)
+                {
+                    grid.Rows[(int)Preempt1RowNames.Enabled].Cells[i].Value = ParseEnabled(Enabled[i]);
+                    grid.Rows[(int)Preempt1RowNames.ExitMode].Cells[i].Value = ParseExitMode(ExitMode[i]);
+                    grid.Rows[(int)Preempt1RowNames.ChangePhaseNext].Cells[i].Value = ParseChangePhsNxt(ChangePhaseNext[i]);
+                    grid.Rows[(int)Preempt1RowNames.StartGreen].Cells[i].Value = (StartGreen[i] != 0) ? "" + StartGreen[i] : "";
+                    grid.Rows[(int)Preempt1RowNames.StartWalk].Cells[i].Value = (StartWalk[i] != 0) ? "" + StartWalk[i] : "";
+                    grid.Rows[(int)Preempt1RowNames.StartPedClr].Cells[i].Value = (StartPedClr[i] != 0) ? "" + StartPedClr[i] : "";
+                    grid2.Rows[(int)Preempt2RowNames.ReserviceInhSame].Cells[i].Value = (ReserviceInSame[i] != 0) ? "" + ReserviceInSame[i] : "";
+                    grid2.Rows[(int)Preempt2RowNames.ReserviceInhAll].Cells[i].Value = (ReserviceInAll[i] != 0) ? "" + ReserviceInAll[i] : "";
+                    grid2.Rows[(int)Preempt2RowNames.ServicePriority].Cells[i].Value = (ServicePriority[i] != 0) ? "" + ServicePriority[i] : "";
+                }
+                // A list left short by the file only fills its first columns; the rest stay empty.
+                currentGrid = grid;
+                setValue((int)Preempt1RowNames.EnablePhases, EnablePhases, Math.Min(EnablePhases.Count, PreemptSize));
+                setinputValue((int)Preempt1RowNames.PreemptInputs, PreemptInputs, Math.Min(PreemptInputs.Count, PreemptSize));
+                currentGrid = grid2;
+                setPedValue((int)Preempt2RowNames.ZeroPhaseWalk, ZeroPhaseWalk, Math.Min(ZeroPhaseWalk.Count, PreemptSize));
+                setPedValue((int)Preempt2RowNames.ZeroPhasePedClr, ZeroPhaseClear, Math.Min(ZeroPhaseClear.Count, PreemptSize));
+                setValue((int)Preempt2RowNames.ZeroPhaseGreen, ZeroPhaseGreen, Math.Min(ZeroPhaseGreen.Count, PreemptSize));
+                setOVLValue((int)Preempt2RowNames.ZeroOVLGreen, ZeroOvlGreen, Math.Min(ZeroOvlGreen.Count, PreemptSize));
+            }
+            finally
+            {
+                currentGrid = grid;
+                grid2.CellValueChanged += new DataGridViewCellEventHandler(grid2_CellEndEdit);
+                UnLock();
+            }
         }
 
         //-----------------------------------------------------------------------------

@@ -906,6 +906,8 @@ namespace RenreTor
             // notesToolStripMenuItem
             // 
             this.notesToolStripMenuItem.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
+            this.notesToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.toolStripTextBox1});
             this.notesToolStripMenuItem.Name = "notesToolStripMenuItem";
             this.notesToolStripMenuItem.Size = new System.Drawing.Size(47, 21);
             this.notesToolStripMenuItem.Text = "&Notes";
@@ -916,7 +918,6 @@ namespace RenreTor
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.fileToolStripMenuItem,
             this.aboutToolStripMenuItem,
-            this.toolStripTextBox1,
             this.notesToolStripMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.Name = "menuStrip1";
@@ -3292,9 +3293,12 @@ namespace RenreTor
 		private void MoveSplitter(System.Windows.Forms.PropertyGrid propertyGrid, int x)
 		{
 			// Get the internal Property Grid view inside the PropertyGrid
+			try {
 			object obj = typeof(PropertyGrid).InvokeMember("gridView", BindingFlags.Instance | BindingFlags.GetField | BindingFlags.NonPublic, null, propertyGrid, null);
 			// Find the MoveSplitterTo method and invoke it on the internal Property Grid View
 			obj.GetType().InvokeMember("MoveSplitterTo", BindingFlags.Instance | BindingFlags.InvokeMethod | BindingFlags.NonPublic, null, obj, new object[] { x });
+			}
+			catch (MissingMemberException) { } // Mono's PropertyGrid has no such view: the splitter stays.
 		}
 
         /// <summary>

@@ -50,6 +50,19 @@ namespace RenreTor
             blocks = null;
         }
 
+        public void ReadGlobals(RBCGUI gui)
+        {
+            Dictionary<string, string> block;
+            if (!blocks.TryGetValue("Globals", out block)) { return; }
+            string value;
+            if (block.TryGetValue("Name", out value)) { gui.SCName = Uri.UnescapeDataString(value); }
+            if (block.TryGetValue("Version", out value)) { gui.FileVersion = Uri.UnescapeDataString(value); }
+            if (block.TryGetValue("Notes", out value)) { gui.NoteBox = Uri.UnescapeDataString(value); }
+            if (block.TryGetValue("Number", out value)) { gui.SCNumber = Int32.Parse(value, CultureInfo.InvariantCulture); }
+            if (block.TryGetValue("Frequency", out value)) { gui.Frequency = Int32.Parse(value, CultureInfo.InvariantCulture); }
+            readObject(gui.Globals, block, "", 0);
+        }
+
         public void read(Vars v)
         {
             Dictionary<string, string> block;

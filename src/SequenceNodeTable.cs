@@ -140,10 +140,34 @@ namespace RenreTor
             ase.Vars.readFromFile(reader,vars);
             skipASESynch = true;
             ase.skipSeqSynch = true;
-            this.locked = true;
-            locked = false;
+            fillGrid();
             ase.skipSeqSynch = false;
             skipASESynch = false;
+        }
+
+        /// <summary>Shows the read sequence and alternate sequence: each phase as its SG number, each barrier as a wide column divider.</summary>
+        private void fillGrid()
+        {
+            Lock();
+            // The alternate editor's vars were read above, so its grid is filled here too, under its own lock.
+            ase.Lock();
+            SynchBarrierColWidths();
+            barriers = 0;
+            for (int c = 0; c < grid.Columns.Count; c++)
+            {
+                if (grid.Columns[c].DividerWidth > colWidth)
+                    barriers++;
+                ase.SetBarriers(c, grid.Columns[c].DividerWidth);
+                for (int r = 0; r < grid.Rows.Count; r++)
+                {
+                    int sg = RB.BasicNodeTable.GetSignalGroupFromPhaseNumber(Math.Abs(vars.Cell[r, c]));
+                    grid.Rows[r].Cells[c].Value = (sg > 0) ? "" + sg : "";
+                    sg = RB.BasicNodeTable.GetSignalGroupFromPhaseNumber(Math.Abs(ase.Vars.Cell[r, c]));
+                    ase.Control.Rows[r].Cells[c].Value = (sg > 0) ? "" + sg : "";
+                }
+            }
+            ase.UnLock();
+            UnLock();
         }
 
         /// <summary>

@@ -311,6 +311,40 @@ namespace RenreTor
             grid2.CancelEdit();
 
             vars.readFromFile(reader);
+            fillGrid();
+        }
+
+        /// <summary>Writes the stored values into both grids, shown as validateCell and the cell updates show them.</summary>
+        private void fillGrid()
+        {
+            Lock();
+            // Lock does not stop grid2's CellValueChanged handler, so it is detached while filling.
+            grid2.CellValueChanged -= new DataGridViewCellEventHandler(grid2_CellEndEdit);
+            try
+            {
+                for (int i = 0; i < PreemptSize; i++)
+                {
+                    grid.Rows[0].Cells[i].Value = (TrackClearance1[i] != 0) ? "" + TrackClearance1[i] : "";
+                    grid2.Rows[0].Cells[i].Value = (TrackClearance2[i] != 0) ? "" + TrackClearance2[i] : "";
+                }
+
+                // A list left short by the file only fills its first columns; the rest stay empty.
+                currentGrid = grid;
+                setValue(1, TC1VehPermit, Math.Min(TC1VehPermit.Count, PreemptSize));
+                setPedValue(2, TC1PedPermit, Math.Min(TC1PedPermit.Count, PreemptSize));
+                setOVLValue(3, TC1OvlPermit, Math.Min(TC1OvlPermit.Count, PreemptSize));
+
+                currentGrid = grid2;
+                setValue(1, TC2VehPermit, Math.Min(TC2VehPermit.Count, PreemptSize));
+                setPedValue(2, TC2PedPermit, Math.Min(TC2PedPermit.Count, PreemptSize));
+                setOVLValue(3, TC2OvlPermit, Math.Min(TC2OvlPermit.Count, PreemptSize));
+            }
+            finally
+            {
+                currentGrid = grid;
+                grid2.CellValueChanged += new DataGridViewCellEventHandler(grid2_CellEndEdit);
+                UnLock();
+            }
         }
 
         /// <summary>

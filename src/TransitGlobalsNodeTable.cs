@@ -96,6 +96,21 @@ namespace RenreTor
             clear();
             grid.CancelEdit();
             vars.readFromFile(reader);
+            fillGrid();
+        }
+
+        /// <summary>
+        /// Writes every cell from vars, the inverse of what writeToFile reads back from the grid.
+        /// </summary>
+        private void fillGrid()
+        {
+            Lock();
+            // Shown as validateCell shows them: 0 as an empty cell.
+            grid.Rows[0].Cells[0].Value = (DetectorSlack != 0) ? "" + DetectorSlack : "";
+            grid.Rows[1].Cells[0].Value = (DetectorThreshold != 0) ? "" + DetectorThreshold : "";
+            grid.Rows[2].Cells[0].Value = ParseAltSequence(FreeAltSequence);
+            grid.Rows[3].Cells[0].Value = ParseAltSequence(CoordAltSequence);
+            UnLock();
         }
 
         /// <summary>

@@ -111,7 +111,42 @@ namespace RenreTor
                 else
                     rbc.addTransitSGNums(i, 0);
             }
+            fillGrid();
 
+        }
+
+        /// <summary>
+        /// Writes every cell from vars, the inverse of what writeToFile reads back from the grid.
+        /// </summary>
+        private void fillGrid()
+        {
+            Lock();
+            for (int j = 0; j < 8; j++)
+            {
+                grid.Rows[0].Cells[j].Value = parseUseAsSG(UseAsSG[j]);
+                // The number rows are shown as validateCell shows them: 0 as an empty cell.
+                grid.Rows[4].Cells[j].Value = (MinGreen[j] != 0) ? "" + MinGreen[j] : "";
+                grid.Rows[5].Cells[j].Value = (Yellow[j] != 0) ? "" + Yellow[j] : "";
+                grid.Rows[6].Cells[j].Value = (RedClearance[j] != 0) ? "" + RedClearance[j] : "";
+                grid.Rows[7].Cells[j].Value = (AdvancedCallTime[j] != 0) ? "" + AdvancedCallTime[j] : "";
+                grid.Rows[8].Cells[j].Value = (Extension[j] != 0) ? "" + Extension[j] : "";
+                grid.Rows[9].Cells[j].Value = ParseCallMode(CallMode[j]);
+                grid.Rows[10].Cells[j].Value = (Priority[j] != 0) ? "" + Priority[j] : "";
+                grid.Rows[11].Cells[j].Value = (ReserviceSame[j] != 0) ? "" + ReserviceSame[j] : "";
+                grid.Rows[12].Cells[j].Value = (ReserviceAll[j] != 0) ? "" + ReserviceAll[j] : "";
+            }
+            // The SG lists are empty when the file has no block for them, and setValue needs one
+            // entry per column.
+            while (ParentPhase.Count < 8)
+                ParentPhase.Add(new bool[16]);
+            while (NoCallPhase.Count < 8)
+                NoCallPhase.Add(new bool[16]);
+            while (PriorityPhase.Count < 8)
+                PriorityPhase.Add(new bool[16]);
+            setValue(1, ParentPhase, 8);
+            setValue(2, NoCallPhase, 8);
+            setValue(3, PriorityPhase, 8);
+            UnLock();
         }
 
         /// <summary>

@@ -53,6 +53,11 @@ namespace RenreTor
             writeObject(globals, "", 0, int.MaxValue);
         }
 
+        public void writeGlobals(RBCGUI gui)
+        {
+            writeGlobals(gui.SCName, gui.RBCVersion, gui.NoteBox, gui.SCNumber, gui.Frequency, gui.Globals);
+        }
+
         public void write(Vars v)
         {
             file.WriteLine("[" + BlockName(v) + "]");
