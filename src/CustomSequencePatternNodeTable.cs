@@ -434,6 +434,7 @@ namespace RenreTor
 		public override void readFromFile(Reader reader)
 		{
 			vars.readFromFile(reader);
+			showValues();
 		}
 
 		public override bool writeToFile(Writer writer)

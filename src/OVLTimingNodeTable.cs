@@ -85,6 +85,8 @@ namespace RenreTor{
 			clear();
             vars.readFromFile(reader);
             fillGrid();
+            // The overlap numbers read reach the other tables' lists, as Basic's signal groups do.
+            for (int q = 0; q < 16; ++q){ GUI.updateOvlNums(q, OverlapNumbers[q]); }
 		}
 
         /// <summary>

@@ -382,7 +382,7 @@ namespace RenreTor
         /// Puts the stored values into the cells, the inverse of what writeToFile reads; 0 shows
         /// as an empty cell.
         /// </summary>
-        private void showValues()
+        protected void showValues()
         {
             for (int r = 0; r < grid.Rows.Count; r++)
             {

@@ -93,6 +93,7 @@ namespace RenreTor
                 else
                     grid.Rows[i].Cells[1].Value = "";
             }
+            UpdateScheduledPatterns();
             UnLock();
         }
 

@@ -302,11 +302,49 @@ namespace RenreTor
                     CheckoutNumber[i] = 321 + i;
                 }
             }
-            // Only the three selection rows are pushed into the grid here; the remaining rows are
-            // not set from vars in this method.
+            fillGrid();
+        }
+
+        /// <summary>
+        /// Writes every cell from vars, the inverse of what writeToFile reads back from the grid.
+        /// </summary>
+        private void fillGrid()
+        {
+            Lock();
             setValue(0, Call, 8);
             setPedValue(1, CallLRV, 8);
             setOVLValue(2, CheckOut, 8);
+            for (int i = 0; i < 8; i++)
+            {
+                // The number rows are shown as validateCell shows them: 0 as an empty cell.
+                grid.Rows[3].Cells[i].Value = (DelayTime[i] != 0) ? DelayTime[i] + "" : "";
+                grid.Rows[4].Cells[i].Value = (ExtendTime[i] != 0) ? ExtendTime[i] + "" : "";
+                grid.Rows[5].Cells[i].Value = (TravelTime[i] != 0) ? TravelTime[i] + "" : "";
+                grid.Rows[6].Cells[i].Value = (TravelTimeSlack[i] != 0) ? TravelTimeSlack[i] + "" : "";
+                grid.Rows[7].Cells[i].Value = (AdjustStep[i] != 0) ? AdjustStep[i] + "" : "";
+                grid.Rows[8].Cells[i].Value = (AdjustMax[i] != 0) ? AdjustMax[i] + "" : "";
+                grid.Rows[9].Cells[i].Value = CallingPoint[i];
+                // Lateness shows 0 as "0" once the calling point is on, as validateCell does.
+                grid.Rows[10].Cells[i].Value = (CallingPoint[i] || Lateness[i] != 0) ? Lateness[i] + "" : "";
+                grid.Rows[11].Cells[i].Value = (CheckoutLimit[i] != 0) ? CheckoutLimit[i] + "" : "";
+                grid.Rows[12].Cells[i].Value = ParseCheckoutMode(CheckoutMode[i]);
+                grid.Rows[13].Cells[i].Value = ParseDetectorType(DetectorType[i]);
+                // The number rows follow the type as validateCell sets them; writeToFile does not
+                // read them back.
+                if (DetectorType[i] == 0)
+                {
+                    grid.Rows[14].Cells[i].Value = PresenceNumber[i] + "";
+                    grid.Rows[15].Cells[i].Value = "";
+                    grid.Rows[16].Cells[i].Value = "";
+                }
+                else
+                {
+                    grid.Rows[14].Cells[i].Value = "";
+                    grid.Rows[15].Cells[i].Value = CheckinNumber[i] + "";
+                    grid.Rows[16].Cells[i].Value = CheckoutNumber[i] + "";
+                }
+            }
+            UnLock();
         }
 
         /// <summary>

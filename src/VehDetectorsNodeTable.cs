@@ -890,6 +890,38 @@ namespace RenreTor
             // enabled, so the read order must match writeToFile.
             if(rbc.Enable64Detectors)
                 vars.readExtFromFile(reader);
+            fillGrid();
+            // Reveals four columns per step; it only runs when MaxColumn / 4 exceeds 2 and then
+            // takes MaxColumn / 4 - 2 steps, e.g. 24 gives 4 steps and shows columns up to index
+            // 23.
+            if ((int)vars.MaxColumn / 4 > 2)
+            {
+                for (int j = 2; j < (int)vars.MaxColumn / 4; j++)
+                    extendButton_Click(extendButton, new EventArgs());
+            }
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
+        }
+
+        /// <summary>
+        /// Writes every cell from vars, the inverse of what writeToFile reads back from the grid.
+        /// </summary>
+        private void fillGrid()
+        {
+            Lock();
+            for (int i = 0; i < VarsDetectors.maxDetectors; i++)
+            {
+                // The number rows are shown as validateCell shows them: 0 as an empty cell.
+                grid.Rows[0].Cells[i].Value = (DetectorNumber[i] != 0) ? "" + DetectorNumber[i] : "";
+                grid.Rows[1].Cells[i].Value = (Delay[i] != 0) ? "" + Delay[i] : "";
+                grid.Rows[2].Cells[i].Value = (Extend[i] != 0) ? "" + Extend[i] : "";
+                grid.Rows[3].Cells[i].Value = (CarryOver[i] != 0) ? "" + CarryOver[i] : "";
+                grid.Rows[4].Cells[i].Value = (QueueLimit[i] != 0) ? "" + QueueLimit[i] : "";
+                grid.Rows[5].Cells[i].Value = ParseDetectorMode(DetectorMode[i]);
+                grid.Rows[6].Cells[i].Value = ParseInitial(AddedInitialMode[i]);
+                grid.Rows[12].Cells[i].Value = (BalanceCallID[i] != 0) ? "" + BalanceCallID[i] : "";
+                grid.Rows[13].Cells[i].Value = (BalanceSubCallID[i] != 0) ? "" + BalanceSubCallID[i] : "";
+            }
             if (grid.Rows[7].HeaderCell.Value != null)
             {
                 // The list must be filled with this row's items before setValue maps the stored
@@ -917,16 +949,7 @@ namespace RenreTor
                 setListBox(grid.Rows[11].HeaderCell.Value.ToString(), 0);
                 setValue(11, XSwitchPhases, VarsDetectors.maxDetectors);
             }
-            // Reveals four columns per step; it only runs when MaxColumn / 4 exceeds 2 and then
-            // takes MaxColumn / 4 - 2 steps, e.g. 24 gives 4 steps and shows columns up to index
-            // 23.
-            if ((int)vars.MaxColumn / 4 > 2)
-            {
-                for (int j = 2; j < (int)vars.MaxColumn / 4; j++)
-                    extendButton_Click(extendButton, new EventArgs());
-            }
-            // The loaded values become the revert point.
-            bVars.Copy(vars);
+            UnLock();
         }
 
         public override bool writeToFile(Writer writer)
