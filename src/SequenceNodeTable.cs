@@ -141,6 +141,7 @@ namespace RenreTor
             skipASESynch = true;
             ase.skipSeqSynch = true;
             fillGrid();
+            UpdateRingBarrierDiagram(false);
             ase.skipSeqSynch = false;
             skipASESynch = false;
         }

@@ -131,7 +131,7 @@ namespace RenreTor.Tests
             return Convert.ChangeType(n % 250, t);
         }
 
-        static void AssertSame(object expected, object actual, string where)
+        internal static void AssertSame(object expected, object actual, string where)
         {
             foreach (PropertyInfo p in Stored(expected))
             {
