@@ -79,12 +79,16 @@ namespace RenreTor
             this.cellStyle2.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleCenter;
             this.cellStyle2.BackColor = System.Drawing.SystemColors.Control;
             this.cellStyle2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cellStyle2.ForeColor = System.Drawing.SystemColors.WindowText;
             this.cellStyle2.WrapMode = System.Windows.Forms.DataGridViewTriState.True;
             this.grid.ColumnHeadersDefaultCellStyle = cellStyle2;
             this.grid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             this.cellStyle3.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleCenter;
             this.cellStyle3.BackColor = System.Drawing.SystemColors.Window;
             this.cellStyle3.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cellStyle3.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.cellStyle3.SelectionBackColor = System.Drawing.SystemColors.Highlight;
+            this.cellStyle3.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
             this.cellStyle3.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
             this.grid.DefaultCellStyle = cellStyle3;
             this.grid.RowHeadersWidthSizeMode = System.Windows.Forms.DataGridViewRowHeadersWidthSizeMode.DisableResizing;
