@@ -241,23 +241,5 @@ namespace RenreTor
             vars.writeToFile(writer);
             return true;
         }
-
-        /// <summary>
-        /// Puts the stored values into the cells, the inverse of what writeToFile reads; 0 shows
-        /// as an empty cell.
-        /// </summary>
-        private void showValues()
-        {
-            for (int r = 0; r < grid.Rows.Count; r++)
-            {
-                for (int i = 0; i < 16; i++)
-                {
-                    if (timeRow(vars, r) != null)
-                        grid.Rows[r].Cells[i].Value = (timeRow(vars, r)[i] != 0) ? "" + timeRow(vars, r)[i] : "";
-                    else
-                        grid.Rows[r].Cells[i].Value = flagRow(vars, r)[i];
-                }
-            }
-        }
     }
 }

@@ -347,28 +347,5 @@ namespace RenreTor
             vars.writeToFile(writer);
             return true;
         }
-
-        /// <summary>
-        /// Puts the stored values into the cells, the inverse of what writeToFile reads; a 0
-        /// number shows as an empty cell.
-        /// </summary>
-        private void showValues()
-        {
-            for (int r = 0; r < grid.Rows.Count; r++)
-            {
-                for (int i = 0; i < 16; i++)
-                {
-                    if (flagRow(vars, r) != null)
-                        grid.Rows[r].Cells[i].Value = flagRow(vars, r)[i];
-                    else if (r == (int)BasicRowNames.SGName)
-                        grid.Rows[r].Cells[i].Value = vars.SignalGroupName[i];
-                    else
-                    {
-                        double value = (timeRow(vars, r) != null) ? timeRow(vars, r)[i] : numberRow(vars, r)[i];
-                        grid.Rows[r].Cells[i].Value = (value != 0) ? "" + value : "";
-                    }
-                }
-            }
-        }
     }
 }

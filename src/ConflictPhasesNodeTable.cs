@@ -117,7 +117,7 @@ namespace RenreTor
             clear();
             grid.CancelEdit();
             vars.readFromFile(reader);
-            showConflicts();
+            showValues();
             // The loaded values become the revert point.
             bVars.Copy(vars);
         }
@@ -147,20 +147,6 @@ namespace RenreTor
         {
             vars.writeToFile(writer);
             return true;
-        }
-
-        /// <summary>
-        /// Puts the stored values into the check boxes, the inverse of what writeToFile reads.
-        /// </summary>
-        private void showConflicts()
-        {
-            for (int r = 0; r < 16; r++)
-            {
-                for (int c = 0; c < 16; c++)
-                {
-                    grid.Rows[r].Cells[c].Value = Conflicts[c, r];
-                }
-            }
         }
     }
 }

@@ -75,20 +75,6 @@ namespace RenreTor
             showValues();
         }
 
-        /// <summary>
-        /// Puts the stored values into the cells, the inverse of what writeToFile reads back; zero
-        /// shows as an empty cell.
-        /// </summary>
-        private void showValues()
-        {
-            for (int i = 0; i < grid.Columns.Count; i++)
-            {
-                grid.Rows[(int)CoordMinGreenRowNames.TransMinGreen].Cells[i].Value = (TransMinGreen[i] != 0) ? "" + TransMinGreen[i] : "";
-                grid.Rows[(int)CoordMinGreenRowNames.RecovMinGreen].Cells[i].Value = (RecovMinGreen[i] != 0) ? "" + RecovMinGreen[i] : "";
-                grid.Rows[(int)CoordMinGreenRowNames.Progression].Cells[i].Value = (Progression[i] != 0) ? "" + Progression[i] : "";
-            }
-        }
-
         public override bool writeToFile(Writer writer)
         {
             bVars.Copy(vars);

@@ -177,13 +177,13 @@ namespace RenreTor
         {
             clear();
             vars.readFromFile(reader);
-            showValues();
+            fillGrid();
         }
 
         /// <summary>
         /// Puts the stored values into the cells, the inverse of what writeToFile reads back.
         /// </summary>
-        private void showValues()
+        private void fillGrid()
         {
             // An omit list missing from the file stays empty, so only the columns it has are set.
             setValue(0, VehiclePhaseOmits, Math.Min(VehiclePhaseOmits.Count, 8));

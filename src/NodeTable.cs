@@ -406,6 +406,25 @@ namespace RenreTor
             }
         }
 
+        /// <summary>
+        /// Puts every stored value into its cell, as GetStoredValueAsString gives it: check boxes
+        /// as bools, 0 as an empty cell.
+        /// </summary>
+        protected void showValues()
+        {
+            for (int r = 0; r < grid.Rows.Count; r++)
+            {
+                for (int i = 0; i < grid.Columns.Count; i++)
+                {
+                    string value = GetStoredValueAsString(r, i, true);
+                    if (grid.Rows[r].Cells[i] is DataGridViewCheckBoxCell)
+                        grid.Rows[r].Cells[i].Value = (value == bool.TrueString);
+                    else
+                        grid.Rows[r].Cells[i].Value = (value != "0") ? value : "";
+                }
+            }
+        }
+
         protected virtual void setMultipleCells(int rowIdx, int colIdx, object srcVal, DataGridViewExt gr)
         {
             gr.Rows[rowIdx].Cells[colIdx].Value = srcVal;

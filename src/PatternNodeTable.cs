@@ -377,24 +377,5 @@ namespace RenreTor
             vars.writeToFile(writer);
             return true;
         }
-
-        /// <summary>
-        /// Puts the stored values into the cells, the inverse of what writeToFile reads; 0 shows
-        /// as an empty cell.
-        /// </summary>
-        protected void showValues()
-        {
-            for (int r = 0; r < grid.Rows.Count; r++)
-            {
-                for (int i = 0; i < grid.Columns.Count; i++)
-                {
-                    string value = GetStoredValueAsString(r, i, true);
-                    if (grid.Rows[r].Cells[i] is DataGridViewCheckBoxCell)
-                        grid.Rows[r].Cells[i].Value = (value == bool.TrueString);
-                    else
-                        grid.Rows[r].Cells[i].Value = (value != "0") ? value : "";
-                }
-            }
-        }
     }
 }

@@ -206,7 +206,7 @@ namespace RenreTor
             clear();
             grid.CancelEdit();
             vars.readFromFile(reader);
-            showValues();
+            fillGrid();
             // The loaded values become the revert point.
             bVars.Copy(vars);
         }
@@ -241,7 +241,7 @@ namespace RenreTor
         /// Puts the stored values into the cells, the inverse of what writeToFile reads: a
         /// detector number of 0 shows empty, the ped groups as "2,6".
         /// </summary>
-        private void showValues()
+        private void fillGrid()
         {
             for (int i = 0; i < 16; i++)
             {

@@ -167,21 +167,5 @@ namespace RenreTor
             vars.writeToFile(writer);
             return true;
         }
-
-        /// <summary>
-        /// Puts the stored values into the cells, the inverse of what writeToFile reads; 0 shows
-        /// as an empty cell.
-        /// </summary>
-        private void showValues()
-        {
-            for (int r = 0; r < grid.Rows.Count; r++)
-            {
-                for (int i = 0; i < 16; i++)
-                {
-                    int value = rowValues(vars, r)[i];
-                    grid.Rows[r].Cells[i].Value = (value != 0) ? "" + value : "";
-                }
-            }
-        }
     }
 }

@@ -209,7 +209,7 @@ namespace RenreTor
             clear();
             grid.CancelEdit();
             vars.readFromFile(reader);
-            showValues();
+            fillGrid();
             // The loaded values become the revert point.
             bVars.Copy(vars);
         }
@@ -248,7 +248,7 @@ namespace RenreTor
         /// Puts the stored values into the cells, the inverse of what writeToFile reads: numbers
         /// of 0 show empty, In / Out as its text.
         /// </summary>
-        private void showValues()
+        private void fillGrid()
         {
             for (int i = 0; i < 16; i++)
             {

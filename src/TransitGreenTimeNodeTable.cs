@@ -58,18 +58,6 @@ namespace RenreTor
             showValues();
         }
 
-        /// <summary>
-        /// Puts the stored values into the cells, the inverse of what writeToFile reads back; zero
-        /// shows as an empty cell.
-        /// </summary>
-        private void showValues()
-        {
-            for (int i = 0; i < grid.Columns.Count; i++)
-            {
-                grid.Rows[(int)TransMinGreenRowNames.TransMinGreen].Cells[i].Value = (TransMinGreen[i] != 0) ? "" + TransMinGreen[i] : "";
-            }
-        }
-
         public override bool writeToFile(Writer writer)
         {
             bVars.Copy(vars);
