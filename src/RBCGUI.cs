@@ -3251,7 +3251,7 @@ namespace RenreTor
 
 			for (int i = 1; i <= MaxPattern; ++i) {
 				for (int j = 27; j <= 29; ++j) {
-					this.HideTableRow(this.GetPattern(i), j);
+					this.HideTableRow(this.GetPattern(i), (i == 8) ? j - 1 : j); // pattern 8 has no Lead row
 				}
 			}
 		}

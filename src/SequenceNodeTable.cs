@@ -912,18 +912,22 @@ namespace RenreTor
             // index % 16 keeps the lookup within the sixteen signal group slots. Every cell
             // holding the old group is renamed to SG, or cleared when SG is 0.
             int theOtherSig = RB.BasicNodeTable.SigGrNum[index % 16];
+            // Locked, so the renamed cells are not checked against Basic before it holds the new
+            // number; the phases stored in vars stay as they are.
+            Lock();
             for (int r = 0; r < grid.Rows.Count; r++)
                 for (int c = 0; c < grid.Rows[r].Cells.Count; c++)
                 {
                     getCell(r, c, ref val);
                     if (val != 0 && val == theOtherSig && val != SG)
                     {
-                        if (SG == 0)
+                        if (SG <= 0)
                             grid.Rows[r].Cells[c].Value = null;
                         else
                             grid.Rows[r].Cells[c].Value = SG;
                     }
                 }
+            UnLock();
             UpdateRingBarrierDiagram(RB.PanelHeight > 0);
         }
 
