@@ -53,7 +53,8 @@ namespace RenreTor {
             this.Controls.Add(grid);
             this.Resize += MessageTab_Resize;
 
-            this.VScroll = true;
+            // No VScroll here: the grid scrolls itself, and under Mono a forced scroll bar on a page
+            // whose only child is docked throws when the page is shown or hidden.
 
             grid.Location = new System.Drawing.Point(2, 0);
             grid.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -61,6 +62,7 @@ namespace RenreTor {
             grid.ScrollBars = System.Windows.Forms.ScrollBars.Both;
 
             cellHeader.BackColor = Color.FromArgb(215, 215, 220);
+            cellHeader.ForeColor = System.Drawing.SystemColors.ControlText; // Mono draws no text without one
             cellHeader.Alignment = DataGridViewContentAlignment.MiddleCenter;
             cellHeader.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
             cellHeader.SelectionBackColor = System.Drawing.SystemColors.Highlight;
@@ -68,6 +70,7 @@ namespace RenreTor {
             cellHeader.WrapMode = DataGridViewTriState.True;
 
             cellHeader2.BackColor = Color.FromArgb(245, 245, 255);
+            cellHeader2.ForeColor = System.Drawing.SystemColors.ControlText;
             cellHeader2.Alignment = DataGridViewContentAlignment.MiddleLeft;
             cellHeader2.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
             cellHeader2.SelectionBackColor = System.Drawing.SystemColors.Highlight;
@@ -75,6 +78,7 @@ namespace RenreTor {
             cellHeader2.WrapMode = DataGridViewTriState.True;
 
             cellOddRow.BackColor = Color.FromArgb(245, 245, 255);
+            cellOddRow.ForeColor = System.Drawing.SystemColors.ControlText;
             cellOddRow.Alignment = DataGridViewContentAlignment.MiddleLeft;
             cellOddRow.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
             cellOddRow.SelectionBackColor = System.Drawing.SystemColors.Highlight;
@@ -82,6 +86,7 @@ namespace RenreTor {
             cellOddRow.WrapMode = DataGridViewTriState.True;
 
             cellEvenRow.BackColor = System.Drawing.SystemColors.Window;
+            cellEvenRow.ForeColor = System.Drawing.SystemColors.ControlText;
             cellEvenRow.Alignment = DataGridViewContentAlignment.MiddleLeft;
             cellEvenRow.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
             cellEvenRow.SelectionBackColor = System.Drawing.SystemColors.Highlight;
