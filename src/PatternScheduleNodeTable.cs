@@ -51,8 +51,9 @@ namespace RenreTor
         {
             sgList.Items.Clear();
             sgList.SelectionMode = SelectionMode.One;
-            // The drop-down list matches the width of the first displayed column.
-            sgList.Width = grid.Columns.GetFirstColumn(DataGridViewElementStates.Displayed).Width;
+            // The drop-down list matches the width of the first displayed column, the pattern
+            // column (Mono's GetFirstColumn finds no column at all).
+            sgList.Width = grid.Columns[0].Width;
             sgList.Items.Add("Free");
             for (int i = 1; i <= 8; ++i)
                 sgList.Items.Add(i + "");

@@ -3136,7 +3136,13 @@ namespace RenreTor
                     node = GetChildNodeFromParent(nodes, part) ?? nodes.Add(part);
                     nodes = node.Nodes;
                 }
-                foreach (DataGridViewRow r in GetTableFromNode(node).Grid.Rows) { node.Nodes.Add("" + r.HeaderCell.Value); }
+                foreach (DataGridViewRow r in GetTableFromNode(node).Grid.Rows)
+                {
+                    // A row header that is a table's label (the schedule's "Pattern 1".."Pattern 8")
+                    // would show that table, so such a row is labelled by its number.
+                    string label = "" + r.HeaderCell.Value;
+                    node.Nodes.Add(GetTableFromNode(new TreeNode(label)) == null ? label : "Row " + (r.Index + 1));
+                }
             }
         }
 
