@@ -13,6 +13,14 @@ namespace RenreTor
 
         public int rowHeaderHeight;
 
+        /// <summary>
+        /// Mono's grid makes cell (0, 0) current whenever it rebinds, when its binding context
+        /// changes and when its handle is made, hidden or not, and raises CellEnter for it. That
+        /// enter is no user's: it is not passed on while rebinding is true, and the grid is left
+        /// with no current cell, so the user's first click on any cell enters it.
+        /// </summary>
+        private bool rebinding;
+
         public DataGridViewExt()
             : base()
         {
@@ -30,6 +38,10 @@ namespace RenreTor
         public void _OnGotFocus(EventArgs e) { OnGotFocusExt(this, e); }
         public void _OnMouseDoubleClick(MouseEventArgs e) { OnMouseDoubleClickExt(this, e); }
         public void _OnColumnHeaderMouseDoubleClick(DataGridViewCellMouseEventArgs e) { OnColumnHeaderMouseDoubleClickExt(this, e); }
+
+        protected override void OnBindingContextChanged(EventArgs e) { rebinding = true; try { base.OnBindingContextChanged(e); CurrentCell = null; } finally { rebinding = false; } }
+        protected override void OnHandleCreated(EventArgs e) { rebinding = true; try { base.OnHandleCreated(e); CurrentCell = null; } finally { rebinding = false; } }
+        protected override void OnCellEnter(DataGridViewCellEventArgs e) { if (!rebinding) base.OnCellEnter(e); }
 
         /// <summary>
         /// Leave, LostFocus and GotFocus do not call the base method, so the standard Leave,

@@ -33,7 +33,8 @@ namespace RenreTor
         /// The first CellEnter is only recorded and opens no list, so a grid gaining its initial
         /// current cell does not pop up a list.
         /// </summary>
-        protected bool firstEnter = true;
+        // Mono: DataGridViewExt passes on no enter of the initial current cell, so none is skipped.
+        protected bool firstEnter = false;
         protected int minColWidth = 38;
 
         public DropDownNodeTable(Panel p, RBCGUI parent)

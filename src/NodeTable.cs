@@ -97,7 +97,9 @@ namespace RenreTor
             this.grid.Visible = false;
             addColumns();
             addRows();
-            this.grid.Height = CalculateHeight();
+            // Starts empty like DualNodeTable's grid2, since its Height keeps the gap between the
+            // two grids; the tree gives the height before Show.
+            this.grid.Size = new Size(0, 0);
 
             this.grid.CellEndEdit += new DataGridViewCellEventHandler(this.grid_CellEndEdit);
             this.grid.CellPainting += new DataGridViewCellPaintingEventHandler(this.grid_CellPainting);
