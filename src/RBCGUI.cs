@@ -3054,6 +3054,8 @@ namespace RenreTor
             if (PD.ShowDialog() == DialogResult.OK)
             {
                 printDoc.PrinterSettings = PD.PrinterSettings;
+                // Mono's PrintPreviewDialog leaves its preview controller on the document.
+                printDoc.PrintController = new System.Drawing.Printing.StandardPrintController();
                 printDoc.Print();
             }
 		}
