@@ -188,12 +188,12 @@ namespace RenreTor
         //returns name of converted file
         public string convertFileName(String nseFile)
         {
-            // The path is lower-cased before the extension is swapped, so the output path is lower
-            // case. Without ".nse" it returns an empty path.
-            nseFile = nseFile.ToLower();
-            if (nseFile.Contains(".nse"))
+            // The file name is lower-cased before the extension is swapped, so the output name is
+            // lower case; the folder stays as it is. Without ".nse" it returns an empty path.
+            string name = Path.GetFileName(nseFile).ToLower();
+            if (name.Contains(".nse"))
             {
-                return nseFile.Replace(".nse", ".rbc");
+                return Path.Combine(Path.GetDirectoryName(nseFile), name.Replace(".nse", ".rbc"));
             }
             return "";
         }
