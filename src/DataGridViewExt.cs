@@ -21,6 +21,9 @@ namespace RenreTor
         /// </summary>
         private bool rebinding;
 
+        /// <summary>Set when OnColumnHeaderMouseDoubleClick runs, so OnMouseDoubleClick raises it once.</summary>
+        private bool headerDoubleClicked;
+
         public DataGridViewExt()
             : base()
         {
@@ -54,7 +57,13 @@ namespace RenreTor
         {
             // Unlike the focus overrides, the base runs first, so the normal MouseDoubleClick
             // event still fires before the Ext event.
+            headerDoubleClicked = false;
             base.OnMouseDoubleClick(e);
+            // Mono's base raises no OnColumnHeaderMouseDoubleClick for a header hit; .NET's does,
+            // and then headerDoubleClicked is set and it is not raised again.
+            HitTestInfo hit = HitTest(e.X, e.Y);
+            if (!headerDoubleClicked && hit.Type == DataGridViewHitTestType.ColumnHeader)
+                OnColumnHeaderMouseDoubleClick(new DataGridViewCellMouseEventArgs(hit.ColumnIndex, -1, e.X - hit.ColumnX, e.Y - hit.RowY, e));
             _OnMouseDoubleClick(e);
         }
 
@@ -62,7 +71,7 @@ namespace RenreTor
         /// The base method is skipped, so ColumnHeaderMouseDoubleClick handlers on this grid are
         /// never raised.
         /// </summary>
-        protected override void OnColumnHeaderMouseDoubleClick(DataGridViewCellMouseEventArgs e) { _OnColumnHeaderMouseDoubleClick(e); }
+        protected override void OnColumnHeaderMouseDoubleClick(DataGridViewCellMouseEventArgs e) { headerDoubleClicked = true; _OnColumnHeaderMouseDoubleClick(e); }
 
         protected void DataGridViewExt_OnLeaveExt(object sender, EventArgs e)
         {
