@@ -547,7 +547,8 @@ namespace RenreTor {
                     }
 
                     // copy the log file entries until the we reach the n previous sessions
-                    for (int i = 1; i < nSessions && CopyLogBlock(lHandle, cHandle); i++) {
+                    String nextLine = null;
+                    for (int i = 1; i < nSessions && CopyLogBlock(lHandle, cHandle, ref nextLine); i++) {
                     }
 
                     cHandle.Close();
@@ -563,20 +564,18 @@ namespace RenreTor {
             }
         }
 
-        // copy a single log record to a new log, containing everything up to and including the next session marker
+        // copy a single log record to a new log, containing everything up to the next session marker
         // return false if the end of the log file is reached during the copying process
-        private bool CopyLogBlock(StreamReader r, StreamWriter w) {
+        // nextLine holds the next session's first marker line, read by the call before, for this call to start with
+        private bool CopyLogBlock(StreamReader r, StreamWriter w, ref String nextLine) {
             // Counts header lines skipped. Only the first three lines read in this call are
             // skipped, whether or not they are a header.
             int skipCount = 0;
-            // Position saved before reading so the reader can seek back to the start of the block.
-            // StreamReader buffers ahead, so BaseStream.Position may already be past the lines
-            // returned so far.
-            long nextRec = r.BaseStream.Position;
 
             String s;
             do {
-                s = r.ReadLine();
+                s = nextLine ?? r.ReadLine();
+                nextLine = null;
                 if (null == s) {
                     if (r.EndOfStream) {
                         return false;
@@ -589,8 +588,8 @@ namespace RenreTor {
                     skipCount++;                    
                 }
                 else if (s.StartsWith("--------", StringComparison.OrdinalIgnoreCase) ) {
-                    // beginning of previous session stamp
-                    r.BaseStream.Seek(nextRec, SeekOrigin.Begin);
+                    // beginning of previous session stamp, kept for the next call
+                    nextLine = s;
                     return true;
                 }
                 
