@@ -47,6 +47,15 @@ namespace RenreTor
         protected override void OnCellEnter(DataGridViewCellEventArgs e) { if (!rebinding) base.OnCellEnter(e); }
 
         /// <summary>
+        /// Mono's grid raises Scroll on every resize. A Scroll handler that repaints would paint it
+        /// at a passing size, where Mono shows scroll bars that each keep the other shown once the
+        /// grid has its full size; so no Scroll is passed on while resizing is true.
+        /// </summary>
+        private bool resizing;
+        protected override void OnResize(EventArgs e) { resizing = true; try { base.OnResize(e); } finally { resizing = false; } }
+        protected override void OnScroll(ScrollEventArgs e) { if (!resizing) base.OnScroll(e); }
+
+        /// <summary>
         /// Leave, LostFocus and GotFocus do not call the base method, so the standard Leave,
         /// LostFocus and GotFocus events of this grid never fire. Only the Ext events do.
         /// </summary>

@@ -97,9 +97,10 @@ namespace RenreTor
             this.grid.Visible = false;
             addColumns();
             addRows();
-            // Starts empty like DualNodeTable's grid2, since its Height keeps the gap between the
-            // two grids; the tree gives the height before Show.
-            this.grid.Size = new Size(0, 0);
+            // Starts at no height like DualNodeTable's grid2, since its Height keeps the gap between
+            // the two grids; the tree gives the height before Show. The width stays, as Transit
+            // Globals' Show gives none and Mono shows a 0 wide grid 1 wide, behind scroll bars.
+            this.grid.Height = 0;
 
             this.grid.CellEndEdit += new DataGridViewCellEventHandler(this.grid_CellEndEdit);
             this.grid.CellPainting += new DataGridViewCellPaintingEventHandler(this.grid_CellPainting);

@@ -298,6 +298,10 @@ namespace RenreTor
                 extendButton.Height = grid.Height;
                 extendButton.Width = 20;
             }
+            // Mono sizes the columns of a hidden grid to their minimum width when PanelSize gives
+            // it a width; a layout once shown sizes them to their cells before checkHoriz adds
+            // them up.
+            grid.PerformLayout();
             checkHoriz();
         }
         
