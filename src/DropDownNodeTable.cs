@@ -402,8 +402,12 @@ namespace RenreTor
 
         public override void updateGrid()
         {
-            // lastLoc holds (row, column), so Y is the column and X is the row.
-            grid_CellEndEdit(grid, new DataGridViewCellEventArgs(lastLoc.Y, lastLoc.X));
+            // A list cell whose list has closed holds its pick already, and the closed list's
+            // selection is cleared, so only an open list is stored again.
+            if (sgList.Visible || lastLoc.X < 0 || lastLoc.Y < 0 || lastLoc.X >= grid.RowCount || lastLoc.Y >= grid.ColumnCount
+                || grid.Rows[lastLoc.X].Cells[lastLoc.Y].GetType() != typeof(ExtendedDGVCell))
+                // lastLoc holds (row, column), so Y is the column and X is the row.
+                grid_CellEndEdit(grid, new DataGridViewCellEventArgs(lastLoc.Y, lastLoc.X));
             grid_CellUpdate(updRow, updCol);
         }
         

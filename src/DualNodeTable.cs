@@ -844,8 +844,7 @@ namespace RenreTor
 		{
 			if (currentGrid.Equals(this.grid))
 			{
-				grid_CellEndEdit(this.grid, new DataGridViewCellEventArgs(lastLoc.Y, lastLoc.X));
-				grid_CellUpdate(updRow, updCol);
+				base.updateGrid();
 			}
 			else
 			{
