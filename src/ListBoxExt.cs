@@ -19,7 +19,9 @@ namespace RenreTor
         public int[] CollectionMap;
 
         protected override void OnLeave(EventArgs e) { base.OnLeave(e); if (OnLeaveExt != null) OnLeaveExt(this, e); }
-        protected override void OnLostFocus(EventArgs e) { base.OnLostFocus(e); if (OnLostFocusExt != null) OnLostFocusExt(this, e); }
+        // Under Mono a hidden list keeps the focus and loses it only after its table has stored its
+        // pick and cleared its selection; .NET moves the focus away while the list is still visible.
+        protected override void OnLostFocus(EventArgs e) { base.OnLostFocus(e); if (OnLostFocusExt != null && Visible) OnLostFocusExt(this, e); }
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); if (OnGotFocusExt != null) OnGotFocusExt(this, e); }
     }
 }
