@@ -56,6 +56,12 @@ namespace RenreTor
         protected override void OnScroll(ScrollEventArgs e) { if (!resizing) base.OnScroll(e); }
 
         /// <summary>
+        /// After a second dialog, Mono's click on a cell no longer gives the grid the keyboard
+        /// focus, and typed keys are lost; so the click takes it here. .NET's grid already has it.
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs e) { if (!ContainsFocus) Focus(); base.OnMouseDown(e); }
+
+        /// <summary>
         /// Leave, LostFocus and GotFocus do not call the base method, so the standard Leave,
         /// LostFocus and GotFocus events of this grid never fire. Only the Ext events do.
         /// </summary>
