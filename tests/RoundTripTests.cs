@@ -10,7 +10,7 @@ namespace RenreTor.Tests
     /// <summary>
     /// Save a controller file and open it again, at the level of the data blocks.
     /// </summary>
-    public class RoundTripTests
+    public partial class RoundTripTests
     {
         static readonly string[] readOrder = { "basic", "advanced", "patt1", "patt2", "patt3", "patt4", "patt5", "patt6", "patt7", "patt8",
             "pSched", "seq", "ovl", "detect", "pedDetect", "preempt", "tc", "preExit", "preInput", "transPri", "coord", "free", "transGT", "transDetect" };
