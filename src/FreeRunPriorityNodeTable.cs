@@ -209,6 +209,8 @@ namespace RenreTor
             clear();
             vars.readFromFile(reader);
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>
@@ -342,8 +344,9 @@ namespace RenreTor
 
         public override void revert()
         {
-            // Only the data goes back to the backup; the grid cells are not redrawn here.
+            // The data goes back to the backup and is shown again, as writeToFile reads the grid.
             vars.Copy(bVars);
+            fillGrid();
         }
 
 

@@ -286,6 +286,8 @@ namespace RenreTor
             clear();
             vars.readFromFile(reader);
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>Writes the stored signal groups into both grids, shown as grid_CellUpdate and grid2_CellUpdate show them.</summary>
@@ -521,6 +523,7 @@ namespace RenreTor
         public override void revert()
         {
             vars.Copy(bVars);
+            fillGrid();
         }
 
         #region update

@@ -31,7 +31,7 @@ namespace RenreTor
         ExtendedDGVColumn[] phases = new ExtendedDGVColumn[10];
         VarsPreemptInput vars = new VarsPreemptInput();
         /// <summary>
-        /// bVars is the snapshot from the last save, which revert() restores and
+        /// bVars is the snapshot from the last load or save, which revert() restores and
         /// GetStoredValueAsString reads when ver is false.
         /// </summary>
         VarsPreemptInput bVars = new VarsPreemptInput();
@@ -171,6 +171,8 @@ namespace RenreTor
                     CheckOut[i] = 421 + i;
             }
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>Writes the stored input values into the grid, shown as grid_CellUpdate and validateCell show them.</summary>
@@ -353,6 +355,7 @@ namespace RenreTor
         public override void revert()
         {
             vars.Copy(bVars);
+            fillGrid();
         }
 
         public override void updateSG(int index, int SG)
@@ -478,9 +481,9 @@ namespace RenreTor
                     if (ParseDetectorType(firstArg) == (int)PreemptInputDetectorTableTypes.CheckinCheckout)
                     {
                         // A number that is already in detNums is refused and the old check-in is
-                        // kept. Otherwise the old number in the list is swapped for the new one,
-                        // so the list keeps no duplicates. The value is saved only when the column
-                        // type is check-in/check-out.
+                        // kept, and shown again in the cell. Otherwise the old number in the list
+                        // is swapped for the new one, so the list keeps no duplicates. The value is
+                        // saved only when the column type is check-in/check-out.
                         if (vars.detNums.Contains(detNumA))
                             detNumA = CheckIn[colIndex];
                         else if (vars.detNums.Contains(CheckIn[colIndex]))
@@ -489,6 +492,7 @@ namespace RenreTor
                             vars.detNums.Add(detNumA);
                         }
                         CheckIn[colIndex] = detNumA;
+                        setMultipleCells(rowIndex, colIndex, "" + detNumA, gr);
                     }
                     break;
                 case (int)PreemptInputRowNames.CallingPoint:

@@ -457,12 +457,12 @@ namespace RenreTor
 
         public void updateOvlSG(int index, int SG)
         {
-            // Overlap renumbering revalidates grid row 3, not grid2 row 3 (Zero Ovl Green).
+            // Overlap groups live only in grid2 row 3 (Zero Ovl Green).
             int temp = overlapNums[index];
             overlapNums[index] = SG;
             for (int c = 0; c < PreemptSize; c++)
             {
-                ((ExtendedDGVCell)grid.Rows[3].Cells[c]).validate(temp, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[3].Cells[c]).validate(temp, SG, index);
             }
         }
 
@@ -484,6 +484,8 @@ namespace RenreTor
             clear();
             vars.readFromFile(reader);
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>Writes the stored values into both grids, shown as grid_CellUpdate, grid2_CellUpdate and validateCell show them.</summary>
@@ -1088,9 +1090,10 @@ namespace RenreTor
         //------------------------------------------------------------------------------
         public override void revert()
         {
-            // Discards unsaved edits by restoring the data from the last save or load. The grid
-            // cells themselves are not refreshed here.
+            // Discards unsaved edits by restoring the data from the last save or load, and shows it
+            // in the grids, which writeToFile reads back.
             vars.Copy(bVars);
+            fillGrid();
         }
 
         #endregion revert and clear

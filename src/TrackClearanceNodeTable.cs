@@ -78,7 +78,7 @@ namespace RenreTor
 
         private VarsTrackClearance vars = new VarsTrackClearance();
         /// <summary>
-        /// Snapshot of vars taken on write; revert copies it back, and GetStoredValueAsString reads
+        /// Snapshot of vars taken on load and write; revert copies it back, and GetStoredValueAsString reads
         /// it when ver is false.
         /// </summary>
         private VarsTrackClearance bVars = new VarsTrackClearance();
@@ -312,6 +312,8 @@ namespace RenreTor
 
             vars.readFromFile(reader);
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>Writes the stored values into both grids, shown as validateCell and the cell updates show them.</summary>
@@ -668,6 +670,7 @@ namespace RenreTor
         public override void revert()
         {
             vars.Copy(bVars);
+            fillGrid();
         }
 
         protected override void validateCell(int rowIndex, int colIndex, DataGridViewExt gr)

@@ -6,7 +6,7 @@ namespace RenreTor
 {
     /// <summary>
     /// Grid editor for eight transit detector inputs, one column per detector; grid edits are
-    /// copied into vars, and bVars keeps the last saved state that revert restores.
+    /// copied into vars, and bVars keeps the last loaded or saved state that revert restores.
     /// </summary>
     public class TransitDetectorNodeTable : DropDownNodeTable
     {
@@ -109,8 +109,8 @@ namespace RenreTor
 
         public VarsTransitDetectors vars = new VarsTransitDetectors();
         /// <summary>
-        /// Snapshot taken on write and restored by revert; GetStoredValueAsString reads it when ver
-        /// is false.
+        /// Snapshot taken on load and write and restored by revert; GetStoredValueAsString reads it
+        /// when ver is false.
         /// </summary>
         private VarsTransitDetectors bVars = new VarsTransitDetectors();
 
@@ -153,8 +153,8 @@ namespace RenreTor
                         sgList.Items.Add("StopBar");
                         return;
                     }
-                // Checkout detector choices are shown as 1..8, while GetOVLValue matches a
-                // selected number n to index n itself, so a choice of 8 matches no slot.
+                // Checkout detector choices are shown as 1..8, which GetOVLValue maps back to
+                // indexes 0..7.
                 case "Checkout Detectors":
                     {
                         sgList.SelectionMode = SelectionMode.MultiExtended;
@@ -250,7 +250,8 @@ namespace RenreTor
                             }
                         case TransDetectRowNames.TransDetect:
                             {
-                                CheckOut[colIndex] = GetOVLCellValue(rowIndex, colIndex, grid);
+                                // Read as writeToFile reads it: detectors 1..8, not overlap numbers.
+                                CheckOut[colIndex] = GetOVLValue(rowIndex, colIndex + 1)[colIndex];
                                 break;
                             }
                         case TransDetectRowNames.TransDetectCOMode:
@@ -303,6 +304,8 @@ namespace RenreTor
                 }
             }
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>
@@ -503,12 +506,13 @@ namespace RenreTor
             }
         }
         /// <summary>
-        /// Restores the values from the last write or clear; nothing in this method redraws the
-        /// grid.
+        /// Restores the values from the last load, write or clear and shows them in the grid, which
+        /// writeToFile reads back.
         /// </summary>
         public override void revert()
         {
             vars.Copy(bVars);
+            fillGrid();
         }
         /// <summary>
         /// Stores the new SG number and tells each cell in the Call row, so a selection of the old
@@ -767,6 +771,7 @@ namespace RenreTor
                             }
                             CheckinNumber[colIndex] = iVal;
                             val = iVal + "";
+                            setMultipleCells(rowIndex, colIndex, val, gr);
                         }
                         break;
                     }
@@ -858,7 +863,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Here the selected number itself is the slot index, so only 0..7 are kept.
+        /// Maps each selected detector 1..8 to slots 0..7 in the bool[8] for its column.
         /// </summary>
         protected override List<bool[]> GetOVLValue(int param, int columns)
         {
@@ -873,7 +878,7 @@ namespace RenreTor
                     {
                         for (int j = 0; j < 8; j++)
                         {
-                            if (idx == j)
+                            if (idx == j + 1)
                             {
                                 inner[j] = true;
                                 break;
@@ -887,8 +892,8 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Writes the slot indexes as they are: slots 0 and 2 set become "0,2", which is not the
-        /// 1..8 numbering offered in setListBox.
+        /// Writes the detector numbers: slots 0 and 2 set become "1,3", the 1..8 numbering offered
+        /// in setListBox.
         /// </summary>
         protected override void setOVLValue(int param, List<bool[]> setValues, int columns)
         {
@@ -904,7 +909,7 @@ namespace RenreTor
                 {
                     if (setValues[i][j])
                     {
-                        temp.Add(j);
+                        temp.Add(j + 1);
                     }
                 }
                 for (int j = 0; j < temp.Count; j++)

@@ -20,7 +20,7 @@ namespace RenreTor
 
         /// <summary>
         /// Baseline copy of vars, used by revert and by GetStoredValueAsString when ver is false;
-        /// it is refreshed after each write.
+        /// it is refreshed after each load and write.
         /// </summary>
         private VarsTransitGlobals bVars = new VarsTransitGlobals();
 
@@ -97,6 +97,8 @@ namespace RenreTor
             grid.CancelEdit();
             vars.readFromFile(reader);
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>
@@ -182,6 +184,7 @@ namespace RenreTor
         public override void revert()
         {
             vars.Copy(bVars);
+            fillGrid();
         }
 
         /// <summary>

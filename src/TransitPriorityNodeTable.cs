@@ -37,7 +37,7 @@ namespace RenreTor
         /// </summary>
         public VarsTransitPriority vars=new VarsTransitPriority();
         /// <summary>
-        /// Snapshot taken at the last save; revert restores from it and GetStoredValueAsString
+        /// Snapshot taken at the last load or save; revert restores from it and GetStoredValueAsString
         /// reads it when ver is false.
         /// </summary>
         private VarsTransitPriority bVars = new VarsTransitPriority();
@@ -112,7 +112,8 @@ namespace RenreTor
                     rbc.addTransitSGNums(i, 0);
             }
             fillGrid();
-
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>
@@ -307,12 +308,12 @@ namespace RenreTor
             bVars.clear();
         }
         /// <summary>
-        /// Restores only the values in vars; the grid cells are not redrawn here.
+        /// Restores the values in vars and shows them in the grid, which writeToFile reads back.
         /// </summary>
         public override void revert()
         {
             vars.Copy(bVars);
-
+            fillGrid();
         }
 
         /// <summary>
