@@ -208,7 +208,8 @@ namespace RenreTor
                 if (leads[currVar - 1])
                 {
                     sortedList.Add(currVar);
-                    barrierGroup.Remove(currVar);
+                    // The next phase moves into slot i, so i is looked at again.
+                    barrierGroup.RemoveAt(i--);
                 }
             }
 
@@ -285,19 +286,19 @@ namespace RenreTor
                                     // ring.
                                     if (prevPhase != phase)
                        {
-                           if ((prevPhase <= 0) || (prevPhase >= forceoff.Length))
+                           if ((prevPhase <= 0) || (prevPhase > forceoff.Length))
                            {
                                throw new Exception("This conversion contains a case where no phases exist in this barrier group, but a phase was reported");
                            }
                            // A phase begins timing at the force-off of the phase before it.
                            start = forceoff[prevPhase - 1];
                            // The clearance subtracted at the start depends on position. For the
-                           // first step of a group, the largest clearance of the last non-empty
-                           // barrier group is used, or the previous phase's own clearance if none
-                           // was recorded. For the first phase of a later step, the largest
+                           // first phase of the first group, the largest clearance of the last
+                           // non-empty barrier group is used, or the previous phase's own
+                           // clearance if none was recorded. For the first phase of a later step, the largest
                            // clearance of the previous barrier group is used when one exists. In
                            // all other cases the previous phase's clearance is used.
-                           prevClr = barriergroup.IndexOf(step) == 0 ? (maxClr.Count <= 0) ? basic.getClearance(prevPhase - 1) : maxClr[maxBarrierNumber] : (maxClr.ContainsKey(barrierNumber - 1) && step.IndexOf(phase) == 0) ? maxClr[barrierNumber - 1] : basic.getClearance(prevPhase - 1);
+                           prevClr = barriergroup.IndexOf(step) == 0 && step.IndexOf(phase) == 0 ? (maxClr.Count <= 0) ? basic.getClearance(prevPhase - 1) : maxClr[maxBarrierNumber] : (maxClr.ContainsKey(barrierNumber - 1) && step.IndexOf(phase) == 0) ? maxClr[barrierNumber - 1] : basic.getClearance(prevPhase - 1);
                        }
                        double end = forceoff[phase - 1];
                        // The last phase of a step closes at a barrier, so it carries the largest
@@ -428,9 +429,9 @@ namespace RenreTor
                 {
                     if (seq[ring][step].Count > 0)
                     {
-                        // The clearance is looked up by the step's phase count minus one, not by a
-                        // phase number.
-                        maxsClearance[ring] = basic.getClearance(seq[ring][step].Count - 1);
+                        // The group ends at the barrier with its last phase, so that phase's
+                        // clearance is used.
+                        maxsClearance[ring] = basic.getClearance(seq[ring][step][seq[ring][step].Count - 1] - 1);
                         passed = true; //atleast one ring has sg's in this barrier group
                     }
                 }

@@ -134,9 +134,8 @@ namespace RenreTor
 
                 if (barriers[col])
                 {
-                    // A barrier on startCol itself still belongs to startCol's group, so the
-                    // search goes on to the next barrier.
-                    if (startBarFirstCol >= 0 && col != startCol)
+                    // A barrier on startCol itself closes startCol's group.
+                    if (startBarFirstCol >= 0)
                     {
                         endBarFirstCol = col;
                         break;
