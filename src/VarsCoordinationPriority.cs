@@ -31,7 +31,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// The integer arrays are cloned; the omit lists share their bool arrays with src.
+        /// The integer arrays and the omit lists' bool arrays are cloned.
         /// </summary>
         public void Copy(VarsCoordinationPriority src)
         {
@@ -41,11 +41,11 @@ namespace RenreTor
             this.pedPhase.Clear();
             for (int i = 0; i < src.VehiclePhaseOmits.Count; ++i)
             {
-                this.vehPhase.Add(src.VehiclePhaseOmits[i]);
+                this.vehPhase.Add((bool[])src.VehiclePhaseOmits[i].Clone());
             }
             for (int i = 0; i < src.PedPhaseOmits.Count; ++i)
             {
-                this.pedPhase.Add(src.PedPhaseOmits[i]);
+                this.pedPhase.Add((bool[])src.PedPhaseOmits[i].Clone());
             }
         }
 

@@ -58,8 +58,8 @@ namespace RenreTor
             maxCol = 0;
         }
         /// <summary>
-        /// As in the other Copy, the arrays are cloned but the phase rows share their bool[]
-        /// objects with src. maxCol is not copied.
+        /// As in the other Copy, the arrays and the phase rows' bool[] objects are cloned. maxCol
+        /// is not copied.
         /// </summary>
         public void Copy(VarsDetectors src)
         {
@@ -82,19 +82,19 @@ namespace RenreTor
             xSwitch.Clear();
 
             for (int i = 0; i < src.Call.Count; i++)
-                callPhases.Add(src.Call[i]);
+                callPhases.Add((bool[])src.Call[i].Clone());
 
             for (int i = 0; i < src.YellowLock.Count; i++)
-                yellow.Add(src.YellowLock[i]);
+                yellow.Add((bool[])src.YellowLock[i].Clone());
 
             for (int i = 0; i < src.RedLock.Count; i++)
-                red.Add(src.RedLock[i]);
+                red.Add((bool[])src.RedLock[i].Clone());
 
             for (int i = 0; i < src.ExtendPhases.Count; i++)
-                ext.Add(src.ExtendPhases[i]);
+                ext.Add((bool[])src.ExtendPhases[i].Clone());
 
             for (int i = 0; i < src.XSwitchPhases.Count; i++)
-                xSwitch.Add(src.XSwitchPhases[i]);
+                xSwitch.Add((bool[])src.XSwitchPhases[i].Clone());
         }
 
 

@@ -43,11 +43,11 @@ namespace RenreTor
             this.pedPhase.Clear();
             for (int i = 0; i < src.VehiclePhaseOmits.Count; ++i)
             {
-                this.vehPhase.Add(src.VehiclePhaseOmits[i]);
+                this.vehPhase.Add((bool[])src.VehiclePhaseOmits[i].Clone());
             }
             for (int i = 0; i < src.PedPhaseOmits.Count; ++i)
             {
-                this.pedPhase.Add(src.PedPhaseOmits[i]);
+                this.pedPhase.Add((bool[])src.PedPhaseOmits[i].Clone());
             }
         }
 

@@ -40,7 +40,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Arrays are cloned; the list rows are the same bool arrays as in src.
+        /// Arrays and the list rows are cloned.
         /// </summary>
         public void Copy(VarsOverlap src)
         {
@@ -57,27 +57,27 @@ namespace RenreTor
             negOverlap.Clear();
             for (int i = 0; i < src.ParentPhase.Count; ++i)
             {
-                parent.Add(src.ParentPhase[i]);
+                parent.Add((bool[])src.ParentPhase[i].Clone());
             }
             for (int i = 0; i < src.NegativeGreen.Count; ++i)
             {
-                negGreen.Add(src.NegativeGreen[i]);
+                negGreen.Add((bool[])src.NegativeGreen[i].Clone());
             }
             for (int i = 0; i < src.DelayEnable.Count; ++i)
             {
-                delayEnable.Add(src.DelayEnable[i]);
+                delayEnable.Add((bool[])src.DelayEnable[i].Clone());
             }
             for (int i = 0; i < src.TrailEnable.Count; ++i)
             {
-                trailEnable.Add(src.TrailEnable[i]);
+                trailEnable.Add((bool[])src.TrailEnable[i].Clone());
             }
             for (int i = 0; i < src.NegativeVehicle.Count; ++i)
             {
-                negVehicle.Add(src.NegativeVehicle[i]);
+                negVehicle.Add((bool[])src.NegativeVehicle[i].Clone());
             }
             for (int i = 0; i < src.NegativeOverlap.Count; ++i)
             {
-                negOverlap.Add(src.NegativeOverlap[i]);
+                negOverlap.Add((bool[])src.NegativeOverlap[i].Clone());
             }
         }
 

@@ -24,7 +24,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// The numbers are cloned; the rows of CallPeds are the same bool arrays as in src.
+        /// The numbers and the rows of CallPeds are cloned.
         /// </summary>
         public void Copy(VarsPedDetectors src)
         {
@@ -32,7 +32,7 @@ namespace RenreTor
             callPeds.Clear();
             for (int i = 0; i < src.CallPeds.Count; ++i)
             {
-                callPeds.Add(src.CallPeds[i]);
+                callPeds.Add((bool[])src.CallPeds[i].Clone());
             }
         }
 

@@ -48,7 +48,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Arrays are cloned; the list rows are the same bool arrays as in src.
+        /// Arrays and the list rows are cloned.
         /// </summary>
         public void Copy(VarsPreempt src)
         {
@@ -70,27 +70,27 @@ namespace RenreTor
             zeroOvlGreen.Clear();
             for (int i = 0; i < src.EnablePhases.Count; ++i)
             {
-                enablePhases.Add(src.EnablePhases[i]);
+                enablePhases.Add((bool[])src.EnablePhases[i].Clone());
             }
             for (int i = 0; i < src.PreemptInputs.Count; ++i)
             {
-                inputs.Add(src.PreemptInputs[i]);
+                inputs.Add((bool[])src.PreemptInputs[i].Clone());
             }
             for (int i = 0; i < src.ZeroPhaseWalk.Count; ++i)
             {
-                zeroWalk.Add(src.ZeroPhaseWalk[i]);
+                zeroWalk.Add((bool[])src.ZeroPhaseWalk[i].Clone());
             }
             for (int i = 0; i < src.ZeroPhaseClear.Count; ++i)
             {
-                zeroClear.Add(src.ZeroPhaseClear[i]);
+                zeroClear.Add((bool[])src.ZeroPhaseClear[i].Clone());
             }
             for (int i = 0; i < src.ZeroPhaseGreen.Count; ++i)
             {
-                zeroGreen.Add(src.ZeroPhaseGreen[i]);
+                zeroGreen.Add((bool[])src.ZeroPhaseGreen[i].Clone());
             }
             for (int i = 0; i < src.ZeroOvlGreen.Count; ++i)
             {
-                zeroOvlGreen.Add(src.ZeroOvlGreen[i]);
+                zeroOvlGreen.Add((bool[])src.ZeroOvlGreen[i].Clone());
             }
         }
 

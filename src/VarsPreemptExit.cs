@@ -32,7 +32,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// The list rows are the same bool arrays as in src.
+        /// The list rows are cloned.
         /// </summary>
         public void Copy(VarsPreemptExit src)
         {
@@ -43,23 +43,23 @@ namespace RenreTor
             exitPed.Clear();
             for (int i = 0; i < src.DwellVehPermit.Count; ++i)
             {
-                dwellVeh.Add(src.DwellVehPermit[i]);
+                dwellVeh.Add((bool[])src.DwellVehPermit[i].Clone());
             }
             for (int i = 0; i < src.DwellPedPermit.Count; ++i)
             {
-                dwellPed.Add(src.DwellPedPermit[i]);
+                dwellPed.Add((bool[])src.DwellPedPermit[i].Clone());
             }
             for (int i = 0; i < src.DwellOvlPermit.Count; ++i)
             {
-                dwellOvl.Add(src.DwellOvlPermit[i]);
+                dwellOvl.Add((bool[])src.DwellOvlPermit[i].Clone());
             }
             for (int i = 0; i < src.ExitVehPermit.Count; ++i)
             {
-                exitVeh.Add(src.ExitVehPermit[i]);
+                exitVeh.Add((bool[])src.ExitVehPermit[i].Clone());
             }
             for (int i = 0; i < src.ExitPedPermit.Count; ++i)
             {
-                exitPed.Add(src.ExitPedPermit[i]);
+                exitPed.Add((bool[])src.ExitPedPermit[i].Clone());
             }
         }
 

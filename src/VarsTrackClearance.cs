@@ -38,7 +38,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Arrays are cloned; the list rows are the same bool arrays as in src.
+        /// Arrays and the list rows are cloned.
         /// </summary>
         public void Copy(VarsTrackClearance src)
         {
@@ -52,27 +52,27 @@ namespace RenreTor
             tc2Ovl.Clear();
             for (int i = 0; i < src.TC1VehPermit.Count; ++i)
             {
-                tc1Veh.Add(src.TC1VehPermit[i]);
+                tc1Veh.Add((bool[])src.TC1VehPermit[i].Clone());
             }
             for (int i = 0; i < src.TC1PedPermit.Count; ++i)
             {
-                tc1Ped.Add(src.TC1PedPermit[i]);
+                tc1Ped.Add((bool[])src.TC1PedPermit[i].Clone());
             }
             for (int i = 0; i < src.TC1OvlPermit.Count; ++i)
             {
-                tc1Ovl.Add(src.TC1OvlPermit[i]);
+                tc1Ovl.Add((bool[])src.TC1OvlPermit[i].Clone());
             }
             for (int i = 0; i < src.TC2VehPermit.Count; ++i)
             {
-                tc2Veh.Add(src.TC2VehPermit[i]);
+                tc2Veh.Add((bool[])src.TC2VehPermit[i].Clone());
             }
             for (int i = 0; i < src.TC2PedPermit.Count; ++i)
             {
-                tc2Ped.Add(src.TC2PedPermit[i]);
+                tc2Ped.Add((bool[])src.TC2PedPermit[i].Clone());
             }
             for (int i = 0; i < src.TC2OvlPermit.Count; ++i)
             {
-                tc2Ovl.Add(src.TC2OvlPermit[i]);
+                tc2Ovl.Add((bool[])src.TC2OvlPermit[i].Clone());
             }
         }
 

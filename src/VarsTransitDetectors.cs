@@ -54,8 +54,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Arrays and the detector number list are copied; the list rows are the same bool arrays
-        /// as in src.
+        /// Arrays, the detector number list and the list rows are copied.
         /// </summary>
         public void Copy(VarsTransitDetectors src)
         {
@@ -79,15 +78,15 @@ namespace RenreTor
             checkOut.Clear();
             for (int i = 0; i < src.Call.Count; ++i)
             {
-                call.Add(src.Call[i]);
+                call.Add((bool[])src.Call[i].Clone());
             }
             for (int i = 0; i < src.CallLRV.Count; ++i)
             {
-                callLRV.Add(src.CallLRV[i]);
+                callLRV.Add((bool[])src.CallLRV[i].Clone());
             }
             for (int i = 0; i < src.CheckOut.Count; ++i)
             {
-                checkOut.Add(src.CheckOut[i]);
+                checkOut.Add((bool[])src.CheckOut[i].Clone());
             }
         }
 

@@ -50,8 +50,8 @@ namespace RenreTor
             reserviceAll = new int[8];
         }
         /// <summary>
-        /// Value arrays are cloned, but the phase lists take the same bool[] objects as src, so
-        /// editing a phase flag later changes both copies.
+        /// Value arrays and the phase lists' bool[] objects are cloned, so editing a phase flag
+        /// later changes only this copy.
         /// </summary>
         public void Copy(VarsTransitPriority src)
         {
@@ -74,13 +74,13 @@ namespace RenreTor
             noCallPhase.Clear();
             priPhase.Clear();
             for (int i = 0; i < src.ParentPhase.Count; i++)
-                parPhase.Add(src.ParentPhase[i]);
+                parPhase.Add((bool[])src.ParentPhase[i].Clone());
 
             for (int j = 0; j < src.NoCallPhase.Count; j++)
-                noCallPhase.Add(src.NoCallPhase[j]);
+                noCallPhase.Add((bool[])src.NoCallPhase[j].Clone());
 
             for (int j = 0; j < src.PriorityPhase.Count; j++)
-                priPhase.Add(src.PriorityPhase[j]);
+                priPhase.Add((bool[])src.PriorityPhase[j].Clone());
         }
 
         //PRIORITY
