@@ -61,9 +61,9 @@ namespace RenreTor
             else
             {
                 // The stream is read and then closed on the first call, and the map is reused
-                // after that; section names are ignored, so a key that appears in several sections
-                // keeps its last value.
-                if (localIniMap.Count == 0)
+                // after that, even when it is empty; section names are ignored, so a key that
+                // appears in several sections keeps its last value.
+                if (localIniMap.Count == 0 && localIniStream.CanRead)
                 {
                     StreamReader reader = new StreamReader(localIniStream);
                     while (!reader.EndOfStream)

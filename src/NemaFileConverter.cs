@@ -57,6 +57,7 @@ namespace RenreTor
                             break;
                         default:
                             msg.WriteMessage(result, "Error converting " + file + ".", "NemaFileConverter::ConvertFiles()");
+                            anyErrors = true;
                             break;
                     }
                 }
@@ -116,14 +117,15 @@ namespace RenreTor
 
             string writeFileName = convertFileName(fileName);
             outputName = Path.GetFileName(writeFileName);
-            // An existing output is never overwritten, and Error is returned. ConvertFiles still
-            // only sets anyErrors when an exception is thrown.
+            // An existing output is never overwritten, and Error is returned, with the caller's
+            // culture given back.
             if (File.Exists(writeFileName))
             {
                 msg.WriteMessage(
                     ErrorLevel.Error,
                     writeFileName + " Already Exists, Please remove file to recreate",
                     "NemaFileConverter::ConvertFile(" + fileName + ")");
+                System.Threading.Thread.CurrentThread.CurrentCulture = currentCulture;
                 return ErrorLevel.Error;
             }
             try
@@ -167,6 +169,11 @@ namespace RenreTor
                     }
                     str.Write(msgWriter);
                     #endregion
+                }
+                else
+                {
+                    msg.WriteMessage(ErrorLevel.Error, "Cannot write " + writeFileName, "NemaFileConverter::ConvertFile(" + fileName + ")");
+                    return ErrorLevel.Error;
                 }
             }
             catch (Exception ex)
@@ -410,9 +417,8 @@ namespace RenreTor
                         // This pads the ring that reaches the barrier code earlier with zeros
                         // until both rings hit it at the same index. IndexOf returns the first
                         // occurrence only, so only the first barrier is aligned. If only one ring
-                        // contains the code, the other returns -1 and neither branch inserts
-                        // anything.
-                        while (r1Val.IndexOf(eobCode) != r2Val.IndexOf(eobCode))
+                        // contains the code, nothing is inserted.
+                        while (r1Val.IndexOf(eobCode) != r2Val.IndexOf(eobCode) && r1Val.Contains(eobCode) && r2Val.Contains(eobCode))
                         {
                             if (r1Val.IndexOf(eobCode) < r2Val.IndexOf(eobCode))
                             {
@@ -935,8 +941,9 @@ namespace RenreTor
                                 break;
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        msg.WriteMessage(ErrorLevel.Error, key + " not converted: " + ex.Message, "NemaFileConverter::convertArray(" + currentFile + ")");
                     }
                     break;
                 case "ParentNegativeGreenTime":
@@ -1089,31 +1096,34 @@ namespace RenreTor
                     double[] pedPer = getValuesFromStringArray(value);
                     for (int i = 0; i < pedPer.Length; i++)
                     {
-                        GetPattern(i + 1).Globals.PedPermMode = PedPermissiveMode.Partial;
+                        if (pedPer[i] > 0)
+                        {
+                            GetPattern(i + 1).Globals.PedPermMode = PedPermissiveMode.Partial;
+                        }
                     }
                     break;
                 case "Coordinated":
                     double[] coords = getValuesFromStringArray(value);
                     for (int i = 0; i < coords.Length; i++)
                     {
-                        // TransitionMin is given the same array instance as Splits, not a copy, so
-                        // later writes through either field change both.
-                        GetPattern(i + 1).TransitionMin = GetPattern(i + 1).Splits;
+                        // TransitionMin is given a copy of Splits, so later writes through either
+                        // field leave the other alone.
+                        GetPattern(i + 1).TransitionMin = (double[])GetPattern(i + 1).Splits.Clone();
                         if (coords[i] > 0)
                         {
                             for (int j = 0; j < enables.Length; j++)
                             {
                                 // This loop runs over the three-element enables array, which is
-                                // only ever zero-filled. It indexes patterns by j rather than i,
-                                // so pattern j+1 gets TransitionMax[j] = Splits[j] for j = 0..2.
-                                GetPattern(j + 1).TransitionMax[j] = GetPattern(j + 1).Splits[j] + enables[j];
+                                // only ever zero-filled, so this pattern gets TransitionMax[j] =
+                                // Splits[j] for j = 0..2.
+                                GetPattern(i + 1).TransitionMax[j] = GetPattern(i + 1).Splits[j] + enables[j];
                             }
                         }
                         else
                         {
-                            // TransitionMax is given the same array instance as Splits here, so
-                            // the two fields share storage from this point on.
-                            GetPattern(i + 1).TransitionMax = GetPattern(i + 1).Splits;
+                            // TransitionMax is given a copy of Splits here, so a later dwell is
+                            // not added to the splits.
+                            GetPattern(i + 1).TransitionMax = (double[])GetPattern(i + 1).Splits.Clone();
                             str.PatternSchedule.Schedule[0, i] = 0;
                         }
                     }
@@ -1187,19 +1197,19 @@ namespace RenreTor
                                 if (r1idx > -1) break;
                             }
                             // The coordinated phases must fall in the same barrier group in both
-                            // rings. Otherwise an error is reported. The return leaves
-                            // convertArray, so later patterns are not processed either.
+                            // rings. Otherwise an error is reported, and the next pattern is
+                            // processed.
                             if (r0idx != r1idx)
                             {
                                 if ((numSPH == 0 && numSPH2 != 0) || (numSPH2 == 0 && numSPH != 0))
                                 {
-                                    return;
+                                    continue;
                                 }
                                 msg.WriteMessage(ErrorLevel.Error,
                                     "Incompatible coordination was detected, Pattern " + (i + 1) +
                                     " will not run as coordinated until this is corrected.",
                                     "NemaFileConverter::ConvertArray(" + currentFile + ")");
-                                return;
+                                continue;
                             }
                             // When ring 0 reaches its coordinated phase later, the offset is
                             // pulled back by the difference. For example, an offset of 50 with
@@ -1500,8 +1510,8 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Only three patterns exist, and any other number maps to pattern 1. Input rows past the
-        /// third therefore overwrite pattern 1.
+        /// Eight patterns exist, and any other number maps to pattern 1. Input rows past the
+        /// eighth therefore overwrite pattern 1.
         /// </summary>
         VarsPattern GetPattern(int patternNum)
         {
@@ -1510,6 +1520,11 @@ namespace RenreTor
                 case 1: return str.Pattern1;
                 case 2: return str.Pattern2;
                 case 3: return str.Pattern3;
+                case 4: return str.Pattern4;
+                case 5: return str.Pattern5;
+                case 6: return str.Pattern6;
+                case 7: return str.Pattern7;
+                case 8: return str.Pattern8;
                 default: return str.Pattern1;
             }
         }

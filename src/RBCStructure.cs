@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace RenreTor
 {
     /// <summary>
-    /// Holds every settings block of one controller file. vList sets the order for Clear and Write.
+    /// Holds every settings block of one controller file. vList sets the order for Clear and Write;
+    /// a block set through a property takes the old block's place in it.
     /// </summary>
     public class RBCStructure
     {
@@ -126,115 +127,140 @@ namespace RenreTor
 
         public VarsBasic Basic
         {
-            set { basic = value; }
+            set { vList[vList.IndexOf(basic)] = basic = value; }
             get { return basic; }
         }
 
         public VarsAdvanced Advanced
         {
-            set { advanced = value; }
+            set { vList[vList.IndexOf(advanced)] = advanced = value; }
             get { return advanced; }
         }
 
         public VarsCoordinationPriority CoordinationPriority
         {
-            set { coord = value; }
+            set { vList[vList.IndexOf(coord)] = coord = value; }
             get { return coord; }
         }
 
         public VarsDetectors Detectors
         {
-            set { detect = value; }
+            set { vList[vList.IndexOf(detect)] = detect = value; }
             get { return detect; }
         }
 
         public VarsFreeRunPriority FreeRunPriority
         {
-            set { free = value; }
+            set { vList[vList.IndexOf(free)] = free = value; }
             get { return free; }
         }
 
         public VarsOverlap Overlap
         {
-            set { ovl = value; }
+            set { vList[vList.IndexOf(ovl)] = ovl = value; }
             get { return ovl; }
         }
 
         public VarsPattern Pattern1
         {
-            set { patt1 = value; }
+            set { vList[vList.IndexOf(patt1)] = patt1 = value; }
             get { return patt1; }
         }
 
         public VarsPattern Pattern2
         {
-            set { patt2 = value; }
+            set { vList[vList.IndexOf(patt2)] = patt2 = value; }
             get { return patt2; }
         }
 
         public VarsPattern Pattern3
         {
-            set { patt3 = value; }
+            set { vList[vList.IndexOf(patt3)] = patt3 = value; }
             get { return patt3; }
+        }
+
+        public VarsPattern Pattern4
+        {
+            get { return patt4; }
+        }
+
+        public VarsPattern Pattern5
+        {
+            get { return patt5; }
+        }
+
+        public VarsPattern Pattern6
+        {
+            get { return patt6; }
+        }
+
+        public VarsPattern Pattern7
+        {
+            get { return patt7; }
+        }
+
+        public VarsPattern Pattern8
+        {
+            get { return patt8; }
         }
 
         public VarsPatternSchedule PatternSchedule
         {
-            set { pSched = value; }
+            set { vList[vList.IndexOf(pSched)] = pSched = value; }
             get { return pSched; }
         }
 
         public VarsPedDetectors PedDetectors
         {
-            set { pedDetect = value; }
+            set { vList[vList.IndexOf(pedDetect)] = pedDetect = value; }
             get { return pedDetect; }
         }
 
         public VarsPreempt Preempt
         {
-            set { preempt = value; }
+            set { vList[vList.IndexOf(preempt)] = preempt = value; }
             get { return preempt; }
         }
 
         public VarsPreemptExit PreemptExit
         {
-            set { preExit = value; }
+            set { vList[vList.IndexOf(preExit)] = preExit = value; }
             get { return preExit; }
         }
 
         public VarsPreemptInput PreemptInput
         {
-            set { preInput = value; }
+            set { vList[vList.IndexOf(preInput)] = preInput = value; }
             get { return preInput; }
         }
 
         public VarsSequence Sequence
         {
-            set { seq = value; }
+            set { vList[vList.IndexOf(seq)] = seq = value; }
             get { return seq; }
         }
 
         public VarsTrackClearance TrackClearance
         {
-            set { tc = value; }
+            set { vList[vList.IndexOf(tc)] = tc = value; }
             get { return tc; }
         }
 
         public VarsTransitDetectors TransitDetectors
         {
-            set { transDetect = value; }
+            set { vList[vList.IndexOf(transDetect)] = transDetect = value; }
             get { return transDetect; }
         }
 
         public VarsTransitGreenTime TransitGreenTime
         {
-            set { transGT = value; }
+            set { vList[vList.IndexOf(transGT)] = transGT = value; }
             get { return transGT; }
         }
 
         public VarsTransitPriority TransitPriority
         {
-            set { transPri = value; }
+            set { vList[vList.IndexOf(transPri)] = transPri = value; }
             get { return transPri; }
         }
 
