@@ -37,27 +37,29 @@ namespace RenreTor
 				return false;
 			}
 
-			FileStream fsSrc = new FileStream(srcFile, FileMode.Open, FileAccess.Read);
-			FileStream fsDest = new FileStream(bkFile, FileMode.Create, FileAccess.Write);
+			// The using blocks close both files also when the copy throws.
+			using (FileStream fsSrc = new FileStream(srcFile, FileMode.Open, FileAccess.Read))
+			using (FileStream fsDest = new FileStream(bkFile, FileMode.Create, FileAccess.Write))
+			{
+				BinaryReader br = new BinaryReader(fsSrc);
+				BinaryWriter bw = new BinaryWriter(fsDest);
 
-			BinaryReader br = new BinaryReader(fsSrc);
-			BinaryWriter bw = new BinaryWriter(fsDest);
+				fsSrc.Position = 0;
+				fsDest.Position = 0;
 
-			fsSrc.Position = 0;
-			fsDest.Position = 0;
+				fsSrc.Seek(0, SeekOrigin.End);
+				long end = fsSrc.Position;
+				fsSrc.Position = 0;
 
-			fsSrc.Seek(0, SeekOrigin.End);
-			long end = fsSrc.Position;
-			fsSrc.Position = 0;
+				// The whole file is read in one call; the length is cast to int, so it must fit in
+				// an int.
+				byte[] arrBytesRead = br.ReadBytes((int)end);
 
-			// The whole file is read in one call; the length is cast to int, so it must fit in an
-			// int.
-			byte[] arrBytesRead = br.ReadBytes((int)end);
+				bw.Write(arrBytesRead);
 
-			bw.Write(arrBytesRead);
-
-			fsSrc.Close();
-			fsDest.Close();
+				fsSrc.Close();
+				fsDest.Close();
+			}
 
 			return true;
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace RenreTor
 {
@@ -59,7 +60,11 @@ namespace RenreTor
                     }
                 }
             }
-            catch { }
+            catch
+            {
+                MessageBox.Show("Usage: RenreTor.exe [-1|-2|-3] | -NEMA | -TSPImport target.rbc source.rbc", "RenreTor");
+                Environment.ExitCode = 1;
+            }
         }
 
         private static void start()
@@ -70,7 +75,11 @@ namespace RenreTor
                 gui.Level = level;
                 gui.ShowDialog();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message + " :: " + ex.StackTrace);
+                Environment.ExitCode = 1;
+            }
         }
 
         private static void startConverter()
@@ -91,11 +100,15 @@ namespace RenreTor
                 gui.Level = level;
                 gui.PathName = Path.GetDirectoryName(tspImport1);
                 gui.FileName = Path.GetFileName(tspImport1);
-                gui.openFile();
-                gui.importTSP(tspImport2);
+                if (!gui.openFile()) { throw new IOException(tspImport1 + " could not be opened."); }
+                if (!gui.importTSP(tspImport2)) { throw new IOException(tspImport2 + " could not be imported."); }
                 gui.WriteFile(gui.PathName, gui.FileName, true);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "TSP Import");
+                Environment.ExitCode = 1;
+            }
         }
     }
 }

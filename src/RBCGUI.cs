@@ -2926,14 +2926,14 @@ namespace RenreTor
 
         /// <summary>
         /// Reads only the transit-priority tables, in this order, from one Reader. A failed Load,
-        /// or any exception, ends silently with no message.
+        /// or any exception, ends with no message and returns false.
         /// </summary>
-        public void importTSP(string fileName)
+        public bool importTSP(string fileName)
         {
             try
             {
                 Reader tspReader = new Reader();
-                if (!tspReader.Load(fileName)) { return; }
+                if (!tspReader.Load(fileName)) { return false; }
       		
                 controls[dataMapping[typeof(TransitPriorityNodeTable)]].readFromFile(tspReader);
                 controls[dataMapping[typeof(TransitGreenTimeNodeTable)]].readFromFile(tspReader);
@@ -2943,7 +2943,8 @@ namespace RenreTor
                 controls[dataMapping[typeof(TransitGlobalsNodeTable)]].readFromFile(tspReader);
                 controls[dataMapping[typeof(TransitDetectorNodeTable)]].readFromFile(tspReader);
   			} 
-            catch { }
+            catch { return false; }
+            return true;
   		}
         #endregion
 

@@ -131,7 +131,7 @@ namespace RenreTor
                     if (mParent.GUI.PatternScheduleTable.ScheduleContainsPattern(i + 1))
                     {
                         PatternNodeTable pnt = mParent.GUI.GetPattern(i + 1);//Get the table
-                        for (int j = 0; j < pnt.GridColumns; j++)
+                        for (int j = 0; pnt != null && j < pnt.GridColumns; j++)
                         {
                             // WalkRest and Coordinated are indexed by phase column, so j+1 is
                             // converted back to the SG number for the message.
@@ -315,7 +315,7 @@ namespace RenreTor
                                     int tempSG = 0;
                                     mParent.GUI.SequenceTable.getCell(j, k, ref tempSG);
                                     int phase = mParent.GUI.BasicTable.GetPhaseIndexFromSignalGroupNumber(tempSG) - 1;
-                                    if (phase >= 0 && phase < pnt.Splits.Length && pnt.Splits[phase] == 0)
+                                    if (phase >= 0 && phase < pnt.Splits.Length && pnt.Splits[phase] == 0 && pnt.Coordinated[phase])
                                     {
                                         Add(loc.Length > 0 ? loc : "---", "Pattern:" + (i + 1) + " uses SG:" + tempSG + ", which is coordinated, but has a split of 0.  The controller will determine the split time automatically, but it may not be what is desired, or expected.", ClearLevel.Always);
                                         retVal = true;
