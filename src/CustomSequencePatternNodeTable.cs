@@ -6,13 +6,13 @@ namespace RenreTor
 	/// <summary>
 	/// Grid editor for one custom-sequence timing pattern. Rows are the 29 pattern parameters added
 	/// in addRows and columns are the 16 phases; vars holds the live values and bVars holds the
-	/// last saved copy used by revert.
+	/// last loaded or saved copy used by revert.
 	/// </summary>
 	public class CustomSequencePatternNodeTable : PatternNodeTable
 	{
 		private VarsPatternAlt vars = new VarsPatternAlt();
 		/// <summary>
-		/// Backup of vars taken on each save; revert copies it back, and GetStoredValueAsString
+		/// Backup of vars taken on each load and save; revert copies it back, and GetStoredValueAsString
 		/// reads it when ver is false.
 		/// </summary>
 		private VarsPatternAlt bVars = new VarsPatternAlt();
@@ -435,6 +435,8 @@ namespace RenreTor
 		{
 			vars.readFromFile(reader);
 			showValues();
+			// The loaded values become the revert point.
+			bVars.Copy(vars);
 		}
 
 		public override bool writeToFile(Writer writer)

@@ -87,6 +87,8 @@ namespace RenreTor{
             fillGrid();
             // The overlap numbers read reach the other tables' lists, as Basic's signal groups do.
             for (int q = 0; q < 16; ++q){ GUI.updateOvlNums(q, OverlapNumbers[q]); }
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
 		}
 
         /// <summary>
@@ -227,9 +229,9 @@ namespace RenreTor{
                             string textVal = x.ToString();
                             if (textVal.StartsWith("D")){
                                 Int32.TryParse(textVal.Replace("D", ""), out val);
-                                // "D<n>" entries are looked up by n in sgNums. A zero or an index
+                                // "D<n>" entries are looked up at slot n - 1 in sgNums. A zero or an index
                                 // outside the array gives -1, and -1 makes no selection.
-                                try { val = sgNums[val] == 0 ? -1 : sgNums[val]; }
+                                try { val = sgNums[val - 1] == 0 ? -1 : sgNums[val - 1]; }
                                 catch { val = -1; }
                             }
                             else
@@ -280,7 +282,7 @@ namespace RenreTor{
                                 Int32.TryParse(textVal.Replace("D", ""), out val);
                                 // Same lookup as in GetValue, but through OverlapNumbers, because
                                 // the Negative Overlap row lists overlaps and not signal groups.
-                                try { val = OverlapNumbers[val] == 0 ? -1 : OverlapNumbers[val]; }
+                                try { val = OverlapNumbers[val - 1] == 0 ? -1 : OverlapNumbers[val - 1]; }
                                 catch { val = -1; }
                             }
                             else

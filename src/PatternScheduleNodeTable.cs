@@ -69,6 +69,8 @@ namespace RenreTor
 
             vars.readFromFile(reader);
             fillGrid();
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>

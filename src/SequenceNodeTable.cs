@@ -367,9 +367,7 @@ namespace RenreTor
                     if (ase != null)
                     {
                         this.ase.Control.Columns[b].DividerWidth = colWidth;
-                        // This sets true even though the column is not a barrier; the alternate
-                        // editor's divider is reset just above.
-                        ase.Vars.Barriers[b] = true;
+                        ase.Vars.Barriers[b] = false;
                     }
                 }
             }
@@ -564,7 +562,6 @@ namespace RenreTor
                     // Forced to the last of the sixteen slots, which matches the last grid column
                     // only because there are exactly sixteen columns.
                     barrier[barrier.Length - 1] = true;
-                    barriers++;
                 }
 
                 for (int r = 0; r < seq.Count; r++)

@@ -599,10 +599,12 @@ namespace RenreTor
                     getCell(rowIndex, colIndex, ref doubleValue);
                     
                     // The entry is clamped through getIntValue with 65535 as limit; 0 or a number
-                    // already used by a different column clears the cell and stores 0.
+                    // already used by a different column clears the cell and stores 0, freeing
+                    // the column's old number.
                     int det = getIntValue(doubleValue, 65535);
                     if (det == 0 || (detNum.Contains(det) && DetectorNumber[colIndex] != det))
                     {
+                        detNum.Remove(DetectorNumber[colIndex]);
                         DetectorNumber[colIndex] = 0;
                         if (rowIndex >= 0 && rowIndex < gr.RowCount && colIndex >= 0 && colIndex < gr.ColumnCount)
                             gr.Rows[rowIndex].Cells[colIndex].Value = "";
@@ -917,6 +919,9 @@ namespace RenreTor
             {
                 // The number rows are shown as validateCell shows them: 0 as an empty cell.
                 grid.Rows[0].Cells[i].Value = (DetectorNumber[i] != 0) ? "" + DetectorNumber[i] : "";
+                // Loaded numbers are in use, as validateCell records typed ones.
+                if (DetectorNumber[i] != 0)
+                    detNum.Add(DetectorNumber[i]);
                 grid.Rows[1].Cells[i].Value = (Delay[i] != 0) ? "" + Delay[i] : "";
                 grid.Rows[2].Cells[i].Value = (Extend[i] != 0) ? "" + Extend[i] : "";
                 grid.Rows[3].Cells[i].Value = (CarryOver[i] != 0) ? "" + CarryOver[i] : "";
