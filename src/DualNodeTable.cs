@@ -308,17 +308,19 @@ namespace RenreTor
 			float y = row;
 			int x = (int)(g.ClipBounds.Left);
 			bool isNew = false;
+			Font bold = new Font(grid.Font, FontStyle.Bold);
 
 			// Any draw call that returns true sets isNew. Near the end, isNew decides whether
 			// pd.Offset is set.
 			if (pd.DrawText(this.tableName, row + 15, x, g,
-					new Font(grid.Font, FontStyle.Bold)))
+					bold))
 				isNew = true;
 			// The grid2 title is drawn at x + grid.Width so it sits above the right half of the
 			// printout.
 			if (gridLabel2.Text != "" && pd.DrawText(gridLabel2.Text, row + 15, ((float)(x)) + ((float)(grid.Width)), g,
-						new Font(grid.Font, FontStyle.Bold)))
+						bold))
 				isNew = true;
+			bold.Dispose();
 
 			float newRow = y + 15;
 			Point p2 = new Point((int)(g.ClipBounds.Left), (int)(newRow) + (16));
@@ -380,16 +382,17 @@ namespace RenreTor
 					// as many columns as grid.
 					DataGridViewColumn cg2 = grid2.Columns[j];
 
-					// Bool cells print as a 10 by 10 box, filled for true and outlined for false.
+					// Bool cells print as a 10 by 10 box, filled for true and outlined for false; a
+					// cell holding no bool prints no box.
 					if (r.Cells[cg.Index].ValueType == typeof(bool) ||
 						(r2 != null && r2.Cells[cg2.Index].ValueType == typeof(bool)))
 					{
-						if ((bool)r.Cells[cg.Index].Value)
+						if (true.Equals(r.Cells[cg.Index].Value))
 						{
 							if (pd.FillRectangle(newRow + 15, x, 10, 10, g))
 								isNew = true;
 						}
-						else if (!((bool)r.Cells[cg.Index].Value))
+						else if (false.Equals(r.Cells[cg.Index].Value))
 						{
 							if (pd.DrawRectangle(newRow + 15, x, 10, 10, g))
 								isNew = true;
@@ -397,11 +400,11 @@ namespace RenreTor
 
 						if (r2 != null)
 						{
-							if ((bool)r2.Cells[cg2.Index].Value)
+							if (true.Equals(r2.Cells[cg2.Index].Value))
 							{
 								pd.FillRectangle(newRow + 15, x + grid.Width, 10, 10, g);
 							}
-							else if (!((bool)r2.Cells[cg2.Index].Value))
+							else if (false.Equals(r2.Cells[cg2.Index].Value))
 							{
 								pd.DrawRectangle(newRow + 15, x + grid.Width, 10, 10, g);
 							}
@@ -428,7 +431,7 @@ namespace RenreTor
 								isNew = true;
 						}
 						if (cg2.DefaultCellStyle.Font != null)
-							pd.DrawText(v2, newRow + 15, x + grid.Width, g, cg.DefaultCellStyle.Font);
+							pd.DrawText(v2, newRow + 15, x + grid.Width, g, cg2.DefaultCellStyle.Font);
 						else
 							pd.DrawText(v2, newRow + 15, x + grid.Width, g, grid.Font);
 					}
@@ -674,8 +677,8 @@ namespace RenreTor
 			{
 				// Pasting always starts at the top row of the current column. Lines are split on
 				// newlines and each value has its carriage return trimmed. Pasting stops at the
-				// first empty line or after the last row, and values beyond the last column are
-				// dropped.
+				// first empty line or after the last row, and values beyond the last column, or that
+				// do not convert to the cell's value type, are dropped.
 				string[] lines = Clipboard.GetText().Split('\n');
 				int row = 0;
 				int col = grid2.CurrentCell.ColumnIndex;
@@ -689,7 +692,9 @@ namespace RenreTor
 					for (int i = 0; i < values.GetLength(0) && col + i < grid2.ColumnCount; i++)
 					{
 						values[i] = values[i].Trim('\r');
-						grid2[col + i, row].Value = Convert.ChangeType(values[i], grid2[col + i, row].ValueType);
+						try { grid2[col + i, row].Value = Convert.ChangeType(values[i], grid2[col + i, row].ValueType); }
+						catch (FormatException) { }
+						catch (OverflowException) { }
 					}
 
 					row++;
