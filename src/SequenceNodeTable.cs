@@ -144,6 +144,8 @@ namespace RenreTor
             UpdateRingBarrierDiagram(false);
             ase.skipSeqSynch = false;
             skipASESynch = false;
+            // The loaded values become the revert point.
+            bVars.Copy(vars);
         }
 
         /// <summary>Shows the read sequence and alternate sequence: each phase as its SG number, each barrier as a wide column divider.</summary>

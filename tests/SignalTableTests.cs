@@ -24,20 +24,24 @@ namespace RenreTor.Tests
             VarsPatternAlt custom = new VarsPatternAlt();
             custom.PatternNumber = 8;
             custom.Splits[0] = 20;
-            string path = Save("rv.rbc", TwoGroups(), ovl, schedule, custom);
+            VarsSequence sequence = new VarsSequence();
+            sequence.Cell[0, 0] = 2;
+            string path = Save("rv.rbc", TwoGroups(), ovl, schedule, custom, sequence);
             RBCGUI gui = Open("rv.rbc");
             CustomSequencePatternNodeTable customTable = new CustomSequencePatternNodeTable(new Panel(), 8, gui);
             Reader reader = new Reader();
             Assert.True(reader.Load(path));
             customTable.readFromFile(reader);
 
-            Assert.Equal("", gui.OVLTimingTable.FindChanges() + gui.PatternScheduleTable.FindChanges() + customTable.FindChanges());
+            Assert.Equal("", gui.OVLTimingTable.FindChanges() + gui.PatternScheduleTable.FindChanges() + customTable.FindChanges() + gui.SequenceTable.FindChanges());
             gui.OVLTimingTable.revert();
             gui.PatternScheduleTable.revert();
             customTable.revert();
+            gui.SequenceTable.revert();
             Assert.Equal(101, gui.OVLTimingTable.OverlapNumbers[0]);
             Assert.Equal(600, gui.PatternScheduleTable.Schedule[1, 1]);
             Assert.Equal(20, customTable.Splits[0]);
+            Assert.Equal("2", gui.SequenceTable.GetStoredValueAsString(0, 0));
         }
 
         [Fact]
