@@ -161,6 +161,7 @@ namespace RenreTor
             vars.readFromFile(reader);
 
             // set the default detector numbers where none are assigned
+            vars.detNums.Clear();
             for (int i = 0; i < 10; i++)
             {
                 if (Presence[i] == 0)
@@ -169,6 +170,8 @@ namespace RenreTor
                     CheckIn[i] = 411 + i;
                 if (CheckOut[i] == 0)
                     CheckOut[i] = 421 + i;
+                // The numbers read are in use, as validateCell records typed ones.
+                vars.detNums.AddRange(new int[] { Presence[i], CheckIn[i], CheckOut[i] });
             }
             fillGrid();
             // The loaded values become the revert point.

@@ -288,6 +288,7 @@ namespace RenreTor
         {
             clear();
             vars.readFromFile(reader);
+            vars.detNums.Clear();
             for (int i = 0; i < 8; i++)
             {
                 if (PresenceNumber[i] == 0)
@@ -302,6 +303,8 @@ namespace RenreTor
                 {
                     CheckoutNumber[i] = 321 + i;
                 }
+                // The numbers read are in use, as validateCell records typed ones.
+                vars.detNums.AddRange(new int[] { PresenceNumber[i], CheckinNumber[i], CheckoutNumber[i] });
             }
             fillGrid();
             // The loaded values become the revert point.

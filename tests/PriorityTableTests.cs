@@ -62,9 +62,11 @@ namespace RenreTor.Tests
             VarsPreemptInput inputs = new VarsPreemptInput();
             inputs.DetectorType[0] = 1;
             inputs.DetectorType[1] = 1;
+            inputs.CheckIn[0] = 450;
             Save("i.rbc", TwoGroups(), inputs);
             RBCGUI gui = Open("i.rbc");
-            PriorityTyped(gui.PreemptInputsTable, (int)PreemptInputRowNames.CheckIn, 1, "411");
+            // 450, read from the file, is in use.
+            PriorityTyped(gui.PreemptInputsTable, (int)PreemptInputRowNames.CheckIn, 1, "450");
             Assert.Equal("412", Cell(gui.PreemptInputsTable, (int)PreemptInputRowNames.CheckIn, 1));
             Assert.True(gui.WriteFile(dir, "i.rbc", false));
             Assert.Equal(412, Load(Path.Combine(dir, "i.rbc"), new VarsPreemptInput()).CheckIn[1]);
