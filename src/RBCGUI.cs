@@ -2189,7 +2189,7 @@ namespace RenreTor
 					freqOut.Write(Frequency);
 					freqOut.Close();
 
-					WriteFile(PathName, fileName, false);
+					if (!WriteFile(PathName, fileName, false)) { return; }
 	                if(this.Messenger != null) {Messenger.WriteMessage(ErrorLevel.Success, "File Saved", "RBCGUI::SaveFile(" + pathName + "\\" + fileName + ")");}
 	                // Falls back to rbc.ini in DefaultPath when either INI file is missing.
 	                if (!File.Exists(settingsFileName) || !File.Exists(DefaultPath + "\\rbc.ini"))
@@ -2258,6 +2258,7 @@ namespace RenreTor
 			}
 			string strFind = "";
             foreach (NodeTable n in controls) { strFind += n.FindChanges(); }
+            if (strFind.Length != 0 && DialogResult.Yes != MessageBox.Show("All unsaved data will be lost, Continue?", "Warning!", MessageBoxButtons.YesNo)) { return; }
 
             // Prefers the last file's folder, then DefaultPath.
             if (PathName != "")
@@ -2288,8 +2289,8 @@ namespace RenreTor
         }
 
 		/// <summary>
-		/// Returns true for a null or empty name without loading. Exceptions in either phase are
-		/// swallowed and give false.
+		/// Returns true for a null or empty name without loading. Exceptions in either phase give
+		/// false; one while reading, or a file that can't be read, is logged as an error.
 		/// </summary>
 		private bool openFile(string fileName)
         {
@@ -2318,15 +2319,15 @@ namespace RenreTor
 
                     }
                 }
-				// Set whenever no exception occurred, including when Load returned false. getSGs
-				// switches on this.
+                else { throw new IOException("The file could not be read."); }
+				// Set only when the file was read. getSGs switches on this.
 				fileLoaded = true;
                 // Force-off splits are derived after all tables are read.
                 recalcForceOffs();
                 if (this.Messenger != null) { this.Messenger.WriteMessage(ErrorLevel.Success, "File Loaded", "RBCGUI::openFile(" + fileName + ")"); }
 
             }
-            catch(Exception) { ret = false; } 
+            catch(Exception ex) { ret = false; if (this.Messenger != null) { this.Messenger.WriteMessage(ErrorLevel.Error, ex.Message, "RBCGUI::openFile(" + fileName + ")"); } } 
             
             #region finally stuff
             try
@@ -2529,8 +2530,9 @@ namespace RenreTor
 		/// <summary>
 		/// While loading (openingFile), a number known to the simulation is linked to this slot,
 		/// and every non-zero number is Added to sgData, so a slot given twice throws. While
-		/// editing, the user may link an unlinked known number, and zero on a filled slot unlinks
-		/// and removes it. The result goes to sigGrNum and to every table.
+		/// editing, the user may link an unlinked known number, another number on a filled slot
+		/// unlinks the old one, and zero on a filled slot unlinks and removes it. The result goes
+		/// to sigGrNum and to every table.
 		/// </summary>
 		public void updateSGNums(int index, int sgNum) {
 			if(openingFile) {
@@ -2553,6 +2555,7 @@ namespace RenreTor
 				}
 
 				if(sgNum != 0 && sgData.ContainsKey(index)) {
+					if (sgData[index] != sgNum && vissimData.ContainsKey(sgData[index])) { vissimData[sgData[index]].exists = false; }
 					sgData[index] = sgNum;
 				}
 				else if(sgNum == 0 && sgData.ContainsKey(index)) {
@@ -2600,6 +2603,7 @@ namespace RenreTor
                 }
 
 				if(sgNum != 0 && sgData.ContainsKey(index + 16)) {
+					if (sgData[index + 16] != sgNum && vissimData.ContainsKey(sgData[index + 16])) { vissimData[sgData[index + 16]].exists = false; }
 					sgData[index + 16] = sgNum;					
 				}
 				else if(sgNum == 0 && sgData.ContainsKey(index + 16)) {
@@ -2650,6 +2654,7 @@ namespace RenreTor
 				}
 
 				if(sgNum != 0 && sgData.ContainsKey(index + 32)) {
+					if (sgData[index + 32] != sgNum && vissimData.ContainsKey(sgData[index + 32])) { vissimData[sgData[index + 32]].exists = false; }
 					sgData[index + 32] = sgNum;					
 				}
 				else if(sgNum == 0 && sgData.ContainsKey(index + 32)) {
@@ -2958,12 +2963,13 @@ namespace RenreTor
 				int lastSlash = incomingFilename.LastIndexOf("\\");
 				if(lastSlash > 0 && lastSlash < incomingFilename.Length - 1) {
 					string tmpPathName = incomingFilename.Substring(0, lastSlash);
-					FileName = incomingFilename.Substring(lastSlash + 1);
 					
 					string strFind = "";
                     foreach (NodeTable n in controls) {
                         strFind += n.FindChanges(); }
+                    if (strFind.Length != 0 && DialogResult.Yes != MessageBox.Show("All unsaved data will be lost, Continue?", "Warning!", MessageBoxButtons.YesNo)) { return; }
 
+					FileName = incomingFilename.Substring(lastSlash + 1);
 					PathName = tmpPathName;
 					if(PathName != "")
 						Environment.CurrentDirectory = PathName;
@@ -3500,10 +3506,10 @@ namespace RenreTor
 						if(writer.Load(pathName + "\\" + fileName)) {
 							writer.writeGlobals(this);
 
-							// The loop stops at the first table whose write fails; later tables
-							// are not written.
+							// The save ends at the first table whose write fails; later tables
+							// are not written and it is not reported as saved.
 							foreach (NodeTable n in controls) {
-								if (n != null && !n.writeToFile(writer)) { break; }
+								if (n != null && !n.writeToFile(writer)) { return; }
 							}
 						}
 
