@@ -55,6 +55,7 @@ namespace RenreTor
         {
             Pen line = new Pen(Color.Blue, 1);
             g.DrawLine(line, new Point(EndLocationX, 0), new Point(EndLocationX, EndLocationY));
+            line.Dispose();
         }
 
         /// <summary>

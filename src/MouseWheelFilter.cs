@@ -62,7 +62,9 @@ namespace RenreTor
 
                 if (m.Msg == WM_MOUSEWHEEL)
                 {
-                    int lines = m.WParam.ToInt32();
+                    // In a 64-bit process a wheel-down WParam arrives zero-extended, which ToInt32
+                    // refuses; its low 32 bits keep the sign.
+                    int lines = (int)m.WParam.ToInt64();
                     // A zero delta is swallowed so that it can't divide by zero below.
                     if (lines == 0)
                         return true;

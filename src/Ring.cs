@@ -26,9 +26,9 @@ namespace RenreTor
 		public void Draw(Panel p, Graphics g)
 		{
 			Pen dotted = new Pen(Color.Blue, 1);
-			// Only the bottom edge is drawn, across the full panel width; the pen is never
-			// disposed.
+			// Only the bottom edge is drawn, across the full panel width.
 			g.DrawLine(dotted, new Point(0, EndLocation), new Point(p.Width, EndLocation));
+			dotted.Dispose();
 		}
 
 		/// <summary>

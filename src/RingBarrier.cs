@@ -387,9 +387,9 @@ namespace RenreTor
                 if (ScrollBarMax <= TimeDiagramWidth)
                     ScrollBarVisibility = false;
             }
-            // Range larger than the content means nothing is hidden, so the scroll is reset and
-            // the bar hidden.
-            if (ScrollBarMax > LastBarrierEnd)
+            // Range larger than the content, the part scrolled off included, means nothing is
+            // hidden, so the scroll is reset and the bar hidden.
+            if (ScrollBarMax > LastBarrierEnd + ScrollBarValue)
             {
                 ScrollBarMax = LastBarrierEnd;
                 ScrollBarValue = 0;
@@ -528,8 +528,8 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Later barriers keep their Number and keys, so numbering is no longer contiguous after
-        /// removing one other than the last.
+        /// Later barriers move down one number, keys included, so each barrier's Number stays its
+        /// index in barrierList.
         /// </summary>
         public void RemoveBarrier(int barNumber)
         {
@@ -545,6 +545,15 @@ namespace RenreTor
                     barrierList.Remove(b);
                     break;
                 }
+            }
+            for (int i = barNumber; i < barrierList.Count; i++)
+            {
+                foreach (Ring r in ringList)
+                {
+                    phaseMap.Add("Ring" + r.Number + ":Barrier" + i, phaseMap["Ring" + r.Number + ":Barrier" + (i + 1)]);
+                    phaseMap.Remove("Ring" + r.Number + ":Barrier" + (i + 1));
+                }
+                barrierList[i].Number = i;
             }
 
             numBarriers -= 1;
@@ -667,8 +676,7 @@ namespace RenreTor
                 b.EndLocationX += amount;
                 foreach (KeyValuePair<string, List<simplePhase>> kv in phaseMap)
                 {
-                    // Substring match, so "Barrier1" also matches "Barrier10" and later keys.
-                    if (kv.Key.Contains("Barrier" + b.Number))
+                    if (kv.Key.EndsWith(":Barrier" + b.Number))
                     {
                         foreach (simplePhase p in kv.Value)
                         {
@@ -752,9 +760,8 @@ namespace RenreTor
                 barrierList[i].EndLocationX += amount;
                 foreach (KeyValuePair<string, List<simplePhase>> kv in phaseMap)
                 {
-                    // Phases of barrier i+1 move with barrier i's end; the key test is a substring
-                    // match.
-                    if (kv.Key.Contains("Barrier" + (i + 1)))
+                    // Phases of barrier i+1 move with barrier i's end.
+                    if (kv.Key.EndsWith(":Barrier" + (i + 1)))
                     {
                         foreach (simplePhase p in kv.Value)
                         {
@@ -837,7 +844,7 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// Removes all phase controls, then re-adds the lock box, scroll bar and menu because
+        /// Disposes all phase panels, then re-adds the lock box, scroll bar and menu because
         /// Controls.Clear removes them too.
         /// </summary>
         public void Clear()
@@ -845,6 +852,7 @@ namespace RenreTor
             ringList.Clear();
             barrierList.Clear();
             phaseMap.Clear();
+            for (int i = diagramPanel.Controls.Count - 1; i >= 0; i--) { if (diagramPanel.Controls[i] is Panel) { diagramPanel.Controls[i].Dispose(); } }
             diagramPanel.Controls.Clear();
             diagramPanel.Controls.Add(locked);
             diagramPanel.Controls.Add(diagramScrollBar);

@@ -300,7 +300,7 @@ namespace RenreTor
 				(int)Math.Round(RB.CycleFactor * (RB.BasicNodeTable.Yellow[PhaseNumber - 1] + RB.BasicNodeTable.RedClr[PhaseNumber - 1]), 0, MidpointRounding.ToEven);
 			if (Splits < yellowClear)
 			{
-				dx -= Splits;
+				dx += yellowClear - Splits;
 				Splits = yellowClear;
 			}
 			
@@ -513,11 +513,13 @@ namespace RenreTor
 				PointF signalGroupPoint = new PointF(secPoint.X, (float)(g.MeasureString(phase, phaseFont).Height + phasePoint.Y + 2));
 
 				g.DrawString(signalGroupName, signalGroupFont, signalGroupBrush, signalGroupPoint);
+				signalGroupFont.Dispose(); signalGroupBrush.Dispose();
 			}
 
 			g.DrawString(phase, phaseFont, phaseBrush, phasePoint);
 			g.DrawString(seconds, secFont, secBrush, secPoint);
-			g.Dispose();
+			// The Graphics belongs to the paint event; only what was made here is disposed.
+			phaseFont.Dispose(); phaseBrush.Dispose(); secFont.Dispose(); secBrush.Dispose();
 		}
 
 		public void DrawToBitmap(Bitmap dest)
