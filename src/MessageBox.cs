@@ -375,16 +375,16 @@ namespace RenreTor {
             if (grid.Columns.Count < 3)
                 return;
 
-            // adjust the 3rd column to fill the entire current width
-            grid.Columns[2].Width = grid.Width - (grid.Columns[0].Width + grid.Columns[1].Width + 20);
+            // adjust the 3rd column to fill the entire current width, but never below its minimum
+            grid.Columns[2].Width = Math.Max(grid.Columns[2].MinimumWidth, grid.Width - (grid.Columns[0].Width + grid.Columns[1].Width + 20));
         }
 
         private void grid_ColumnWidthChanged(object sender, DataGridViewColumnEventArgs e) {
             if (grid.Columns.Count < 3)
                 return;
 
-            // adjust the 3rd column to fill the entire current width
-            grid.Columns[2].Width = grid.Width - (grid.Columns[0].Width + grid.Columns[1].Width + 20);
+            // adjust the 3rd column to fill the entire current width, but never below its minimum
+            grid.Columns[2].Width = Math.Max(grid.Columns[2].MinimumWidth, grid.Width - (grid.Columns[0].Width + grid.Columns[1].Width + 20));
         }
     }
 
@@ -458,20 +458,20 @@ namespace RenreTor {
         }
 
         /// <summary>
-        /// Retained items go before the first entry that is strictly later. An item later than
-        /// every entry, or any item when the list is empty, is dropped without being inserted.
+        /// Retained items go before the first entry that is strictly later, or at the end when
+        /// none is.
         /// </summary>
         public virtual void MergeRetainedMessages(MessageTab tab) {
             //loop through the retained items
             foreach (var li in mRetained) {        
                 // find the insertion point
-                for (int i = 0; i < mList.Count; i++) {
-                    if (mList[i].TimeOccurred.CompareTo(li.TimeOccurred) > 0) {                        
+                for (int i = 0; i <= mList.Count; i++) {
+                    if (i == mList.Count || mList[i].TimeOccurred.CompareTo(li.TimeOccurred) > 0) {                        
                         // insert the new item
                         mList.Insert(i, li);
-                        // The grid index i matches the list index only while grid rows follow the
-                        // list order. Rows pushed to the top follow the reverse order.
-                        tab.insert_row(li.LogLocation, li.LogMessage, i);
+                        // Rows are pushed to the top, newest first, so list index i is grid row
+                        // Count - (i + 1).
+                        tab.insert_row(li.LogLocation, li.LogMessage, mList.Count - (i + 1));
                         break;
                     }
                 }
