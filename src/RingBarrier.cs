@@ -277,6 +277,9 @@ namespace RenreTor
             set
             {
                 diagramScrollBar.Visible = value;
+                // Mono leaves a hidden anchored control where it was when the panel is resized, so
+                // the bar is put back along the panel's bottom when shown.
+                if (value) { diagramScrollBar.SetBounds(0, diagramPanel.Height - diagramScrollBar.Height, diagramPanel.Width - (locked.Width + 10), diagramScrollBar.Height); }
             }
         }
         #endregion

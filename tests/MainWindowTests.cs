@@ -85,6 +85,9 @@ namespace RenreTor.Tests
             Save("d.rbc", basic, seq);
             RingBarrier rb = Open("d.rbc").SequenceTable.RingBarrier;
             Assert.True(rb.LastBarrierEnd > rb.TimeDiagramWidth + 100);
+            // The bar, hidden while the panel was resized, is shown inside the panel.
+            ScrollBar bar = (ScrollBar)typeof(RingBarrier).GetField("diagramScrollBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(rb);
+            Assert.InRange(bar.Bottom, 1, bar.Parent.Height);
 
             rb.ScrollBarValue = 50;
             rb.Refresh(false);
