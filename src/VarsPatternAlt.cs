@@ -397,6 +397,9 @@ namespace RenreTor
             this.cna = (bool[])src.CNA.Clone();
             this.vehPedPermissive = (bool[])src.VehPedPermissive.Clone();
             this.altMax = (double[])src.AlternativeMax.Clone();
+            this.BalanceWFDelay = (double[])src.BalanceWFDelay.Clone();
+            this.BalanceWFNumStops = (double[])src.BalanceWFNumStops.Clone();
+            this.BalanceWFQueueLen = (double[])src.BalanceWFQueueLen.Clone();
         }
         /// <summary>
         /// Clears first so values absent from the file do not keep data from a previous load.

@@ -24,14 +24,12 @@ namespace RenreTor.Tests
             VarsPatternAlt custom = new VarsPatternAlt();
             custom.PatternNumber = 8;
             custom.Splits[0] = 20;
+            custom.BalanceWFDelay[0] = 2;
             VarsSequence sequence = new VarsSequence();
             sequence.Cell[0, 0] = 2;
-            string path = Save("rv.rbc", TwoGroups(), ovl, schedule, custom, sequence);
+            Save("rv.rbc", TwoGroups(), ovl, schedule, custom, sequence);
             RBCGUI gui = Open("rv.rbc");
-            CustomSequencePatternNodeTable customTable = new CustomSequencePatternNodeTable(new Panel(), 8, gui);
-            Reader reader = new Reader();
-            Assert.True(reader.Load(path));
-            customTable.readFromFile(reader);
+            PatternNodeTable customTable = gui.GetPattern(8);
 
             Assert.Equal("", gui.OVLTimingTable.FindChanges() + gui.PatternScheduleTable.FindChanges() + customTable.FindChanges() + gui.SequenceTable.FindChanges());
             gui.OVLTimingTable.revert();
