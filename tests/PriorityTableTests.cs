@@ -13,13 +13,6 @@ namespace RenreTor.Tests
             return (DataGridView)typeof(DualNodeTable).GetField("grid2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(t);
         }
 
-        static void PriorityTyped(NodeTable t, int row, int col, string text)
-        {
-            t.Grid.Rows[row].Cells[col].Value = text;
-            typeof(NodeTable).GetMethod("validateCell", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(t, new object[] { row, col, t.Grid });
-        }
-
         [Fact]
         public void PreemptAndTransitTablesRevertToTheOpenedFile()
         {
@@ -40,7 +33,7 @@ namespace RenreTor.Tests
                 gui.TransitPriorityTable, gui.TransitGlobalsTable, gui.FreeRunPriorityTable, gui.TransitDetectorTable };
             foreach (NodeTable t in tables) { Assert.Equal(t.tableName + ": ", t.tableName + ": " + t.FindChanges()); }
 
-            PriorityTyped(gui.TransitDetectorTable, 3, 0, "9");
+            Validate(gui.TransitDetectorTable, 3, 0, "9");
             Assert.Equal(9, gui.TransitDetectorTable.DelayTime[0]);
             typeof(RBCGUI).GetMethod("revertTables", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool) }, null).Invoke(gui, new object[] { false });
             Assert.Equal(7, gui.PreemptTable.StartGreen[0]);
@@ -66,7 +59,7 @@ namespace RenreTor.Tests
             Save("i.rbc", TwoGroups(), inputs);
             RBCGUI gui = Open("i.rbc");
             // 450, read from the file, is in use.
-            PriorityTyped(gui.PreemptInputsTable, (int)PreemptInputRowNames.CheckIn, 1, "450");
+            Validate(gui.PreemptInputsTable, (int)PreemptInputRowNames.CheckIn, 1, "450");
             Assert.Equal("412", Cell(gui.PreemptInputsTable, (int)PreemptInputRowNames.CheckIn, 1));
             Assert.True(gui.WriteFile(dir, "i.rbc", false));
             Assert.Equal(412, Load(Path.Combine(dir, "i.rbc"), new VarsPreemptInput()).CheckIn[1]);
