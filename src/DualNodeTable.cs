@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace RenreTor
 {
 	/**
-	 * <summary>DualNodoTable is the class that creates and manages tables
+	 * <summary>DualNodeTable is the class that creates and manages tables
 	 * that are represented by a datagridview and a listbox. It also allows 
 	 * the user to extend the width of the table to have two tables side by
 	 * side.</summary>
@@ -534,7 +534,7 @@ namespace RenreTor
 
 		/// <summary>
 		/// is called whenever a listbox needs to be setup. the panel passed in p, should own the listbox; 
-		/// the derived class will decided which listbox to setup
+		/// the derived class will decide which listbox to setup
 		/// </summary>
 		/// <param name="p"></param>
 		/// <param name="sgList"></param>
@@ -739,7 +739,7 @@ namespace RenreTor
 		}
 
 		/// <summary>
-		/// redirect cell changing/updating events to sub-methods for code readybility and encapsulation
+		/// redirect cell changing/updating events to sub-methods for code readability and encapsulation
 		/// </summary>
 		/// <param name="sender">reference to this class</param>
 		/// <param name="e">arguments passed to the cell changed event</param>
@@ -756,7 +756,7 @@ namespace RenreTor
 
 				gridChanged = false;
 				currentGrid = this.grid;
-				//mark for update incase user selects the same cell, we still need to update its text
+				//mark for update in case user selects the same cell, we still need to update its text
 				if (!entering && lastLoc.Equals(new Point(e.RowIndex, e.ColumnIndex)))
 				{
 					sgList.Visible = false;
@@ -771,7 +771,7 @@ namespace RenreTor
 		/// handles function needed when a cell is selected/changed in DataGridView
 		/// </summary>
 		/// <param name="sender">reference to this class</param>
-		/// <param name="e">arguements to access the DataGridView.CurrentCell object</param>
+		/// <param name="e">arguments to access the DataGridView.CurrentCell object</param>
 		protected override void grid_CellEnter(object sender, DataGridViewCellEventArgs e)
 		{
 			//NOTE: the CellEnter event is passed the *actual*current cell, not the *new* one
@@ -813,7 +813,7 @@ namespace RenreTor
 					this.setListBox(this.grid.Rows[e.RowIndex].HeaderCell.Value.ToString(), sgList);
 					// The entering flag stops the click that follows from hiding the list that was
 					// just opened.
-					entering = true;	//clears out the listbox first enterring a cell that has a list, including clicking on the listbox itself
+					entering = true;	//clears out the listbox first entering a cell that has a list, including clicking on the listbox itself
 					List<object> sel = ((ExtendedDGVCell)this.grid.Rows[e.RowIndex].Cells[e.ColumnIndex]).GetSelected();
 					sgList.SelectedItems.Clear();
 
@@ -859,7 +859,7 @@ namespace RenreTor
 		}
 
 		/// <summary>
-		/// redirect cell changing/updating events to sub-methods for code readybility and encapsulation
+		/// redirect cell changing/updating events to sub-methods for code readability and encapsulation
 		/// </summary>
 		/// <param name="sender">reference to this class</param>
 		/// <param name="e">arguments passed to the cell changed event</param>
@@ -942,7 +942,7 @@ namespace RenreTor
 
 		#region grid2_member handlers
 		/// <summary>
-		/// redirect cell changing/updating events to sub-methods for code readybility and encapsulation
+		/// redirect cell changing/updating events to sub-methods for code readability and encapsulation
 		/// </summary>
 		/// <param name="sender">reference to this class</param>
 		/// <param name="e">arguments passed to the cell changed event</param>
@@ -958,7 +958,7 @@ namespace RenreTor
 				gridChanged = false;
 				currentGrid = this.grid2;
 
-				//mark for update incase user selects the same cell, we still need to update its text
+				//mark for update in case user selects the same cell, we still need to update its text
 				if (!entering && lastLoc.Equals(new Point(e.RowIndex, e.ColumnIndex)))
 				{
 					sgList2.Visible = false;
@@ -974,7 +974,7 @@ namespace RenreTor
 		/// handles function needed when a cell is selected/changed in DataGridView
 		/// </summary>
 		/// <param name="sender">reference to this class</param>
-		/// <param name="e">arguements to access the DataGridView.CurrentCell object</param>
+		/// <param name="e">arguments to access the DataGridView.CurrentCell object</param>
 		protected virtual void grid2_CellEnter(object sender, DataGridViewCellEventArgs e)
 		{
 			//NOTE: the CellEnter event is passed the *actual*current cell, not the *new* one
@@ -1009,7 +1009,7 @@ namespace RenreTor
 
 					sgList2.Width = listBoxWidth;
 					setListBox(grid2.Rows[e.RowIndex].HeaderCell.Value.ToString(), sgList2);
-					entering = true;	//clears out the listbox first enterring a cell that has a list
+					entering = true;	//clears out the listbox first entering a cell that has a list
 					List<object> sel = ((ExtendedDGVCell)grid2.Rows[e.RowIndex].Cells[e.ColumnIndex]).GetSelected();
 					if (sel.Count > 0)
 					{
@@ -1033,7 +1033,7 @@ namespace RenreTor
 		}
 
 		/// <summary>
-		/// redirect cell changing/updating events to sub-methods for code readybility and encapsulation
+		/// redirect cell changing/updating events to sub-methods for code readability and encapsulation
 		/// </summary>
 		/// <param name="rowIndex">row of the cell to update</param>
 		/// <param name="colIndex">column of the cell to update</param>
@@ -1047,7 +1047,7 @@ namespace RenreTor
 				if (rowIndex < 0 || colIndex < 0 || rowIndex >= grid2.Rows.Count || colIndex >= grid2.Columns.Count)
 					return;
 
-				//we cannot call validatecell on excecutable gridextendedcell, because it may contain
+				//we cannot call validatecell on executable gridextendedcell, because it may contain
 				//multiple entries, but requires singleton entries from which util methods work off of
 				if (grid2.Rows[rowIndex].Cells[colIndex].GetType() == typeof(ExtendedDGVCell))
 				{
@@ -1192,10 +1192,10 @@ namespace RenreTor
 		/**
 		 * <summary>
 		 * grid cell painting event handler
-		 * used to update the graphical representation of the cel
+		 * used to update the graphical representation of the cell
 		 * </summary>
 		 * <param name="sender">reference to widget calling this method</param>
-		 * <param name="e">DataGridViewCellPaintingEventDarts object to access cell info</param>
+		 * <param name="e">DataGridViewCellPaintingEventArgs object to access cell info</param>
 		 */
 		protected virtual void grid2_CellPainting(object sender, DataGridViewCellPaintingEventArgs e) 
 		{
