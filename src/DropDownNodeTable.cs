@@ -744,7 +744,7 @@ namespace RenreTor
         {
             for (int i = 0; i < columns; i++)
             {
-                string srtVal = "";
+                string strVal = "";
                 List<int> trues = new List<int>();
 
                 for (int j = 0; j < 16; j++)
@@ -760,15 +760,15 @@ namespace RenreTor
                 {
                     if (j == trues.Count - 1)
                     {
-                        srtVal += sgNums[trues[j]];
+                        strVal += sgNums[trues[j]];
                     }
                     else
                     {
-                        srtVal += sgNums[trues[j]] + ",";
+                        strVal += sgNums[trues[j]] + ",";
                     }
                 }
                 
-                currentGrid.Rows[param].Cells[i].Value = srtVal; 
+                currentGrid.Rows[param].Cells[i].Value = strVal; 
             }
         }
         /// <summary>
@@ -778,7 +778,7 @@ namespace RenreTor
         {
             for (int i = 0; i < columns; i++)
             {
-                string srtVal = "";
+                string strVal = "";
                 List<int> trues = new List<int>();
 
                 for (int j = 0; j < 16; j++)
@@ -794,15 +794,15 @@ namespace RenreTor
                 {
                     if (j == trues.Count - 1)
                     {
-                        srtVal += pedsgNums[trues[j]];
+                        strVal += pedsgNums[trues[j]];
                     }
                     else
                     {
-                        srtVal += pedsgNums[trues[j]] + ",";
+                        strVal += pedsgNums[trues[j]] + ",";
                     }
                 }
 
-                currentGrid.Rows[param].Cells[i].Value = srtVal;
+                currentGrid.Rows[param].Cells[i].Value = strVal;
             }
         }
 
@@ -813,7 +813,7 @@ namespace RenreTor
         {
             for (int i = 0; i < columns; i++)
             {
-                string srtVal = "";
+                string strVal = "";
                 List<int> trues = new List<int>();
 
                 for (int j = 0; j < 16; j++)
@@ -829,15 +829,15 @@ namespace RenreTor
                 {
                     if (j == trues.Count - 1)
                     {
-                        srtVal += overlapNums[trues[j]];
+                        strVal += overlapNums[trues[j]];
                     }
                     else
                     {
-                        srtVal += overlapNums[trues[j]] + ",";
+                        strVal += overlapNums[trues[j]] + ",";
                     }
                 }
 
-                currentGrid.Rows[param].Cells[i].Value = srtVal;
+                currentGrid.Rows[param].Cells[i].Value = strVal;
             }
         }
     }
