@@ -1066,9 +1066,9 @@ namespace RenreTor
 				isScheduledForUpdate = false;
 
 				// Warnings and errors are rechecked even when the update returned early.
-				string tableName = this.tableName + "::grid2_CellUpdate(" + rowIndex + ", " + colIndex + ")";
-				GUI.MessageContainer.WarningsList.CheckForAnyWarnings(tableName);
-				GUI.MessageContainer.ErrorsList.CheckForAnyErrors(tableName);
+				string location = this.tableName + "::grid2_CellUpdate(" + rowIndex + ", " + colIndex + ")";
+				GUI.MessageContainer.WarningsList.CheckForAnyWarnings(location);
+				GUI.MessageContainer.ErrorsList.CheckForAnyErrors(location);
 			}
 		}
 
