@@ -317,7 +317,7 @@ namespace RenreTor
 				isNew = true;
 			// The grid2 title is drawn at x + grid.Width so it sits above the right half of the
 			// printout.
-			if (gridLabel2.Text != "" && pd.DrawText(gridLabel2.Text, row + 15, ((float)(x)) + ((float)(grid.Width)), g,
+			if (gridLabel2.Text != "" && pd.DrawText(gridLabel2.Text, row + 15, x + grid.Width, g,
 						bold))
 				isNew = true;
 			bold.Dispose();
