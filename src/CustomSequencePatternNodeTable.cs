@@ -682,10 +682,10 @@ namespace RenreTor
 					getCell(row, col, ref v);
 					// Veh Extension uses a 25.5 limit and keeps tenths; as with the whole-second
 					// rows, zero displays blank.
-					double vEde = getDoubleValue(v, 25.5);
-					if (vEde != 0.0)
-						ret = vEde.ToString();
-					VehExt[col] = vEde;
+					double vEdit = getDoubleValue(v, 25.5);
+					if (vEdit != 0.0)
+						ret = vEdit.ToString();
+					VehExt[col] = vEdit;
 					setMultipleCells(row, col, ret, gr);
 				}
 					break;
