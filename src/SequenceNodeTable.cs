@@ -503,19 +503,19 @@ namespace RenreTor
                 // Changing the panel height can change the scroll bar's LargeChange, and the
                 // scroll value is moved by that difference so the visible area stays in place. The
                 // new value is kept within Minimum and Maximum.
-                int detadLargeChange = rbc.PanelScrollBar.LargeChange - oldLargeChange;
-                if(detadLargeChange != 0)
+                int deltaLargeChange = rbc.PanelScrollBar.LargeChange - oldLargeChange;
+                if(deltaLargeChange != 0)
                 {
-                    if (rbc.PanelScrollBar.Value - detadLargeChange < rbc.PanelScrollBar.Minimum)
+                    if (rbc.PanelScrollBar.Value - deltaLargeChange < rbc.PanelScrollBar.Minimum)
                         rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Minimum;
-                    else if (rbc.PanelScrollBar.Value - detadLargeChange > rbc.PanelScrollBar.Maximum)
+                    else if (rbc.PanelScrollBar.Value - deltaLargeChange > rbc.PanelScrollBar.Maximum)
                         rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Maximum;
-                    else if (rbc.CurrentTable != null && rbc.CurrentTable.ActiveCellPos() - detadLargeChange > rbc.PanelScrollBar.LargeChange)
+                    else if (rbc.CurrentTable != null && rbc.CurrentTable.ActiveCellPos() - deltaLargeChange > rbc.PanelScrollBar.LargeChange)
                     {
-                        if (rbc.PanelScrollBar.Value - detadLargeChange < rbc.PanelScrollBar.Minimum)
+                        if (rbc.PanelScrollBar.Value - deltaLargeChange < rbc.PanelScrollBar.Minimum)
                             rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Minimum;
                         else
-                            rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Value - detadLargeChange;
+                            rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Value - deltaLargeChange;
                     }
                     rbc.CheckAndUpdateIfVScrollBarNeeded();
                 }
