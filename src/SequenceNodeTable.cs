@@ -982,7 +982,7 @@ namespace RenreTor
         /* Returns true iff: barrier is empty or if the coordinated phase is in barrier */
         public bool ringBarrierHasCoordinatedPhase(int ringPos, int barPos, int curPatternIdx)
         {
-            bool barrierIsEmpty = false;
+            bool barrierHasPhase = false;
             for (int c = 0, phaseInBarrier = 0; c < grid.Rows[ringPos].Cells.Count && phaseInBarrier <= barPos; c++)
             {
                 if (phaseInBarrier == barPos)
@@ -992,7 +992,7 @@ namespace RenreTor
                     int phase = rbc.BasicTable.GetPhaseIndexFromSignalGroupNumber(val) - 1;
                     if (phase >= 0)
                     {
-                        barrierIsEmpty = true;
+                        barrierHasPhase = true;
                         if (rbc.GetPattern(curPatternIdx).Coordinated[phase])
                             return true;
                     }
@@ -1000,7 +1000,7 @@ namespace RenreTor
                 if (grid.Columns[c].DividerWidth > colWidth)
                     phaseInBarrier++;
             }
-            return !barrierIsEmpty;
+            return !barrierHasPhase;
         }
 
         /* Returns true iff barrier is empty */
