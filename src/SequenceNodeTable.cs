@@ -407,11 +407,11 @@ namespace RenreTor
                         if (phase > 0 && phase < 17)
                         {
                             maxRows = r + 1;
-                            int veh_min = 0;
+                            int pedNum = 0;
                             // Row 7 of the basic table is passed to AddPhase with each phase, both
                             // here and in the regular path below.
-                            RB.BasicNodeTable.getCell(7, phase - 1, ref veh_min);
-                            RB.AddPhase(r, b, phase, veh_min);
+                            RB.BasicNodeTable.getCell(7, phase - 1, ref pedNum);
+                            RB.AddPhase(r, b, phase, pedNum);
                         }
                         if (grid.Columns[c].DividerWidth > colWidth)
                         { b++; }
