@@ -410,7 +410,7 @@ namespace RenreTor
                             int pedNum = 0;
                             // Row 7 of the basic table is passed to AddPhase with each phase, both
                             // here and in the regular path below.
-                            RB.BasicNodeTable.getCell(7, phase - 1, ref pedNum);
+                            RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, phase - 1, ref pedNum);
                             RB.AddPhase(r, b, phase, pedNum);
                         }
                         if (grid.Columns[c].DividerWidth > colWidth)
@@ -464,7 +464,7 @@ namespace RenreTor
                                     }
                                 }
                                 val3 = 0;
-                                RB.BasicNodeTable.getCell(7, lagPhases[min] - 1, ref val3);
+                                RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, lagPhases[min] - 1, ref val3);
                                 RB.AddPhase(r, b, lagPhases[min], val3);
                                 lagPhases.RemoveAt(min);
                             }
@@ -472,7 +472,7 @@ namespace RenreTor
                         for (int i = 0; i < phases.Count; i++)
                         {
                             int val3 = 0;
-                            RB.BasicNodeTable.getCell(7, phases[i] - 1, ref val3);
+                            RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, phases[i] - 1, ref val3);
                             RB.AddPhase(r, b, phases[i], val3);
                         }
                         b++;
