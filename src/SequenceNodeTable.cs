@@ -334,7 +334,7 @@ namespace RenreTor
                 return;
             parentPanel.SuspendLayout();
             List<int> phases = new List<int>();    // non-lead phases
-            List<int> lagPhases = new List<int>(); // lag phases
+            List<int> leadPhases = new List<int>(); // lead phases
 
             int val = 0;
             int maxRows = 0;
@@ -442,21 +442,21 @@ namespace RenreTor
                             for (int i = 0; i < phases.Count; i++)
                                 if (RB.PatternNodeTable.Lead[phases[i] - 1])
                                 {
-                                    lagPhases.Add(phases[i]);
+                                    leadPhases.Add(phases[i]);
                                     // Stepping i back after RemoveAt keeps the next element from
                                     // being skipped.
                                     phases.RemoveAt(i);
                                     i--;
                                 }
 
-                            while (lagPhases.Count > 0)
+                            while (leadPhases.Count > 0)
                             {
                                 int min = 0;
-                                int minVal = RB.BasicNodeTable.SigGrNum[lagPhases[0] - 1];
+                                int minVal = RB.BasicNodeTable.SigGrNum[leadPhases[0] - 1];
                                 int val3;
-                                for (int i = 1; i < lagPhases.Count; i++)
+                                for (int i = 1; i < leadPhases.Count; i++)
                                 {
-                                    val = RB.BasicNodeTable.SigGrNum[lagPhases[i] - 1];
+                                    val = RB.BasicNodeTable.SigGrNum[leadPhases[i] - 1];
                                     if (val < minVal)
                                     {
                                         min = i;
@@ -464,9 +464,9 @@ namespace RenreTor
                                     }
                                 }
                                 val3 = 0;
-                                RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, lagPhases[min] - 1, ref val3);
-                                RB.AddPhase(r, b, lagPhases[min], val3);
-                                lagPhases.RemoveAt(min);
+                                RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, leadPhases[min] - 1, ref val3);
+                                RB.AddPhase(r, b, leadPhases[min], val3);
+                                leadPhases.RemoveAt(min);
                             }
                         }
                         for (int i = 0; i < phases.Count; i++)
@@ -477,7 +477,7 @@ namespace RenreTor
                         }
                         b++;
                         phases.Clear();
-                        lagPhases.Clear();
+                        leadPhases.Clear();
                     }
                 }
                 #endregion // "(re)Regular Node Table Calc"
@@ -540,7 +540,7 @@ namespace RenreTor
             List<int[]> seq = new List<int[]>();
             bool[] barrier = new bool[16];
             List<int> phases = new List<int>();
-            List<int> lagPhases = new List<int>();
+            List<int> leadPhases = new List<int>();
             int val = 0;
             bool barrierExists = false;
 
@@ -604,18 +604,18 @@ namespace RenreTor
                                 for (int i = 0; i < phases.Count; i++)
                                     if (p.Lead[phases[i] - 1])
                                     {
-                                        lagPhases.Add(phases[i]);
+                                        leadPhases.Add(phases[i]);
                                         phases.RemoveAt(i);
                                         i--;
                                     }
 
-                                while (lagPhases.Count > 0)
+                                while (leadPhases.Count > 0)
                                 {
                                     int min = 0;
-                                    int minVal = RB.BasicNodeTable.SigGrNum[lagPhases[0] - 1];
-                                    for (int i = 1; i < lagPhases.Count; i++)
+                                    int minVal = RB.BasicNodeTable.SigGrNum[leadPhases[0] - 1];
+                                    for (int i = 1; i < leadPhases.Count; i++)
                                     {
-                                        val = RB.BasicNodeTable.SigGrNum[lagPhases[i] - 1];
+                                        val = RB.BasicNodeTable.SigGrNum[leadPhases[i] - 1];
                                         if (val < minVal)
                                         {
                                             min = i;
@@ -625,8 +625,8 @@ namespace RenreTor
                                     // Each barrier group is written from the slot after the
                                     // previous barrier, lead phases first and then the rest, so
                                     // empty cells inside a group end up at its end.
-                                    seq[r][prevBarrier + 1 + k] = lagPhases[min];
-                                    lagPhases.RemoveAt(min);
+                                    seq[r][prevBarrier + 1 + k] = leadPhases[min];
+                                    leadPhases.RemoveAt(min);
                                     k++;
                                 }
                             }
@@ -635,7 +635,7 @@ namespace RenreTor
 
                             b++;
                             phases.Clear();
-                            lagPhases.Clear();
+                            leadPhases.Clear();
                             prevBarrier = c;
                         }
                     }
