@@ -842,7 +842,7 @@ namespace RenreTor
                     /* sync the AltSeqEdit and Seq table values if they don't conflict */
                     if (!skipASESynch)
                     {
-                        if (val == 0) // the valueis 0 if we empty the cell
+                        if (val == 0) // the value is 0 if we empty the cell
                         {
                             for (int c = 0; c < ase.Control.ColumnCount; c++)
                                 if (ase.Vars.Cell[e.RowIndex, c] == currVal)
