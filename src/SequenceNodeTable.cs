@@ -910,7 +910,7 @@ namespace RenreTor
             int val = 0;
             // index % 16 keeps the lookup within the sixteen signal group slots. Every cell
             // holding the old group is renamed to SG, or cleared when SG is 0.
-            int theOtherSig = RB.BasicNodeTable.SigGrNum[index % 16];
+            int oldSG = RB.BasicNodeTable.SigGrNum[index % 16];
             // Locked, so the renamed cells are not checked against Basic before it holds the new
             // number; the phases stored in vars stay as they are.
             Lock();
@@ -918,7 +918,7 @@ namespace RenreTor
                 for (int c = 0; c < grid.Rows[r].Cells.Count; c++)
                 {
                     getCell(r, c, ref val);
-                    if (val != 0 && val == theOtherSig && val != SG)
+                    if (val != 0 && val == oldSG && val != SG)
                     {
                         if (SG <= 0)
                             grid.Rows[r].Cells[c].Value = null;
