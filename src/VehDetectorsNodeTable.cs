@@ -670,11 +670,11 @@ namespace RenreTor
                 // When the Call set is given and Extend SGs (row 10) is still empty, Extend SGs
                 // takes the same groups.
                 case 7:
-                    string yellowValue = "";
+                    string extendValue = "";
                     getCell(rowIndex, colIndex, ref value);
-                    getCell(10, colIndex, ref yellowValue);
+                    getCell(10, colIndex, ref extendValue);
 
-                    if (yellowValue == "")
+                    if (extendValue == "")
                         grid.Rows[10].Cells[colIndex].Value = value;
 
                     setMultipleCells(rowIndex, colIndex, value, gr);
