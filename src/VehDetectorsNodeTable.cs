@@ -900,9 +900,9 @@ namespace RenreTor
             // Reveals four columns per step; it only runs when MaxColumn / 4 exceeds 2 and then
             // takes MaxColumn / 4 - 2 steps, e.g. 24 gives 4 steps and shows columns up to index
             // 23.
-            if ((int)vars.MaxColumn / 4 > 2)
+            if (vars.MaxColumn / 4 > 2)
             {
-                for (int j = 2; j < (int)vars.MaxColumn / 4; j++)
+                for (int j = 2; j < vars.MaxColumn / 4; j++)
                     extendButton_Click(extendButton, new EventArgs());
             }
             // The loaded values become the revert point.
