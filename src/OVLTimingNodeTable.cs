@@ -165,7 +165,7 @@ namespace RenreTor{
         /// flags at slots 0 and 2 with sgNums {2,4,6,...} give "2,6". setValues must hold one array
         /// of at least 16 entries per column.
         /// </summary>
-        private void setValue(int overlap, List<bool[]> setValues){
+        private void setValue(int row, List<bool[]> setValues){
 
             for (int q = 0; q < setValues.Count; ++q)
             {
@@ -182,7 +182,7 @@ namespace RenreTor{
                     else
                         value = value + sgNums[selectedPhases[i]] + ",";
                 }
-                grid.Rows[overlap].Cells[q].Value = value;
+                grid.Rows[row].Cells[q].Value = value;
             }
         }
 
@@ -190,7 +190,7 @@ namespace RenreTor{
         /// Same as setValue, but it shows overlap numbers and always reads exactly 16 columns, so
         /// setValues must hold 16 arrays.
         /// </summary>
-        private void setOVLValue(int overlap, List<bool[]> setValues)
+        private void setOVLValue(int row, List<bool[]> setValues)
         {
 
             for (int q = 0; q < 16; ++q)
@@ -208,7 +208,7 @@ namespace RenreTor{
                     else
                         value = value + OverlapNumbers[selectedPhases[i]] + ",";
                 }
-                grid.Rows[overlap].Cells[q].Value = value;
+                grid.Rows[row].Cells[q].Value = value;
             }
         }
         
@@ -216,11 +216,11 @@ namespace RenreTor{
         /// Turns the list selections in one row into one 16-entry flag array per column. Each flag
         /// is indexed by the slot in sgNums. A column with nothing selected gives all false.
         /// </summary>
-        private List<bool[]> GetValue(int overlap){
+        private List<bool[]> GetValue(int row){
             List<bool[]> ovlValues = new List<bool[]>();
             for (int a = 0; a < 16; ++a){
                 bool[] selVals = new bool[16];
-                List<object> selectedChks = ((ExtendedDGVCell)grid.Rows[overlap].Cells[a]).GetSelected();
+                List<object> selectedChks = ((ExtendedDGVCell)grid.Rows[row].Cells[a]).GetSelected();
                 
                 if (selectedChks.Count > 0){
                     foreach (object x in selectedChks){
@@ -261,13 +261,13 @@ namespace RenreTor{
         /// Same as GetValue, but the flags are indexed by the slot in OverlapNumbers. This is used
         /// for row 10.
         /// </summary>
-        private List<bool[]> GetOVLValue(int overlap)
+        private List<bool[]> GetOVLValue(int row)
         {
             List<bool[]> ovlValues = new List<bool[]>();
             for (int a = 0; a < 16; ++a)
             {
                 bool[] selVals = new bool[16];
-                List<object> selectedChks = ((ExtendedDGVCell)grid.Rows[overlap].Cells[a]).GetSelected();
+                List<object> selectedChks = ((ExtendedDGVCell)grid.Rows[row].Cells[a]).GetSelected();
 
                 if (selectedChks.Count > 0)
                 {
