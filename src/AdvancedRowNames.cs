@@ -1,16 +1,10 @@
 namespace RenreTor
 {
     /// <summary>
-    /// Two states, Off and On.
+    /// Enumeration of row names for page tables
     /// </summary>
-    public enum forceOffMode
-    {
-        Off,
-        On
-    }
-
-    public enum WalkMode
-    {
-        Yield, OpposingCall
-    }
+    public enum AdvancedRowNames { Max2, Max3, MaxExt, RedRevert, CSMinGreen, AddedInitial, MaxInitial, MinGap, ReduceAfter, TimeToReduce,
+                                            DelayWalk, WalkExpand, WalkRest, PedRecycle, PedScramble,
+                                            YelLock, RedLock, NoTermCall, CondService, CNA 
+                                };
 }

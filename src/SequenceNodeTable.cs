@@ -334,7 +334,7 @@ namespace RenreTor
                 return;
             parentPanel.SuspendLayout();
             List<int> phases = new List<int>();    // non-lead phases
-            List<int> lagPhases = new List<int>(); // lag phases
+            List<int> leadPhases = new List<int>(); // lead phases
 
             int val = 0;
             int maxRows = 0;
@@ -407,11 +407,11 @@ namespace RenreTor
                         if (phase > 0 && phase < 17)
                         {
                             maxRows = r + 1;
-                            int veh_min = 0;
+                            int pedNum = 0;
                             // Row 7 of the basic table is passed to AddPhase with each phase, both
                             // here and in the regular path below.
-                            RB.BasicNodeTable.getCell(7, phase - 1, ref veh_min);
-                            RB.AddPhase(r, b, phase, veh_min);
+                            RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, phase - 1, ref pedNum);
+                            RB.AddPhase(r, b, phase, pedNum);
                         }
                         if (grid.Columns[c].DividerWidth > colWidth)
                         { b++; }
@@ -442,21 +442,21 @@ namespace RenreTor
                             for (int i = 0; i < phases.Count; i++)
                                 if (RB.PatternNodeTable.Lead[phases[i] - 1])
                                 {
-                                    lagPhases.Add(phases[i]);
+                                    leadPhases.Add(phases[i]);
                                     // Stepping i back after RemoveAt keeps the next element from
                                     // being skipped.
                                     phases.RemoveAt(i);
                                     i--;
                                 }
 
-                            while (lagPhases.Count > 0)
+                            while (leadPhases.Count > 0)
                             {
                                 int min = 0;
-                                int minVal = RB.BasicNodeTable.SigGrNum[lagPhases[0] - 1];
+                                int minVal = RB.BasicNodeTable.SigGrNum[leadPhases[0] - 1];
                                 int val3;
-                                for (int i = 1; i < lagPhases.Count; i++)
+                                for (int i = 1; i < leadPhases.Count; i++)
                                 {
-                                    val = RB.BasicNodeTable.SigGrNum[lagPhases[i] - 1];
+                                    val = RB.BasicNodeTable.SigGrNum[leadPhases[i] - 1];
                                     if (val < minVal)
                                     {
                                         min = i;
@@ -464,20 +464,20 @@ namespace RenreTor
                                     }
                                 }
                                 val3 = 0;
-                                RB.BasicNodeTable.getCell(7, lagPhases[min] - 1, ref val3);
-                                RB.AddPhase(r, b, lagPhases[min], val3);
-                                lagPhases.RemoveAt(min);
+                                RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, leadPhases[min] - 1, ref val3);
+                                RB.AddPhase(r, b, leadPhases[min], val3);
+                                leadPhases.RemoveAt(min);
                             }
                         }
                         for (int i = 0; i < phases.Count; i++)
                         {
                             int val3 = 0;
-                            RB.BasicNodeTable.getCell(7, phases[i] - 1, ref val3);
+                            RB.BasicNodeTable.getCell((int)BasicRowNames.PedPhase, phases[i] - 1, ref val3);
                             RB.AddPhase(r, b, phases[i], val3);
                         }
                         b++;
                         phases.Clear();
-                        lagPhases.Clear();
+                        leadPhases.Clear();
                     }
                 }
                 #endregion // "(re)Regular Node Table Calc"
@@ -503,19 +503,19 @@ namespace RenreTor
                 // Changing the panel height can change the scroll bar's LargeChange, and the
                 // scroll value is moved by that difference so the visible area stays in place. The
                 // new value is kept within Minimum and Maximum.
-                int detadLargeChange = rbc.PanelScrollBar.LargeChange - oldLargeChange;
-                if(detadLargeChange != 0)
+                int deltaLargeChange = rbc.PanelScrollBar.LargeChange - oldLargeChange;
+                if(deltaLargeChange != 0)
                 {
-                    if (rbc.PanelScrollBar.Value - detadLargeChange < rbc.PanelScrollBar.Minimum)
+                    if (rbc.PanelScrollBar.Value - deltaLargeChange < rbc.PanelScrollBar.Minimum)
                         rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Minimum;
-                    else if (rbc.PanelScrollBar.Value - detadLargeChange > rbc.PanelScrollBar.Maximum)
+                    else if (rbc.PanelScrollBar.Value - deltaLargeChange > rbc.PanelScrollBar.Maximum)
                         rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Maximum;
-                    else if (rbc.CurrentTable != null && rbc.CurrentTable.ActiveCellPos() - detadLargeChange > rbc.PanelScrollBar.LargeChange)
+                    else if (rbc.CurrentTable != null && rbc.CurrentTable.ActiveCellPos() - deltaLargeChange > rbc.PanelScrollBar.LargeChange)
                     {
-                        if (rbc.PanelScrollBar.Value - detadLargeChange < rbc.PanelScrollBar.Minimum)
+                        if (rbc.PanelScrollBar.Value - deltaLargeChange < rbc.PanelScrollBar.Minimum)
                             rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Minimum;
                         else
-                            rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Value - detadLargeChange;
+                            rbc.PanelScrollBar.Value = rbc.PanelScrollBar.Value - deltaLargeChange;
                     }
                     rbc.CheckAndUpdateIfVScrollBarNeeded();
                 }
@@ -540,7 +540,7 @@ namespace RenreTor
             List<int[]> seq = new List<int[]>();
             bool[] barrier = new bool[16];
             List<int> phases = new List<int>();
-            List<int> lagPhases = new List<int>();
+            List<int> leadPhases = new List<int>();
             int val = 0;
             bool barrierExists = false;
 
@@ -604,18 +604,18 @@ namespace RenreTor
                                 for (int i = 0; i < phases.Count; i++)
                                     if (p.Lead[phases[i] - 1])
                                     {
-                                        lagPhases.Add(phases[i]);
+                                        leadPhases.Add(phases[i]);
                                         phases.RemoveAt(i);
                                         i--;
                                     }
 
-                                while (lagPhases.Count > 0)
+                                while (leadPhases.Count > 0)
                                 {
                                     int min = 0;
-                                    int minVal = RB.BasicNodeTable.SigGrNum[lagPhases[0] - 1];
-                                    for (int i = 1; i < lagPhases.Count; i++)
+                                    int minVal = RB.BasicNodeTable.SigGrNum[leadPhases[0] - 1];
+                                    for (int i = 1; i < leadPhases.Count; i++)
                                     {
-                                        val = RB.BasicNodeTable.SigGrNum[lagPhases[i] - 1];
+                                        val = RB.BasicNodeTable.SigGrNum[leadPhases[i] - 1];
                                         if (val < minVal)
                                         {
                                             min = i;
@@ -625,8 +625,8 @@ namespace RenreTor
                                     // Each barrier group is written from the slot after the
                                     // previous barrier, lead phases first and then the rest, so
                                     // empty cells inside a group end up at its end.
-                                    seq[r][prevBarrier + 1 + k] = lagPhases[min];
-                                    lagPhases.RemoveAt(min);
+                                    seq[r][prevBarrier + 1 + k] = leadPhases[min];
+                                    leadPhases.RemoveAt(min);
                                     k++;
                                 }
                             }
@@ -635,7 +635,7 @@ namespace RenreTor
 
                             b++;
                             phases.Clear();
-                            lagPhases.Clear();
+                            leadPhases.Clear();
                             prevBarrier = c;
                         }
                     }
@@ -842,7 +842,7 @@ namespace RenreTor
                     /* sync the AltSeqEdit and Seq table values if they don't conflict */
                     if (!skipASESynch)
                     {
-                        if (val == 0) // the valueis 0 if we empty the cell
+                        if (val == 0) // the value is 0 if we empty the cell
                         {
                             for (int c = 0; c < ase.Control.ColumnCount; c++)
                                 if (ase.Vars.Cell[e.RowIndex, c] == currVal)
@@ -910,7 +910,7 @@ namespace RenreTor
             int val = 0;
             // index % 16 keeps the lookup within the sixteen signal group slots. Every cell
             // holding the old group is renamed to SG, or cleared when SG is 0.
-            int theOtherSig = RB.BasicNodeTable.SigGrNum[index % 16];
+            int oldSG = RB.BasicNodeTable.SigGrNum[index % 16];
             // Locked, so the renamed cells are not checked against Basic before it holds the new
             // number; the phases stored in vars stay as they are.
             Lock();
@@ -918,7 +918,7 @@ namespace RenreTor
                 for (int c = 0; c < grid.Rows[r].Cells.Count; c++)
                 {
                     getCell(r, c, ref val);
-                    if (val != 0 && val == theOtherSig && val != SG)
+                    if (val != 0 && val == oldSG && val != SG)
                     {
                         if (SG <= 0)
                             grid.Rows[r].Cells[c].Value = null;
@@ -982,7 +982,7 @@ namespace RenreTor
         /* Returns true iff: barrier is empty or if the coordinated phase is in barrier */
         public bool ringBarrierHasCoordinatedPhase(int ringPos, int barPos, int curPatternIdx)
         {
-            bool barrierIsEmpty = false;
+            bool barrierHasPhase = false;
             for (int c = 0, phaseInBarrier = 0; c < grid.Rows[ringPos].Cells.Count && phaseInBarrier <= barPos; c++)
             {
                 if (phaseInBarrier == barPos)
@@ -992,7 +992,7 @@ namespace RenreTor
                     int phase = rbc.BasicTable.GetPhaseIndexFromSignalGroupNumber(val) - 1;
                     if (phase >= 0)
                     {
-                        barrierIsEmpty = true;
+                        barrierHasPhase = true;
                         if (rbc.GetPattern(curPatternIdx).Coordinated[phase])
                             return true;
                     }
@@ -1000,7 +1000,7 @@ namespace RenreTor
                 if (grid.Columns[c].DividerWidth > colWidth)
                     phaseInBarrier++;
             }
-            return !barrierIsEmpty;
+            return !barrierHasPhase;
         }
 
         /* Returns true iff barrier is empty */
