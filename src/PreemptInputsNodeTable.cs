@@ -7,7 +7,7 @@ using System.Drawing;
 
 namespace RenreTor
 {
-    // This is the control for the Preeempt Inputs
+    // This is the control for the Preempt Inputs
     public class PreemptInputsNodeTable : DropDownNodeTable
     {
         /// <summary>

@@ -162,7 +162,7 @@ namespace RenreTor
             grid2.CellValueChanged += new DataGridViewCellEventHandler(grid2_CellEndEdit);
             grid2.Scroll += new ScrollEventHandler(grid2_Scroll);
 
-            // create the 2nd scrollbar button button
+            // create the 2nd scrollbar button
             extendButton = new Button();
             extendButton.Name = "extendButton_Preempt";
             // Only columns 0 to 3 (preempts 1 to 4) start out visible. The extend button reveals
@@ -174,7 +174,7 @@ namespace RenreTor
             extendButton.Location = new Point(grid.Location.X + panelWidth, grid.Location.Y);
             extendButton.Size = new Size(20, grid.Height);
             extendButton.Visible = false;
-            //remove it if alraedy exists
+            //remove it if already exists
             for (int i = p.Controls.Count - 1; i >= 0; i--)
             {
                 if (p.Controls[i].Name.Equals(extendButton.Name, StringComparison.CurrentCultureIgnoreCase))
@@ -416,7 +416,7 @@ namespace RenreTor
 
         //-----------------------------------------------------------------------------
         // Name: updateSG(int index, int SG)
-        // Description: programatically update a signal group number
+        // Description: programmatically update a signal group number
         // Input:
         // Output:
         // Notes:
@@ -437,7 +437,7 @@ namespace RenreTor
 
         //-----------------------------------------------------------------------------
         // Name: updatePedSG(int index, int SG)
-        // Description: programatically update a ped signal group number
+        // Description: programmatically update a ped signal group number
         // Input:
         // Output:
         // Notes:
@@ -636,7 +636,7 @@ namespace RenreTor
                 if (grid.Rows[e.RowIndex].Cells[e.ColumnIndex].GetType() == typeof(ExtendedDGVCell))
                 {
                     entering = true;
-                    // 	check which type of cell it is and set the sgList Width to suit, so it is usable whle displaying the choices
+                    // 	check which type of cell it is and set the sgList Width to suit, so it is usable while displaying the choices
                     sgList.Width = listBoxWidth;
                     // The row index is cast directly to Preempt1RowNames, so grid row order must
                     // match that enum.
@@ -775,7 +775,7 @@ namespace RenreTor
                 // if it is user editable, show the sgList & set the location(its coordinates) to be the same as of the cell
                 if (grid2.Rows[e.RowIndex].Cells[e.ColumnIndex].GetType() == typeof(ExtendedDGVCell))
                 {
-                    // check which type of cell it is and set the sgList Width to suit, so it is usable whle displaying the choices
+                    // check which type of cell it is and set the sgList Width to suit, so it is usable while displaying the choices
                     sgList2.Width = listBoxWidth;
                     // The row index is cast directly to Preempt2RowNames, so grid2 row order must
                     // match that enum.
@@ -1277,7 +1277,7 @@ namespace RenreTor
         //              last edit.
         // Input: row & col, specify which cell of table to get data from, ver, is whether to get
         //        the current data or the internal data stored
-        // Output: the data specified in the location, as a sting
+        // Output: the data specified in the location, as a string
         // Notes:
         //------------------------------------------------------------------------------
         public override string GetStoredValueAsString(int row, int col, bool ver)
@@ -1333,9 +1333,9 @@ namespace RenreTor
         //-----------------------------------------------------------------------------
         // Name: GetStoredValueAsString2
         // Description: Used as an extended version of GetStoredValueAsString, to allow
-        //              selection of differnt nodetables in the program, as there are
+        //              selection of different nodetables in the program, as there are
         //              two nodetables used. (returns the value of a cell as a string,
-        //              from an indentified cell, of either old or current data).
+        //              from an identified cell, of either old or current data).
         // Input:
         // Output:
         // Notes: Does the same as GetStoredValueAsString for the second grid.
