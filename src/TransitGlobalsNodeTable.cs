@@ -221,9 +221,9 @@ namespace RenreTor
         /// <summary>
         /// Values outside 0..8 are shown as "None".
         /// </summary>
-        public string ParseAltSequence(int str)
+        public string ParseAltSequence(int i)
         {
-            switch (str)
+            switch (i)
             {
                 default:
                     return "None";
