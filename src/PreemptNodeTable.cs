@@ -303,7 +303,7 @@ namespace RenreTor
                         }
                         else if (overlapNums[i] == -1)// -1 are DB items
                         {
-                            sgList2.Items.Add("" + ("D" + (i + 1)));// convert to D1,D2,D3...
+                            sgList2.Items.Add("D" + (i + 1));// convert to D1,D2,D3...
                         }
                     }
                     sgList.CollectionMap = overlapNums;

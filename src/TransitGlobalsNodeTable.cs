@@ -310,7 +310,7 @@ namespace RenreTor
                     return;
                 if (grid.Rows[rowIndex].Cells[colIndex].GetType() == typeof(ExtendedDGVCell))
                 {
-                    (((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex])).SetSelected(sgListCopy.SelectedItems, sgListCopy.Items);
+                    ((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex]).SetSelected(sgListCopy.SelectedItems, sgListCopy.Items);
                     //calls the validation for the free and coordinated alt. sequence
                     string str = "";
                     switch (rowIndex)
