@@ -186,13 +186,13 @@ namespace RenreTor
         private void fillGrid()
         {
             // An omit list missing from the file stays empty, so only the columns it has are set.
-            setValue(0, VehiclePhaseOmits, Math.Min(VehiclePhaseOmits.Count, 8));
-            setPedValue(1, PedPhaseOmits, Math.Min(PedPhaseOmits.Count, 8));
+            setValue((int)CoordPriorityRowNames.CoordVehPhaseRow, VehiclePhaseOmits, Math.Min(VehiclePhaseOmits.Count, 8));
+            setPedValue((int)CoordPriorityRowNames.CoordPedPhaseRow, PedPhaseOmits, Math.Min(PedPhaseOmits.Count, 8));
             for (int i = 0; i < 8; i++)
             {
-                grid.Rows[2].Cells[i].Value = ParsePriorityMode(PriorityMode[i]);
+                grid.Rows[(int)CoordPriorityRowNames.CoordPriorityRow].Cells[i].Value = ParsePriorityMode(PriorityMode[i]);
                 // A zero limit shows as an empty cell, as validateCell leaves it.
-                grid.Rows[3].Cells[i].Value = (ExtendLimit[i] != 0) ? "" + ExtendLimit[i] : "";
+                grid.Rows[(int)CoordPriorityRowNames.CoordExtendLimit].Cells[i].Value = (ExtendLimit[i] != 0) ? "" + ExtendLimit[i] : "";
             }
         }
 
@@ -204,13 +204,13 @@ namespace RenreTor
             {
                 string temp = "";
                 // Row 3 is Extend Limit and row 2 Priority Mode, matching the order in addRows.
-                getCell(3, i, ref ExtendLimit[i]);
+                getCell((int)CoordPriorityRowNames.CoordExtendLimit, i, ref ExtendLimit[i]);
 
-                getCell(2, i, ref temp);
+                getCell((int)CoordPriorityRowNames.CoordPriorityRow, i, ref temp);
                 PriorityMode[i] = ParsePriorityMode(temp);
             }
-            PedPhaseOmits = GetPedValue(1, 8);
-            VehiclePhaseOmits = GetValue(0, 8);
+            PedPhaseOmits = GetPedValue((int)CoordPriorityRowNames.CoordPedPhaseRow, 8);
+            VehiclePhaseOmits = GetValue((int)CoordPriorityRowNames.CoordVehPhaseRow, 8);
 
             vars.writeToFile(writer);
             bVars.Copy(vars);
@@ -249,8 +249,8 @@ namespace RenreTor
             addTextRow("Extend Limit", true);
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[2].Cells[i].Value = "None";
-                grid.Rows[3].Cells[i].Value = ExtendLimit[i];
+                grid.Rows[(int)CoordPriorityRowNames.CoordPriorityRow].Cells[i].Value = "None";
+                grid.Rows[(int)CoordPriorityRowNames.CoordExtendLimit].Cells[i].Value = ExtendLimit[i];
             }
         }
 
@@ -269,8 +269,8 @@ namespace RenreTor
             clear(grid);
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[2].Cells[i].Value = "None";
-                grid.Rows[3].Cells[i].Value = ExtendLimit[i];
+                grid.Rows[(int)CoordPriorityRowNames.CoordPriorityRow].Cells[i].Value = "None";
+                grid.Rows[(int)CoordPriorityRowNames.CoordExtendLimit].Cells[i].Value = ExtendLimit[i];
             }
             UnLock();
         }
@@ -287,7 +287,7 @@ namespace RenreTor
             sgNums[index] = SG;
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                ((ExtendedDGVCell) grid.Rows[0].Cells[i]).validate(oldV, SG, index);
+                ((ExtendedDGVCell) grid.Rows[(int)CoordPriorityRowNames.CoordVehPhaseRow].Cells[i]).validate(oldV, SG, index);
             }
         }
 
@@ -304,7 +304,7 @@ namespace RenreTor
                 return;
             }
             string msg;
-            if (rowIndex == 3)
+            if (rowIndex == (int)CoordPriorityRowNames.CoordExtendLimit)
             {
                 double ans = 0;
                 getCell(rowIndex, colIndex, ref ans);
@@ -355,13 +355,13 @@ namespace RenreTor
                         string temp = "";
                         switch (rowIndex)
                         {
-                            case 0:
+                            case (int)CoordPriorityRowNames.CoordVehPhaseRow:
                                 VehiclePhaseOmits[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                                 break;
-                            case 1:
+                            case (int)CoordPriorityRowNames.CoordPedPhaseRow:
                                 PedPhaseOmits[colIndex] = GetPedCellValue(rowIndex, colIndex, grid);
                                 break;
-                            case 2:
+                            case (int)CoordPriorityRowNames.CoordPriorityRow:
                                 getCell(rowIndex, colIndex, ref temp);
                                 PriorityMode[colIndex] = ParsePriorityMode(temp);
                                 break;
@@ -389,7 +389,7 @@ namespace RenreTor
             pedsgNums[index] = SG;
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                ((ExtendedDGVCell)grid.Rows[1].Cells[i]).validate(oldV, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)CoordPriorityRowNames.CoordPedPhaseRow].Cells[i]).validate(oldV, SG, index);
             }
         }
 
@@ -400,22 +400,22 @@ namespace RenreTor
             var tmp = ver ? vars : bVars;
             switch (row)
             {
-                case 0:
+                case (int)CoordPriorityRowNames.CoordVehPhaseRow:
                     if (tmp.VehiclePhaseOmits.Count > col)
                     {
                         val = ConvertValToString(tmp.VehiclePhaseOmits[col]);
                     }
                     break;
-                case 1:
+                case (int)CoordPriorityRowNames.CoordPedPhaseRow:
                     if (tmp.PedPhaseOmits.Count > col)
                     {
                         val = ConvertValToString(tmp.PedPhaseOmits[col]);
                     }
                     break;
-                case 2:
+                case (int)CoordPriorityRowNames.CoordPriorityRow:
                     val = ConvertValToString(tmp.PriorityMode[col]);
                     break;
-                case 3:
+                case (int)CoordPriorityRowNames.CoordExtendLimit:
                     val = ConvertValToString(tmp.ExtendLimit[col]);
                     break;
             }
