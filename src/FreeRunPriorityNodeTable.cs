@@ -229,14 +229,14 @@ namespace RenreTor
             {
                 PedPhaseOmits.Add(new bool[16]);
             }
-            setValue(0, VehiclePhaseOmits, 8);
-            setPedValue(1, PedPhaseOmits, 8);
+            setValue((int)FreeRunPriorityRowNames.FreeRunVehPhaseRow, VehiclePhaseOmits, 8);
+            setPedValue((int)FreeRunPriorityRowNames.FreeRunPedPhaseRow, PedPhaseOmits, 8);
             for (int i = 0; i < 8; i++)
             {
-                grid.Rows[2].Cells[i].Value = ParsePriorityMode(PriorityMode[i]);
-                grid.Rows[3].Cells[i].Value = ParseFreeRecoveryMode(FreeRecovery[i]);
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRunPriorityRow].Cells[i].Value = ParsePriorityMode(PriorityMode[i]);
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRecovery].Cells[i].Value = ParseFreeRecoveryMode(FreeRecovery[i]);
                 // Shown as validateCell shows it: 0 as an empty cell.
-                grid.Rows[4].Cells[i].Value = (ExtendLimit[i] != 0) ? "" + ExtendLimit[i] : "";
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRunExtendLimit].Cells[i].Value = (ExtendLimit[i] != 0) ? "" + ExtendLimit[i] : "";
             }
             UnLock();
         }
@@ -253,17 +253,17 @@ namespace RenreTor
                 string temp = "";
                 // Row 4 is Extend Limit, row 2 Priority Mode and row 3 Recovery Mode, matching the
                 // order in addRows.
-                getCell(4, i, ref ExtendLimit[i]);
+                getCell((int)FreeRunPriorityRowNames.FreeRunExtendLimit, i, ref ExtendLimit[i]);
 
-                getCell(2, i, ref temp);
+                getCell((int)FreeRunPriorityRowNames.FreeRunPriorityRow, i, ref temp);
                 PriorityMode[i] = ParsePriorityMode(temp);
 
-                getCell(3, i, ref temp);
+                getCell((int)FreeRunPriorityRowNames.FreeRecovery, i, ref temp);
                 FreeRecovery[i] = ParseFreeRecoveryMode(temp);
             }
             // Omit lists are replaced as a whole from rows 1 and 0 across all 8 columns.
-            PedPhaseOmits = GetPedValue(1, 8);
-            VehiclePhaseOmits = GetValue(0, 8);
+            PedPhaseOmits = GetPedValue((int)FreeRunPriorityRowNames.FreeRunPedPhaseRow, 8);
+            VehiclePhaseOmits = GetValue((int)FreeRunPriorityRowNames.FreeRunVehPhaseRow, 8);
 
             vars.writeToFile(writer);
             // After writing, the backup matches what was saved, so a later revert goes back to
@@ -309,9 +309,9 @@ namespace RenreTor
             // reading a fresh grid yields 0 for both.
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[2].Cells[i].Value = "None";
-                grid.Rows[3].Cells[i].Value = "Normal";
-                grid.Rows[4].Cells[i].Value = ExtendLimit[i];
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRunPriorityRow].Cells[i].Value = "None";
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRecovery].Cells[i].Value = "Normal";
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRunExtendLimit].Cells[i].Value = ExtendLimit[i];
             }
         }
 
@@ -333,11 +333,11 @@ namespace RenreTor
             clear(grid);
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[2].Cells[i].Value = "None";
-                grid.Rows[3].Cells[i].Value = "Normal";
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRunPriorityRow].Cells[i].Value = "None";
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRecovery].Cells[i].Value = "Normal";
                 // ExtendLimit is read after vars.clear, so the grid shows whatever clear left in
                 // it.
-                grid.Rows[4].Cells[i].Value = ExtendLimit[i];
+                grid.Rows[(int)FreeRunPriorityRowNames.FreeRunExtendLimit].Cells[i].Value = ExtendLimit[i];
             }
             UnLock();
         }
@@ -358,7 +358,7 @@ namespace RenreTor
             sgNums[index] = SG;
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                ((ExtendedDGVCell) grid.Rows[0].Cells[i]).validate(oldV, SG, index);
+                ((ExtendedDGVCell) grid.Rows[(int)FreeRunPriorityRowNames.FreeRunVehPhaseRow].Cells[i]).validate(oldV, SG, index);
             }
         }
 
@@ -377,7 +377,7 @@ namespace RenreTor
                 return;
             }
             string msg;
-            if (rowIndex == 4)
+            if (rowIndex == (int)FreeRunPriorityRowNames.FreeRunExtendLimit)
             {
                 double ans = 0;
                 getCell(rowIndex, colIndex, ref ans);
@@ -436,17 +436,17 @@ namespace RenreTor
                         string temp = "";
                         switch (rowIndex)
                         {
-                            case 0:
+                            case (int)FreeRunPriorityRowNames.FreeRunVehPhaseRow:
                                 VehiclePhaseOmits[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                                 break;
-                            case 1:
+                            case (int)FreeRunPriorityRowNames.FreeRunPedPhaseRow:
                                 PedPhaseOmits[colIndex] = GetPedCellValue(rowIndex, colIndex, grid);
                                 break;
-                            case 2:
+                            case (int)FreeRunPriorityRowNames.FreeRunPriorityRow:
                                 getCell(rowIndex, colIndex, ref temp);
                                 PriorityMode[colIndex] = ParsePriorityMode(temp);
                                 break;
-                            case 3:
+                            case (int)FreeRunPriorityRowNames.FreeRecovery:
                                 getCell(rowIndex, colIndex, ref temp);
                                 FreeRecovery[colIndex] = ParseFreeRecoveryMode(temp);
                                 break;
@@ -474,7 +474,7 @@ namespace RenreTor
             pedsgNums[index] = SG;
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                ((ExtendedDGVCell)grid.Rows[1].Cells[i]).validate(oldV, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)FreeRunPriorityRowNames.FreeRunPedPhaseRow].Cells[i]).validate(oldV, SG, index);
             }
         }
 
@@ -514,7 +514,7 @@ namespace RenreTor
             var tmp = ver ? vars : bVars;
             switch (row)
             {
-                case 0:
+                case (int)FreeRunPriorityRowNames.FreeRunVehPhaseRow:
                     // The omit lists may be shorter than the column count, so a missing entry
                     // gives an empty string rather than an exception.
                     if (tmp.VehiclePhaseOmits.Count > col)
@@ -522,20 +522,20 @@ namespace RenreTor
                         val = ConvertValToString(tmp.VehiclePhaseOmits[col]);
                     }
                     break;
-                case 1:
+                case (int)FreeRunPriorityRowNames.FreeRunPedPhaseRow:
                     if (tmp.PedPhaseOmits.Count > col)
                     {
                         val = ConvertValToString(tmp.PedPhaseOmits[col]);
                     }
                     break;
-                case 2:
+                case (int)FreeRunPriorityRowNames.FreeRunPriorityRow:
                     // The fixed arrays are indexed directly, so col must be below their length.
                     val = ConvertValToString(tmp.PriorityMode[col]);
                     break;
-                case 3:
+                case (int)FreeRunPriorityRowNames.FreeRecovery:
                     val = ConvertValToString(tmp.FreeRecovery[col]);
                     break;
-                case 4:
+                case (int)FreeRunPriorityRowNames.FreeRunExtendLimit:
                     val = ConvertValToString(tmp.ExtendLimit[col]);
                     break;
             }
