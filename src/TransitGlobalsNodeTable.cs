@@ -221,9 +221,9 @@ namespace RenreTor
         /// <summary>
         /// Values outside 0..8 are shown as "None".
         /// </summary>
-        public string ParseAltSequence(int str)
+        public string ParseAltSequence(int i)
         {
-            switch (str)
+            switch (i)
             {
                 default:
                     return "None";
@@ -310,7 +310,7 @@ namespace RenreTor
                     return;
                 if (grid.Rows[rowIndex].Cells[colIndex].GetType() == typeof(ExtendedDGVCell))
                 {
-                    (((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex])).SetSelected(sgListCopy.SelectedItems, sgListCopy.Items);
+                    ((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex]).SetSelected(sgListCopy.SelectedItems, sgListCopy.Items);
                     //calls the validation for the free and coordinated alt. sequence
                     string str = "";
                     switch (rowIndex)
