@@ -98,7 +98,7 @@ namespace RenreTor
             cna = (bool[]) src.CNA.Clone();
         }
 
-        #region Properites
+        #region Properties
 
         public double[] Max2
         {
