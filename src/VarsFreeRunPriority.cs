@@ -33,9 +33,7 @@ namespace RenreTor
 
         public void Copy(VarsFreeRunPriority src)
         {
-            // The integer arrays are cloned. The omit lists, however, copy references to the same
-            // bool arrays as the source, so changing a flag inside one of those arrays affects
-            // both objects.
+            // The integer arrays and the omit lists' bool arrays are cloned.
             this.priRow = (int[])src.PriorityMode.Clone();
             this.extend = (int[])src.ExtendLimit.Clone();
             this.freerecovery = (int[])src.FreeRecovery.Clone();
