@@ -99,24 +99,24 @@ namespace RenreTor
 
             int k = 0;
             int j = 0;
-            int ring = 0;
-            int cRing, CBRING;
-            cRing = CBRING = 0;
-            int ringIdx = 0;
+            int barrier = 0;
+            int cRing, cBarrier;
+            cRing = cBarrier = 0;
+            int firstCol = 0;
 
             for (int i = 0; i < cSeq.Length; i++)
             {
-                if (cSeq[i] > 0 && par.FindRingAndBarrierLoc(cSeq[i], ref cRing, ref CBRING, ref ringIdx))
+                if (cSeq[i] > 0 && par.FindRingAndBarrierLoc(cSeq[i], ref cRing, ref cBarrier, ref firstCol))
                 {
-                    if (CBRING != ring)
+                    if (cBarrier != barrier)
                     {
-                        ring = CBRING;
-                        k = ringIdx;
+                        barrier = cBarrier;
+                        k = firstCol;
                     }
                     if (cRing != j)
                     {
                         j = cRing;
-                        k = ringIdx;
+                        k = firstCol;
                     }
                     Phases[j, k] = cSeq[i];
                     k++;
