@@ -135,12 +135,12 @@ namespace RenreTor
                 fin = new StreamReader(fStream);
                 #endregion
 
-                Writer msgWriter = new Writer();
+                Writer writer = new Writer();
 
-                if (msgWriter.Load(writeFileName))
+                if (writer.Load(writeFileName))
                 {
                     #region Read Files
-                    bool lonely = false;
+                    bool isConst = false;
                     bool isArray = false;
                     // Lines are routed by the last CONST or ARRAY header seen. Lines before any
                     // header are ignored.
@@ -150,15 +150,15 @@ namespace RenreTor
 
                         if (line == "CONST")
                         {
-                            lonely = true;
+                            isConst = true;
                             isArray = false;
                         }
                         else if (line == "ARRAY")
                         {
-                            lonely = false;
+                            isConst = false;
                             isArray = true;
                         }
-                        else if (lonely)
+                        else if (isConst)
                         {
                             convertConst(line);
                         }
@@ -167,7 +167,7 @@ namespace RenreTor
                             convertArray(line);
                         }
                     }
-                    str.Write(msgWriter);
+                    str.Write(writer);
                     #endregion
                 }
                 else
