@@ -783,8 +783,7 @@ namespace RenreTor
                     string[] reds = breakArrays(value);
                     for (int i = 0; i < reds.Length; i++)
                     {
-                        string vals = reds[i];
-                        double[] rrs = getValuesFromStringArray(vals);
+                        double[] rrs = getValuesFromStringArray(reds[i]);
                         for (int j = 0; j < rrs.Length; j++)
                         {
                             str.Advanced.RedRevert[j] = Math.Round(rrs[j]);
