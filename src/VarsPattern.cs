@@ -360,12 +360,12 @@ namespace RenreTor
         }
         
         /// <summary>
-        /// helper function to find the max value in a list.  Looks at all rings.  If maxs[index] has a value, it will return that value, unless a larger value if found!
+        /// helper function to find the max value in a list.  Looks at all rings.  If maxs[index] has a value, it will return that value, unless a larger value is found!
         /// </summary>
         /// <param name="sg">index for the vars clrTime in basic</param>
         /// <param name="currRing">this is the ring that the search is on.  We'll ignore the value in maxsClearance at this point.</param>
         /// <param name="maxs">list containing the largest clearance (yellow clearance + red clearance) of all rings.  If a ring has an index with a value at sg, then it participates in this barrier group</param>
-        /// <param name="basic">refrence to the basic class</param>
+        /// <param name="basic">reference to the basic class</param>
         /// <returns>max value of one ring.</returns>
         double getMaxClearofAllRings(int sg, int currRing, List<double> maxs, VarsBasic basic)
         {
@@ -374,7 +374,7 @@ namespace RenreTor
             {
                 if (i == currRing)
                 {
-                    continue; //skip current ring, since we already calculated it seperatly
+                    continue; //skip current ring, since we already calculated it separately
                 }
                 if (maxs[i] > maxClr)
                 {
@@ -389,13 +389,13 @@ namespace RenreTor
         /// helper function to return the last phase in a ring.
         /// </summary>
         /// <param name="ring">a collection taken from the return from parseSeq()</param>
-        /// <returns>the last phase in the sequencs ran</returns>
+        /// <returns>the last phase in the sequence</returns>
         int getLastPhase(List<List<int>> ring)
         {
             int lastPhase = 0;
-            if (ring.Count > 0) //There has to be atleast one step in the sequence
+            if (ring.Count > 0) //There has to be at least one step in the sequence
             {
-                if (ring[ring.Count - 1].Count > 0) //there has to be atleast one phase in the last step
+                if (ring[ring.Count - 1].Count > 0) //there has to be at least one phase in the last step
                 {
                     lastPhase = ring[ring.Count - 1][ring[ring.Count - 1].Count - 1]; //get the last phase in the sequence.
                 }
@@ -424,7 +424,7 @@ namespace RenreTor
                     maxsClearance.Add(0.0);
                 }
 
-                //Find the largest (yellow change+red clearance) for the barrier group.  (phase has been caluclated)
+                //Find the largest (yellow change+red clearance) for the barrier group.  (phase has been calculated)
                 for (int ring = 0; ring < seq.Count; ring++)
                 {
                     if (seq[ring][step].Count > 0)
@@ -432,7 +432,7 @@ namespace RenreTor
                         // The group ends at the barrier with its last phase, so that phase's
                         // clearance is used.
                         maxsClearance[ring] = basic.getClearance(seq[ring][step][seq[ring][step].Count - 1] - 1);
-                        passed = true; //atleast one ring has sg's in this barrier group
+                        passed = true; //at least one ring has sg's in this barrier group
                     }
                 }
 
@@ -640,7 +640,7 @@ namespace RenreTor
         public virtual double[] BalanceWFDelay { get { return balWFDelay; } set { balWFDelay = value; } }
 
         /// <summary>
-        /// Getter and Setter for the array of BalanceWfNumStops
+        /// Getter and Setter for the array of BalanceWFNumStops
         /// </summary>
         public virtual double[] BalanceWFNumStops { get { return balWFNumStops; } set { balWFNumStops = value; } }
 

@@ -164,7 +164,7 @@ namespace RenreTor
             }
 
             // we didn't find any space starting from the start col to the end of the barrier 
-            // try the beggining of the barrier to the startCol
+            // try the beginning of the barrier to the startCol
             for (int i = startBarFirstCol; i < startCol; i++)
             {
                 if (Phases[ringIdx, i] == 0)
