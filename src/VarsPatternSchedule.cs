@@ -8,8 +8,8 @@ namespace RenreTor
     {
         //Contains a 2x8 array which indicates what the patterns involved in the simulation are scheduled to be
         //Only 1 row per pattern is possible, though there must be a pattern associated with the 0 sec time.
-        //Row 0 = Tspan (pattern usage time)
-        //Row 1 = the pattern number
+        //Row 0 = the pattern number
+        //Row 1 = Tspan (pattern usage time)
         private int[,] patternSched;
         
         //Allocates an empty schedule.
