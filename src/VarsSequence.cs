@@ -52,10 +52,9 @@ namespace RenreTor
 
         public virtual void clearPhases()
         {
-            // The bounds 4 and 16 match the default PhaseHeight and PhaseWidth.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PhaseHeight; i++)
             {
-                for (int j = 0; j < 16; j++)
+                for (int j = 0; j < PhaseWidth; j++)
                 {
                     Phases[i, j] = 0;
                 }
@@ -197,9 +196,9 @@ namespace RenreTor
 
             // going off the way the rest of the b17 code works this will create a list of Sg#'s that are arranged based
             // on the way they are dispatched in sequence light speak b17
-            for (int r = 0; r < 4; ++r)
+            for (int r = 0; r < PhaseHeight; ++r)
             {
-                for (int c = 0; c < 16; ++c)
+                for (int c = 0; c < PhaseWidth; ++c)
                 {
                     int sgNum = Math.Abs(Phases[r, c]);
 
@@ -208,7 +207,7 @@ namespace RenreTor
 
                     // Column 15 closes the final group even without a barrier, so SGs collected
                     // after the last barrier are still added.
-                    if (barriers[c] || c == 15)
+                    if (barriers[c] || c == PhaseWidth - 1)
                     {
                         // go through temp and remove/set aside leading SGs
                         for (int i = 0; i < temp.Count; ++i)

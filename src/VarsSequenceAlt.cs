@@ -139,9 +139,9 @@ namespace RenreTor
             List<int> iSeq = new List<int>();
 
             int absVal;
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < PhaseHeight; j++)
             {
-                for (int i = 0; i < 16; i++)
+                for (int i = 0; i < PhaseWidth; i++)
                 {
                     absVal = Math.Abs(Phases[j, i]);
                     if (absVal > 0 && absVal < 17)
