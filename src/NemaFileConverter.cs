@@ -398,7 +398,7 @@ namespace RenreTor
                     // The barrier marker in a sequence row is the signal group count plus two. For
                     // example, with 8 groups a value of 10 marks a barrier. This only holds if
                     // SignalGroups was parsed before Sequence.
-                    double eobCode = str.Basic.GetNumberofSGs() + 2;
+                    double eobCode = str.Basic.GetNumberOfSGs() + 2;
                     string[] seq = breakArrays(value);
                     if (seq.Length == 2)
                     {

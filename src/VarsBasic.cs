@@ -114,7 +114,7 @@ namespace RenreTor
         /// <summary>
         /// Number of slots that hold a signal group number above zero.
         /// </summary>
-        public int GetNumberofSGs()
+        public int GetNumberOfSGs()
         {
             int count = 0;
             for (int i = 0; i < sgNum.Length; i++)

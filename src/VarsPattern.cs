@@ -307,7 +307,7 @@ namespace RenreTor
                        double gstarClr = (step.IndexOf(phase) == step.Count - 1) ? maxClr[barrierNumber] : basic.getClearance(phase - 1);
                        // The worst case takes the largest of this phase's yellow plus red
                        // clearance and the other rings' stored clearances for this group.
-                       double worstClr = getMaxClearofAllRings(phase - 1, ring, maxRbClear[barrierNumber], basic); 
+                       double worstClr = getMaxClearOfAllRings(phase - 1, ring, maxRbClear[barrierNumber], basic); 
 
                        //gaprange stuff:
                        double gap = end - start;
@@ -367,7 +367,7 @@ namespace RenreTor
         /// <param name="maxs">list containing the largest clearance (yellow clearance + red clearance) of all rings.  If a ring has an index with a value at sg, then it participates in this barrier group</param>
         /// <param name="basic">reference to the basic class</param>
         /// <returns>max value of one ring.</returns>
-        double getMaxClearofAllRings(int sg, int currRing, List<double> maxs, VarsBasic basic)
+        double getMaxClearOfAllRings(int sg, int currRing, List<double> maxs, VarsBasic basic)
         {
             double maxClr = (basic.Yellow[sg] + basic.RedClr[sg]);
             for (int i = 0; i < maxs.Count; i++)
