@@ -135,12 +135,12 @@ namespace RenreTor
                 fin = new StreamReader(fStream);
                 #endregion
 
-                Writer msgWriter = new Writer();
+                Writer writer = new Writer();
 
-                if (msgWriter.Load(writeFileName))
+                if (writer.Load(writeFileName))
                 {
                     #region Read Files
-                    bool lonely = false;
+                    bool isConst = false;
                     bool isArray = false;
                     // Lines are routed by the last CONST or ARRAY header seen. Lines before any
                     // header are ignored.
@@ -150,15 +150,15 @@ namespace RenreTor
 
                         if (line == "CONST")
                         {
-                            lonely = true;
+                            isConst = true;
                             isArray = false;
                         }
                         else if (line == "ARRAY")
                         {
-                            lonely = false;
+                            isConst = false;
                             isArray = true;
                         }
-                        else if (lonely)
+                        else if (isConst)
                         {
                             convertConst(line);
                         }
@@ -167,7 +167,7 @@ namespace RenreTor
                             convertArray(line);
                         }
                     }
-                    str.Write(msgWriter);
+                    str.Write(writer);
                     #endregion
                 }
                 else
@@ -398,7 +398,7 @@ namespace RenreTor
                     // The barrier marker in a sequence row is the signal group count plus two. For
                     // example, with 8 groups a value of 10 marks a barrier. This only holds if
                     // SignalGroups was parsed before Sequence.
-                    double eobCode = str.Basic.GetNumberofSGs() + 2;
+                    double eobCode = str.Basic.GetNumberOfSGs() + 2;
                     string[] seq = breakArrays(value);
                     if (seq.Length == 2)
                     {
@@ -783,8 +783,7 @@ namespace RenreTor
                     string[] reds = breakArrays(value);
                     for (int i = 0; i < reds.Length; i++)
                     {
-                        string vals = reds[i];
-                        double[] rrs = getValuesFromStringArray(vals);
+                        double[] rrs = getValuesFromStringArray(reds[i]);
                         for (int j = 0; j < rrs.Length; j++)
                         {
                             str.Advanced.RedRevert[j] = Math.Round(rrs[j]);
