@@ -25,21 +25,21 @@ namespace RenreTor {
 
         public WarningMsg Warnings {
             get {
-                if (mParent == null) return (WarningMsg)null;
+                if (mParent == null) return null;
                 return mParent.WarningsList;
             }
         }
 
         public ErrorMsg Errors {
             get {
-                if (mParent == null) return (ErrorMsg)null;
+                if (mParent == null) return null;
                 return mParent.ErrorsList;
             }
         }
 
         public MessageLog Messages {
             get {
-                if (mParent == null) return (MessageLog)null;
+                if (mParent == null) return null;
                 return mParent.MessageList;
             }
         }
@@ -409,7 +409,7 @@ namespace RenreTor {
         public WarningMsg Warnings {
             get {
                 if (mParent == null)
-                    return (WarningMsg)null;
+                    return null;
                 return mParent.WarningsList;
             }
         }
@@ -417,7 +417,7 @@ namespace RenreTor {
         public ErrorMsg Errors {
             get {
                 if (mParent == null)
-                    return (ErrorMsg)null;
+                    return null;
                 return mParent.ErrorsList;
             }
         }
@@ -425,7 +425,7 @@ namespace RenreTor {
         public MessageLog Messages {
             get {
                 if (mParent == null)
-                    return (MessageLog)null;
+                    return null;
                 return mParent.MessageList;
             }
         }
