@@ -46,7 +46,7 @@ namespace RenreTor
             // their first-seen location and time.
             Clear(ClearLevel.Always, mParent.ErrorsTab);
 
-            Boolean tempBool = CheckForInconsistantCycleLength(entryString) || retVal;
+            Boolean tempBool = CheckForInconsistentCycleLength(entryString) || retVal;
 
             for (int i = 0; i < prevList.Count;i++)
             {
@@ -66,7 +66,7 @@ namespace RenreTor
         }
 
         //Warning if the cycle time is different than the accumulated splitTime 
-        public Boolean CheckForInconsistantCycleLength(String loc)
+        public Boolean CheckForInconsistentCycleLength(String loc)
         {
             Boolean retVal = false;
             try{

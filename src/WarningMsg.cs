@@ -47,7 +47,7 @@ namespace RenreTor
             tempBool = CheckForZeroSplits(entryString) || tempBool;
             tempBool = CheckForPedPhaseOOB(entryString) || tempBool;
             tempBool = CheckForAmbiguouslyScheduledPattern(entryString) || tempBool;
-            tempBool = CheckForInconsistantSGLocs(entryString) || tempBool;
+            tempBool = CheckForInconsistentSGLocs(entryString) || tempBool;
             tempBool = CheckForConflictOOB(entryString) || tempBool;
             tempBool = CheckLicensing(entryString) || tempBool;
             tempBool = CheckSaveModeConflicts(entryString) || tempBool;
@@ -432,7 +432,7 @@ namespace RenreTor
             return retVal;
         }
         //Warning if there is more than one phaseIdx associated with a vissimSG
-        public Boolean CheckForInconsistantSGLocs(String loc)
+        public Boolean CheckForInconsistentSGLocs(String loc)
         {
             Boolean retVal = false;
             try
