@@ -389,11 +389,11 @@ namespace RenreTor {
     }
 
 
-    // does not need to be a message log object, just a standard list base that has a consistant functionality
+    // does not need to be a message log object, just a standard list base that has a consistent functionality
     public class MessageList {
         protected List<LogItem> mList = new List<LogItem>();
 
-        // messages to be retained after a Clean call with and Error State level
+        // messages to be retained after a Clear call with an Error State level
         protected List<LogItem> mRetained = new List<LogItem>();
 
         protected MessageContainer mParent = null;
@@ -546,7 +546,7 @@ namespace RenreTor {
                         return;
                     }
 
-                    // copy the log file entries until the we reach the n previous sessions
+                    // copy the log file entries until we reach the n previous sessions
                     String nextLine = null;
                     for (int i = 1; i < nSessions && CopyLogBlock(lHandle, cHandle, ref nextLine); i++) {
                     }

@@ -1303,7 +1303,7 @@ namespace RenreTor
 		}
 
 		#region Vissim SG Stuff
-		//needs to know the vissimData[i] intex, i.e. phase index < 16, and sgNumber to match to.
+		//needs to know the vissimData[i] index, i.e. phase index < 16, and sgNumber to match to.
 
         public int FindVissimSGIdx(int sgNum)
         {
@@ -1405,7 +1405,7 @@ namespace RenreTor
             int upgradeIdx = 0;
             if(idx == 8)
             {
-                upgradeIdx = 0; //this is were patt 8's subSeq edit table lives
+                upgradeIdx = 0; //this is where patt 8's subSeq edit table lives
             }
             if (controls.Count <= (upgradeIdx + this.tblOffsetSubSequence)) { return null; }
             return (SubSequenceEditorNodeTable)controls[upgradeIdx + this.tblOffsetSubSequence];
@@ -1663,7 +1663,7 @@ namespace RenreTor
 				vTab = GetTableFromNode(vTreeNode);
 			} //end while
 
-			return vEnd - vStart; //returns the height based on first vissible table
+			return vEnd - vStart; //returns the height based on first visible table
 		} 
 
 		/// <summary>
@@ -1962,7 +1962,7 @@ namespace RenreTor
             return GetChildNodeFromParent(tn, tname); 
 		}
 
-        #region Form Closing STuff
+        #region Form Closing Stuff
         /// <summary>
         /// The message lists are cleared at their OnExit level before closeDialog restores the
         /// directory and removes the message filter.

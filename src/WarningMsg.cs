@@ -8,7 +8,7 @@ namespace RenreTor
     public class WarningMsg : MessageList
     {
 
-        //Defines the class with a few overriden methods of MessageList to assist with updating, and adding messages.
+        //Defines the class with a few overridden methods of MessageList to assist with updating, and adding messages.
 
         public WarningMsg(MessageContainer parent) : base(parent) { }
 

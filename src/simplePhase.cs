@@ -210,7 +210,7 @@ namespace RenreTor
 				{
 					//save state of Basic Parameters before adjusting the segment...
 					RB.BasicNodeTable.GUI.CurrentTable.updateGrid();   //save state before the drag event. 
-					RB.BasicNodeTable.GUI.CurrentTable.grid_cleanup();  //do cleanup operations like selections ect.
+					RB.BasicNodeTable.GUI.CurrentTable.grid_cleanup();  //do cleanup operations like selections etc.
 				}
 				isDrag = true;
 				x = e.X;
