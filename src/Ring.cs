@@ -25,10 +25,10 @@ namespace RenreTor
 
 		public void Draw(Panel p, Graphics g)
 		{
-			Pen dotted = new Pen(Color.Blue, 1);
+			Pen line = new Pen(Color.Blue, 1);
 			// Only the bottom edge is drawn, across the full panel width.
-			g.DrawLine(dotted, new Point(0, EndLocation), new Point(p.Width, EndLocation));
-			dotted.Dispose();
+			g.DrawLine(line, new Point(0, EndLocation), new Point(p.Width, EndLocation));
+			line.Dispose();
 		}
 
 		/// <summary>
