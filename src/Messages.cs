@@ -25,21 +25,21 @@ namespace RenreTor {
 
         public WarningMsg Warnings {
             get {
-                if (mParent == null) return (WarningMsg)null;
+                if (mParent == null) return null;
                 return mParent.WarningsList;
             }
         }
 
         public ErrorMsg Errors {
             get {
-                if (mParent == null) return (ErrorMsg)null;
+                if (mParent == null) return null;
                 return mParent.ErrorsList;
             }
         }
 
         public MessageLog Messages {
             get {
-                if (mParent == null) return (MessageLog)null;
+                if (mParent == null) return null;
                 return mParent.MessageList;
             }
         }
@@ -389,11 +389,11 @@ namespace RenreTor {
     }
 
 
-    // does not need to be a message log object, just a standard list base that has a consistant functionality
+    // does not need to be a message log object, just a standard list base that has a consistent functionality
     public class MessageList {
         protected List<LogItem> mList = new List<LogItem>();
 
-        // messages to be retained after a Clean call with and Error State level
+        // messages to be retained after a Clear call with an Error State level
         protected List<LogItem> mRetained = new List<LogItem>();
 
         protected MessageContainer mParent = null;
@@ -409,7 +409,7 @@ namespace RenreTor {
         public WarningMsg Warnings {
             get {
                 if (mParent == null)
-                    return (WarningMsg)null;
+                    return null;
                 return mParent.WarningsList;
             }
         }
@@ -417,7 +417,7 @@ namespace RenreTor {
         public ErrorMsg Errors {
             get {
                 if (mParent == null)
-                    return (ErrorMsg)null;
+                    return null;
                 return mParent.ErrorsList;
             }
         }
@@ -425,7 +425,7 @@ namespace RenreTor {
         public MessageLog Messages {
             get {
                 if (mParent == null)
-                    return (MessageLog)null;
+                    return null;
                 return mParent.MessageList;
             }
         }
@@ -546,7 +546,7 @@ namespace RenreTor {
                         return;
                     }
 
-                    // copy the log file entries until the we reach the n previous sessions
+                    // copy the log file entries until we reach the n previous sessions
                     String nextLine = null;
                     for (int i = 1; i < nSessions && CopyLogBlock(lHandle, cHandle, ref nextLine); i++) {
                     }
