@@ -957,7 +957,7 @@ namespace RenreTor
         /// Returns the ring and the 0-based barrier group of the first cell holding sgNum. The ref
         /// values are left unchanged when it is not found, so callers initialise them to -1.
         /// </summary>
-        public bool get_ringBarrierPos(int sgNum, ref int ringPos, ref int barrierPos)
+        public bool getRingBarrierPos(int sgNum, ref int ringPos, ref int barrierPos)
         {
             for (int r = 0; r < grid.Rows.Count; r++)
             {
@@ -1031,14 +1031,14 @@ namespace RenreTor
         {
             int barPos = -1;
             int ringPos = -1;
-            get_ringBarrierPos(sgNum, ref ringPos, ref barPos);
+            getRingBarrierPos(sgNum, ref ringPos, ref barPos);
             return barPos;
         }
         public int getRing(int sgNum)
         {
             int barPos = -1;
             int ringPos = -1;
-            get_ringBarrierPos(sgNum, ref ringPos, ref barPos);
+            getRingBarrierPos(sgNum, ref ringPos, ref barPos);
             return ringPos;
         }
 

@@ -101,7 +101,7 @@ namespace RenreTor
                             int ring = 0;
                             int barrier = 0;
                             for (int j = 0; j < coordSGs.Count; j++)
-                                if (mParent.GUI.SequenceTable.get_ringBarrierPos(coordSGs[j], ref ring, ref barrier))
+                                if (mParent.GUI.SequenceTable.getRingBarrierPos(coordSGs[j], ref ring, ref barrier))
                                     for (int k = 0; k < 4; k++)
                                         if (k != ring && !mParent.GUI.SequenceTable.ringBarrierHasCoordinatedPhase(k, barrier, i + 1) && !mParent.GUI.SequenceTable.ringBarrierIsEmpty(k, barrier))
                                         {
