@@ -455,35 +455,35 @@ namespace RenreTor
 			{
 				// Reads through the property getters, so each value is written straight into the
 				// arrays that vars owns.
-				getCell(0, i, ref Splits[i]);
-				getCell(1, i, ref SplitsExt[i]);
-				getCell(2, i, ref FloatingGreen[i]);
-				getCell(3, i, ref PermMinGreen[i]);
-				getCell(9, i, ref ForceOff[i]);
-				getCell(10, i, ref PermStart[i]);
-				getCell(11, i, ref PermEnd[i]);
-				getCell(4, i, ref MinGreen[i]);
-				getCell(5, i, ref AlternativeMax[i]);
-				getCell(6, i, ref VehExt[i]);
-				getCell(7, i, ref TransitionMin[i]);
-				getCell(8, i, ref TransitionMax[i]);
-				getCell(26, i, ref BalanceWFDelay[i]);
-				getCell(27, i, ref BalanceWFNumStops[i]);
-				getCell(28, i, ref BalanceWFQueueLen[i]);
-				getCell(12, i, ref Max2[i]);
-				getCell(13, i, ref Max3[i]);
-				getCell(14, i, ref FloatForceOff[i]);
-				getCell(15, i, ref Coordinated[i]);
-				getCell(16, i, ref WalkRest[i]);
-				getCell(17, i, ref PedRecall[i]);
-				getCell(18, i, ref MinRecall[i]);
-				getCell(19, i, ref MaxRecall[i]);
-				getCell(20, i, ref NSEMaxRecall[i]);
-				getCell(21, i, ref VehOmit[i]);
-				getCell(22, i, ref PedOmit[i]);
-				getCell(23, i, ref MaxInhibit[i]);
-				getCell(24, i, ref CNA[i]);
-				getCell(25, i, ref VehPedPermissive[i]);
+				getCell((int)CustomPatternRowNames.Splits, i, ref Splits[i]);
+				getCell((int)CustomPatternRowNames.SplitsExtension, i, ref SplitsExt[i]);
+				getCell((int)CustomPatternRowNames.FloatingGreen, i, ref FloatingGreen[i]);
+				getCell((int)CustomPatternRowNames.PermMinGreen, i, ref PermMinGreen[i]);
+				getCell((int)CustomPatternRowNames.ForceOff, i, ref ForceOff[i]);
+				getCell((int)CustomPatternRowNames.PermStart, i, ref PermStart[i]);
+				getCell((int)CustomPatternRowNames.PermEnd, i, ref PermEnd[i]);
+				getCell((int)CustomPatternRowNames.MinGreen, i, ref MinGreen[i]);
+				getCell((int)CustomPatternRowNames.AltMax, i, ref AlternativeMax[i]);
+				getCell((int)CustomPatternRowNames.VehExtension, i, ref VehExt[i]);
+				getCell((int)CustomPatternRowNames.TransitionMin, i, ref TransitionMin[i]);
+				getCell((int)CustomPatternRowNames.TransitionMax, i, ref TransitionMax[i]);
+				getCell((int)CustomPatternRowNames.BalWFDelay, i, ref BalanceWFDelay[i]);
+				getCell((int)CustomPatternRowNames.BalWFNumStops, i, ref BalanceWFNumStops[i]);
+				getCell((int)CustomPatternRowNames.BalWFQueueLen, i, ref BalanceWFQueueLen[i]);
+				getCell((int)CustomPatternRowNames.Max2, i, ref Max2[i]);
+				getCell((int)CustomPatternRowNames.Max3, i, ref Max3[i]);
+				getCell((int)CustomPatternRowNames.FloatingForceOff, i, ref FloatForceOff[i]);
+				getCell((int)CustomPatternRowNames.Coordinated, i, ref Coordinated[i]);
+				getCell((int)CustomPatternRowNames.WalkRest, i, ref WalkRest[i]);
+				getCell((int)CustomPatternRowNames.PedRecall, i, ref PedRecall[i]);
+				getCell((int)CustomPatternRowNames.MinRecall, i, ref MinRecall[i]);
+				getCell((int)CustomPatternRowNames.MaxRecall, i, ref MaxRecall[i]);
+				getCell((int)CustomPatternRowNames.NSEMaxRecall, i, ref NSEMaxRecall[i]);
+				getCell((int)CustomPatternRowNames.VehOmit, i, ref VehOmit[i]);
+				getCell((int)CustomPatternRowNames.PedOmit, i, ref PedOmit[i]);
+				getCell((int)CustomPatternRowNames.MaxInhibit, i, ref MaxInhibit[i]);
+				getCell((int)CustomPatternRowNames.CNA, i, ref CNA[i]);
+				getCell((int)CustomPatternRowNames.vehPedPermissive, i, ref VehPedPermissive[i]);
 
 			}
 			vars.writeToFile(writer);
@@ -572,19 +572,19 @@ namespace RenreTor
 
 			switch (row)
 			{
-				case 0:
-				case 1:
-				case 2:
-				case 3:
-				case 4:
-				case 5:
+				case (int)CustomPatternRowNames.Splits:
+				case (int)CustomPatternRowNames.SplitsExtension:
+				case (int)CustomPatternRowNames.FloatingGreen:
+				case (int)CustomPatternRowNames.PermMinGreen:
+				case (int)CustomPatternRowNames.MinGreen:
+				case (int)CustomPatternRowNames.AltMax:
 				// Row 6, Veh Extension, is missing from this list because it allows a decimal
 				// value and is handled separately.
-				case 7:
-				case 8:
-				case 9:
-				case 10:
-				case 11:
+				case (int)CustomPatternRowNames.TransitionMin:
+				case (int)CustomPatternRowNames.TransitionMax:
+				case (int)CustomPatternRowNames.ForceOff:
+				case (int)CustomPatternRowNames.PermStart:
+				case (int)CustomPatternRowNames.PermEnd:
 				{
 					double v = 0.0;
 
@@ -600,33 +600,33 @@ namespace RenreTor
 					}
 					switch (row)
 					{
-						case 0:
+						case (int)CustomPatternRowNames.Splits:
 							Splits[col] = vEdit;
 							// Entering a split also sets Transition Max (row 8) to the split plus
 							// 20 percent, truncated. For example, a split of 33 gives 33 + 6 = 39.
 							// This touches only the grid cell; TransitionMax in vars changes only
 							// if that row is validated or read on save.
-							currentGrid.Rows[8].Cells[col] .Value = vEdit + (int)(0.2 * vEdit);
+							currentGrid.Rows[(int)CustomPatternRowNames.TransitionMax].Cells[col] .Value = vEdit + (int)(0.2 * vEdit);
 							setMultipleCells(row, col, ret, gr);
 							if (rb != null)
 							{
 								rb.Refresh(true);
 							}
 							break;
-						case 1:
+						case (int)CustomPatternRowNames.SplitsExtension:
 							SplitsExt[col] = vEdit; 
 							setMultipleCells(row, col, ret, gr);
 							break;
-						case 2:
+						case (int)CustomPatternRowNames.FloatingGreen:
 							FloatingGreen[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							break;
-						case 3:
+						case (int)CustomPatternRowNames.PermMinGreen:
 							PermMinGreen[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							break;
 
-						case 4:
+						case (int)CustomPatternRowNames.MinGreen:
 							MinGreen[col] = vEdit;
 							
 							setMultipleCells(row, col, ret, gr);
@@ -636,7 +636,7 @@ namespace RenreTor
 							}
 							break;
 			
-						case 5:
+						case (int)CustomPatternRowNames.AltMax:
 							AlternativeMax[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							if (rb != null)
@@ -644,15 +644,15 @@ namespace RenreTor
 								rb.Refresh(true);
 							}
 							break;
-						case 7:
+						case (int)CustomPatternRowNames.TransitionMin:
 							TransitionMin[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							break;
-						case 8:
+						case (int)CustomPatternRowNames.TransitionMax:
 							TransitionMax[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							break;
-						case 9:
+						case (int)CustomPatternRowNames.ForceOff:
 							ForceOff[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							// setForceOffSplits is called between UnLock and Lock so the cells it
@@ -662,11 +662,11 @@ namespace RenreTor
 							Lock();
 
 							break;
-						case 10:
+						case (int)CustomPatternRowNames.PermStart:
 							PermStart[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							break;
-						case 11:
+						case (int)CustomPatternRowNames.PermEnd:
 							PermEnd[col] = vEdit;
 							setMultipleCells(row, col, ret, gr);
 							break;
@@ -675,7 +675,7 @@ namespace RenreTor
 				}
 					break;
 
-				case 6:
+				case (int)CustomPatternRowNames.VehExtension:
 				{
 					double v = 0.0;
 
@@ -690,7 +690,7 @@ namespace RenreTor
 				}
 					break;
 
-				case 12:
+				case (int)CustomPatternRowNames.Max2:
 
 					// Checkbox rows cast the cell value directly to bool, so each such cell needs
 					// a bool value set before this runs.
@@ -704,7 +704,7 @@ namespace RenreTor
 					}
 					break;
 
-				case 13:
+				case (int)CustomPatternRowNames.Max3:
 					Max3[col] =(bool)gr.Rows[row].Cells[col].Value;
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					if (rb != null)
@@ -713,12 +713,12 @@ namespace RenreTor
 					}
 					break;
 
-				case 14:
+				case (int)CustomPatternRowNames.FloatingForceOff:
 					FloatForceOff[col] = (bool)gr.Rows[row].Cells[col].Value;
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 15:
+				case (int)CustomPatternRowNames.Coordinated:
 
 					Coordinated[col] = (bool)gr.Rows[row].Cells[col].Value;
 
@@ -732,60 +732,60 @@ namespace RenreTor
 					}
 					break;
 
-				case 16:
+				case (int)CustomPatternRowNames.WalkRest:
 					WalkRest[col] = (bool)gr.Rows[row].Cells[col].Value;
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 17:
+				case (int)CustomPatternRowNames.PedRecall:
 					PedRecall[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 18:
+				case (int)CustomPatternRowNames.MinRecall:
 					MinRecall[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 				
-				case 19:
+				case (int)CustomPatternRowNames.MaxRecall:
 					MaxRecall[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 				
-				case 20:
+				case (int)CustomPatternRowNames.NSEMaxRecall:
 					NSEMaxRecall[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 21:
+				case (int)CustomPatternRowNames.VehOmit:
 					VehOmit[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 22:
+				case (int)CustomPatternRowNames.PedOmit:
 					PedOmit[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 23:
+				case (int)CustomPatternRowNames.MaxInhibit:
 					MaxInhibit[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 24:
+				case (int)CustomPatternRowNames.CNA:
 					CNA[col] = (bool)gr.Rows[row].Cells[col].Value; 
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
-				case 25:
+				case (int)CustomPatternRowNames.vehPedPermissive:
 					VehPedPermissive[col] = (bool)gr.Rows[row].Cells[col].Value;
 					setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
 					break;
 
 
-				case 26:
-				case 27:
-				case 28:
+				case (int)CustomPatternRowNames.BalWFDelay:
+				case (int)CustomPatternRowNames.BalWFNumStops:
+				case (int)CustomPatternRowNames.BalWFQueueLen:
 				{
 					double v = 0.0;
 
@@ -847,91 +847,91 @@ namespace RenreTor
 			VarsPatternAlt curVars = (ver)? vars:bVars;
 			switch (row)
 			{
-				case 0:
+				case (int)CustomPatternRowNames.Splits:
 					str = ConvertValToString(curVars.Splits[col]);
 					break;
-				case 1:
+				case (int)CustomPatternRowNames.SplitsExtension:
 					str = ConvertValToString(curVars.SplitsExt[col]);
 					break;
-				case 2:
+				case (int)CustomPatternRowNames.FloatingGreen:
 					str = ConvertValToString(curVars.FloatingGreen[col]);
 					break;
-				case 3:
+				case (int)CustomPatternRowNames.PermMinGreen:
 					str = ConvertValToString(curVars.PermMinGreen[col]);
 					break;
-				case 4:
+				case (int)CustomPatternRowNames.MinGreen:
 					str = ConvertValToString(curVars.MinGreen[col]);
 					break;
-				case 5:
+				case (int)CustomPatternRowNames.AltMax:
 					str = ConvertValToString(curVars.AlternativeMax[col]);
 					break;
-				case 6:
+				case (int)CustomPatternRowNames.VehExtension:
 					str = ConvertValToString(curVars.VehExt[col]);
 					break;
-				case 7:
+				case (int)CustomPatternRowNames.TransitionMin:
 					str = ConvertValToString(curVars.TransitionMin[col]);
 					break;
-				case 8:
+				case (int)CustomPatternRowNames.TransitionMax:
 					str = ConvertValToString(curVars.TransitionMax[col]);
 					break;
-				case 9:
+				case (int)CustomPatternRowNames.ForceOff:
 					str = ConvertValToString(curVars.ForceOff[col]);
 					break;
-				case 10:
+				case (int)CustomPatternRowNames.PermStart:
 					str = ConvertValToString(curVars.PermStart[col]);
 					break;
-				case 11:
+				case (int)CustomPatternRowNames.PermEnd:
 					str = ConvertValToString(curVars.PermEnd[col]);
 					break;
-				case 12:
+				case (int)CustomPatternRowNames.Max2:
 					str = ConvertValToString(curVars.Max2[col]);
 					break;
-				case 13:
+				case (int)CustomPatternRowNames.Max3:
 					str = ConvertValToString(curVars.Max3[col]);
 					break;
-				case 14:
+				case (int)CustomPatternRowNames.FloatingForceOff:
 					str = ConvertValToString(curVars.FloatForceOff[col]);
 					break;
-				case 15:
+				case (int)CustomPatternRowNames.Coordinated:
 					str= ConvertValToString(curVars.Coordinated[col]);
 					break;
-				case 16:
+				case (int)CustomPatternRowNames.WalkRest:
 					str = ConvertValToString(curVars.WalkRest[col]);
 					break;
-				case 17:
+				case (int)CustomPatternRowNames.PedRecall:
 					str = ConvertValToString(curVars.PedRecall[col]);
 					break;
-				case 18:
+				case (int)CustomPatternRowNames.MinRecall:
 					str = ConvertValToString(curVars.MinRecall[col]);
 					break;
-				case 19:
+				case (int)CustomPatternRowNames.MaxRecall:
 					str = ConvertValToString(curVars.MaxRecall[col]);
 					break;	
-				case 20:
+				case (int)CustomPatternRowNames.NSEMaxRecall:
 					str = ConvertValToString(curVars.NSEMaxRecall[col]);
 					break;
-				case 21:
+				case (int)CustomPatternRowNames.VehOmit:
 					str = ConvertValToString(curVars.VehOmit[col]);
 					break;
-				case 22:
+				case (int)CustomPatternRowNames.PedOmit:
 					str = ConvertValToString(curVars.PedOmit[col]);
 					break;
-				case 23:
+				case (int)CustomPatternRowNames.MaxInhibit:
 					str = ConvertValToString(curVars.MaxInhibit[col]);
 					break;
-				case 24:
+				case (int)CustomPatternRowNames.CNA:
 					str = ConvertValToString(curVars.CNA[col]);
 					break;
-				case 25:
+				case (int)CustomPatternRowNames.vehPedPermissive:
 					str = ConvertValToString(curVars.VehPedPermissive[col]);
 					break;
-				case 26:
+				case (int)CustomPatternRowNames.BalWFDelay:
 					str = ConvertValToString(curVars.BalanceWFDelay[col]);
 					break;
-				case 27:
+				case (int)CustomPatternRowNames.BalWFNumStops:
 					str = ConvertValToString(curVars.BalanceWFNumStops[col]);
 					break;
-				case 28:
+				case (int)CustomPatternRowNames.BalWFQueueLen:
 					str = ConvertValToString(curVars.BalanceWFQueueLen[col]);
 					break;
 
