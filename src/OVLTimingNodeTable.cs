@@ -98,23 +98,23 @@ namespace RenreTor{
             Lock();
             for (int q = 0; q < 16; ++q){
                 // Shown as validateCell shows them: 0 as an empty cell.
-                grid.Rows[0].Cells[q].Value = (OverlapNumbers[q] != 0) ? OverlapNumbers[q] + "" : "";
-                grid.Rows[1].Cells[q].Value = (DelayGreen[q] != 0) ? DelayGreen[q] + "" : "";
-                grid.Rows[2].Cells[q].Value = (TrailGreen[q] != 0) ? TrailGreen[q] + "" : "";
-                grid.Rows[3].Cells[q].Value = (YellowClr[q] != 0) ? YellowClr[q] + "" : "";
-                grid.Rows[4].Cells[q].Value = (RedClr[q] != 0) ? RedClr[q] + "" : "";
+                grid.Rows[(int)OVLTimingRowNames.Overlaps].Cells[q].Value = (OverlapNumbers[q] != 0) ? OverlapNumbers[q] + "" : "";
+                grid.Rows[(int)OVLTimingRowNames.DelayGreen].Cells[q].Value = (DelayGreen[q] != 0) ? DelayGreen[q] + "" : "";
+                grid.Rows[(int)OVLTimingRowNames.TrailGreen].Cells[q].Value = (TrailGreen[q] != 0) ? TrailGreen[q] + "" : "";
+                grid.Rows[(int)OVLTimingRowNames.YellowClearance].Cells[q].Value = (YellowClr[q] != 0) ? YellowClr[q] + "" : "";
+                grid.Rows[(int)OVLTimingRowNames.RedClearance].Cells[q].Value = (RedClr[q] != 0) ? RedClr[q] + "" : "";
             }
 
-            setValue(5, ParentPhase);
-            setValue(6, NegativeGreen);
-            setValue(7, DelayEnable);
-            setValue(8, TrailEnable);
-            setValue(9, NegativeVehicle);
+            setValue((int)OVLTimingRowNames.Parent, ParentPhase);
+            setValue((int)OVLTimingRowNames.NegativeGreen, NegativeGreen);
+            setValue((int)OVLTimingRowNames.DelayEnable, DelayEnable);
+            setValue((int)OVLTimingRowNames.TrailEnable, TrailEnable);
+            setValue((int)OVLTimingRowNames.NegativeVehicle, NegativeVehicle);
             // setOVLValue always reads 16 entries, and the list is empty when the file has no
             // block for it.
             while (NegativeOverlap.Count < 16)
                 NegativeOverlap.Add(new bool[16]);
-            setOVLValue(10, NegativeOverlap);
+            setOVLValue((int)OVLTimingRowNames.NegativeOverlap, NegativeOverlap);
             UnLock();
         }
 
@@ -129,20 +129,20 @@ namespace RenreTor{
             grid.EndEdit();
             for (int q = 0; q < 16; ++q)
             {
-                getCell(0, q, ref OverlapNumbers[q]);
-                getCell(1, q, ref DelayGreen[q]);
-                getCell(2, q, ref TrailGreen[q]);
-                getCell(3, q, ref YellowClr[q]);
-                getCell(4, q, ref RedClr[q]);
+                getCell((int)OVLTimingRowNames.Overlaps, q, ref OverlapNumbers[q]);
+                getCell((int)OVLTimingRowNames.DelayGreen, q, ref DelayGreen[q]);
+                getCell((int)OVLTimingRowNames.TrailGreen, q, ref TrailGreen[q]);
+                getCell((int)OVLTimingRowNames.YellowClearance, q, ref YellowClr[q]);
+                getCell((int)OVLTimingRowNames.RedClearance, q, ref RedClr[q]);
             }
 
-            ParentPhase = GetValue(5);
-            NegativeGreen = GetValue(6);
-            DelayEnable = GetValue(7);
-            TrailEnable = GetValue(8);
-            NegativeVehicle = GetValue(9);
+            ParentPhase = GetValue((int)OVLTimingRowNames.Parent);
+            NegativeGreen = GetValue((int)OVLTimingRowNames.NegativeGreen);
+            DelayEnable = GetValue((int)OVLTimingRowNames.DelayEnable);
+            TrailEnable = GetValue((int)OVLTimingRowNames.TrailEnable);
+            NegativeVehicle = GetValue((int)OVLTimingRowNames.NegativeVehicle);
             // Row 10 holds overlap numbers and is decoded against OverlapNumbers, not sgNums.
-            NegativeOverlap = GetOVLValue(10);
+            NegativeOverlap = GetOVLValue((int)OVLTimingRowNames.NegativeOverlap);
 
             vars.writeToFile(writer);
             bVars.Copy(vars);
@@ -378,11 +378,11 @@ namespace RenreTor{
 
             for (int q = 0; q < grid.Columns.Count; ++q)
             {
-                ((ExtendedDGVCell)grid.Rows[5].Cells[q]).validate(oldVal, SG, index);
-                ((ExtendedDGVCell)grid.Rows[6].Cells[q]).validate(oldVal, SG, index);
-                ((ExtendedDGVCell)grid.Rows[7].Cells[q]).validate(oldVal, SG, index);
-                ((ExtendedDGVCell)grid.Rows[8].Cells[q]).validate(oldVal, SG, index);
-                ((ExtendedDGVCell)grid.Rows[9].Cells[q]).validate(oldVal, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)OVLTimingRowNames.Parent].Cells[q]).validate(oldVal, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)OVLTimingRowNames.NegativeGreen].Cells[q]).validate(oldVal, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)OVLTimingRowNames.DelayEnable].Cells[q]).validate(oldVal, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)OVLTimingRowNames.TrailEnable].Cells[q]).validate(oldVal, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)OVLTimingRowNames.NegativeVehicle].Cells[q]).validate(oldVal, SG, index);
             }
         }
 
@@ -397,7 +397,7 @@ namespace RenreTor{
 
             string exV = "";
             switch (row){
-                case 0:
+                case (int)OVLTimingRowNames.Overlaps:
                     int oVal = 0;
                     getCell(row, col, ref oVal);
                     // An overlap number is accepted only when it is 1 to 0x7FFF, is not already a
@@ -435,10 +435,10 @@ namespace RenreTor{
                     // "0".
                     if (exV != oVal.ToString()){gr.Rows[row].Cells[col].Value = exV;}
                     break;
-                case 1:
-                case 2:
-                case 3:
-                case 4:
+                case (int)OVLTimingRowNames.DelayGreen:
+                case (int)OVLTimingRowNames.TrailGreen:
+                case (int)OVLTimingRowNames.YellowClearance:
+                case (int)OVLTimingRowNames.RedClearance:
                     double tim = 0.0;
                     getCell(row, col, ref tim);
                     // Times are limited through getDoubleValue with 25.5 as the maximum. A result
@@ -448,14 +448,14 @@ namespace RenreTor{
                         exV = newVal + "";
                     switch (row)
                     {
-                        case 1: DelayGreen[col] = newVal; break;
-                        case 2: TrailGreen[col] = newVal; break;
-                        case 3: YellowClr[col] = newVal; break;
-                        case 4: RedClr[col] = newVal; break;
+                        case (int)OVLTimingRowNames.DelayGreen: DelayGreen[col] = newVal; break;
+                        case (int)OVLTimingRowNames.TrailGreen: TrailGreen[col] = newVal; break;
+                        case (int)OVLTimingRowNames.YellowClearance: YellowClr[col] = newVal; break;
+                        case (int)OVLTimingRowNames.RedClearance: RedClr[col] = newVal; break;
                     }
                     setMultipleCells(row, col, exV, gr);
                     break;
-                case 10:
+                case (int)OVLTimingRowNames.NegativeOverlap:
                     break;
                 default:
                     setMultipleCells(row, col, gr.Rows[row].Cells[col].Value, gr);
@@ -506,17 +506,17 @@ namespace RenreTor{
             VarsOverlap targetVars = ver ? vars : bVars;
             switch (row)
             {
-                case 0: val = ConvertValToString(targetVars.OverlapNumbers[col]); break;
-                case 1: val = ConvertValToString(targetVars.DelayGreen[col]); break;
-                case 2: val = ConvertValToString(targetVars.TrailGreen[col]); break;
-                case 3: val = ConvertValToString(targetVars.YellowClr[col]); break;
-                case 4: val = ConvertValToString(targetVars.RedClr[col]); break;
-                case 5: if (targetVars.ParentPhase.Count > col) { val = ConvertValToString(targetVars.ParentPhase[col]); } break;
-                case 6: if (targetVars.NegativeGreen.Count > col) { val = ConvertValToString(targetVars.NegativeGreen[col]); } break;
-                case 7: if (targetVars.DelayEnable.Count > col) { val = ConvertValToString(targetVars.DelayEnable[col]); } break;
-                case 8: if (targetVars.TrailEnable.Count > col) { val = ConvertValToString(targetVars.TrailEnable[col]); } break;
-                case 9: if (targetVars.NegativeVehicle.Count > col) { val = ConvertValToString(targetVars.NegativeVehicle[col]); } break;
-                case 10: if (targetVars.NegativeOverlap.Count > col) { val = ConvertValToString(targetVars.NegativeOverlap[col]); } break;
+                case (int)OVLTimingRowNames.Overlaps: val = ConvertValToString(targetVars.OverlapNumbers[col]); break;
+                case (int)OVLTimingRowNames.DelayGreen: val = ConvertValToString(targetVars.DelayGreen[col]); break;
+                case (int)OVLTimingRowNames.TrailGreen: val = ConvertValToString(targetVars.TrailGreen[col]); break;
+                case (int)OVLTimingRowNames.YellowClearance: val = ConvertValToString(targetVars.YellowClr[col]); break;
+                case (int)OVLTimingRowNames.RedClearance: val = ConvertValToString(targetVars.RedClr[col]); break;
+                case (int)OVLTimingRowNames.Parent: if (targetVars.ParentPhase.Count > col) { val = ConvertValToString(targetVars.ParentPhase[col]); } break;
+                case (int)OVLTimingRowNames.NegativeGreen: if (targetVars.NegativeGreen.Count > col) { val = ConvertValToString(targetVars.NegativeGreen[col]); } break;
+                case (int)OVLTimingRowNames.DelayEnable: if (targetVars.DelayEnable.Count > col) { val = ConvertValToString(targetVars.DelayEnable[col]); } break;
+                case (int)OVLTimingRowNames.TrailEnable: if (targetVars.TrailEnable.Count > col) { val = ConvertValToString(targetVars.TrailEnable[col]); } break;
+                case (int)OVLTimingRowNames.NegativeVehicle: if (targetVars.NegativeVehicle.Count > col) { val = ConvertValToString(targetVars.NegativeVehicle[col]); } break;
+                case (int)OVLTimingRowNames.NegativeOverlap: if (targetVars.NegativeOverlap.Count > col) { val = ConvertValToString(targetVars.NegativeOverlap[col]); } break;
             }
             return val;
         }
@@ -537,12 +537,12 @@ namespace RenreTor{
                     ((ExtendedDGVCell)grid.Rows[rowIndex].Cells[colIndex]).SetSelected(sgListCopy.SelectedItems, sgListCopy.Items);
                     switch (rowIndex)
                     {
-                        case 5: ParentPhase[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
-                        case 6: NegativeGreen[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
-                        case 7: DelayEnable[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
-                        case 8: TrailEnable[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
-                        case 9: NegativeVehicle[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
-                        case 10: NegativeOverlap[colIndex] = GetOVLCellValue(rowIndex, colIndex, grid); break;
+                        case (int)OVLTimingRowNames.Parent: ParentPhase[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
+                        case (int)OVLTimingRowNames.NegativeGreen: NegativeGreen[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
+                        case (int)OVLTimingRowNames.DelayEnable: DelayEnable[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
+                        case (int)OVLTimingRowNames.TrailEnable: TrailEnable[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
+                        case (int)OVLTimingRowNames.NegativeVehicle: NegativeVehicle[colIndex] = GetCellValue(rowIndex, colIndex, grid); break;
+                        case (int)OVLTimingRowNames.NegativeOverlap: NegativeOverlap[colIndex] = GetOVLCellValue(rowIndex, colIndex, grid); break;
                     }
                 }
                 sgList.SelectedItems.Clear();
