@@ -368,11 +368,11 @@ namespace RenreTor
             sgNums[index] = SG;
             for (int c = 0; c < grid.Columns.Count; c++)
             {
-                ((ExtendedDGVCell)grid.Rows[7].Cells[c]).validate(oldSG, SG, index);
-                ((ExtendedDGVCell)grid.Rows[8].Cells[c]).validate(oldSG, SG, index);
-                ((ExtendedDGVCell)grid.Rows[9].Cells[c]).validate(oldSG, SG, index);
-                ((ExtendedDGVCell)grid.Rows[10].Cells[c]).validate(oldSG, SG, index);
-                ((ExtendedDGVCell)grid.Rows[11].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)VehDetectorRows.CallRow].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)VehDetectorRows.YellowLockRow].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)VehDetectorRows.RedLockRow].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)VehDetectorRows.ExtendPhasesRow].Cells[c]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)VehDetectorRows.XSwitchPhasesRow].Cells[c]).validate(oldSG, SG, index);
             }
         }
 
@@ -412,27 +412,27 @@ namespace RenreTor
                 // follow the row order in addRows.
                 switch (rowIndex)
                 {
-                    case 5:
+                    case (int)VehDetectorRows.DetectorModeRow:
                         getCell(rowIndex, colIndex, ref value);
                         DetectorMode[colIndex] = ParseDetectorMode(value);
                         break;
-                    case 6:
+                    case (int)VehDetectorRows.AddedInitialModeRow:
                         getCell(rowIndex, colIndex, ref value);
                         AddedInitialMode[colIndex] = ParseInitial(value);
                         break;
-                    case 7:
+                    case (int)VehDetectorRows.CallRow:
                         Call[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                         break;
-                    case 8:
+                    case (int)VehDetectorRows.YellowLockRow:
                         YellowLock[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                         break;
-                    case 9:
+                    case (int)VehDetectorRows.RedLockRow:
                         RedLock[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                         break;
-                    case 10:
+                    case (int)VehDetectorRows.ExtendPhasesRow:
                         ExtendPhases[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                         break;
-                    case 11:
+                    case (int)VehDetectorRows.XSwitchPhasesRow:
                         XSwitchPhases[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                         break;
                 }
@@ -575,8 +575,8 @@ namespace RenreTor
             // Mode rows start on the values that parse to 0, matching the data defaults.
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[5].Cells[i].Value = "No Disconnect";
-                grid.Rows[6].Cells[i].Value = "Disabled";
+                grid.Rows[(int)VehDetectorRows.DetectorModeRow].Cells[i].Value = "No Disconnect";
+                grid.Rows[(int)VehDetectorRows.AddedInitialModeRow].Cells[i].Value = "Disabled";
             }
 
             // The call ID rows are added after the defaults above, so they sit at rows 12 and 13.
@@ -593,7 +593,7 @@ namespace RenreTor
 
             switch (rowIndex)
             {
-                case 0:
+                case (int)VehDetectorRows.DetectorRow:
                     
                     double doubleValue = 0;
                     getCell(rowIndex, colIndex, ref doubleValue);
@@ -622,9 +622,9 @@ namespace RenreTor
                     }
                     break;
 
-                case 1:
-                case 2:
-                case 3:
+                case (int)VehDetectorRows.DelayRow:
+                case (int)VehDetectorRows.ExtendRow:
+                case (int)VehDetectorRows.CarryOverRow:
                     double val = 0;
                     getCell(rowIndex, colIndex, ref val);
                     // Timing rows go through getDoubleValue with 25.5 as limit; a result of 0
@@ -635,20 +635,20 @@ namespace RenreTor
                         value = "" + validValue;
                     switch (rowIndex)
                     {
-                        case 1:
+                        case (int)VehDetectorRows.DelayRow:
                             Delay[colIndex] = validValue;
                             break;
-                        case 2:
+                        case (int)VehDetectorRows.ExtendRow:
                             Extend[colIndex] = validValue;
                             break;
-                        case 3:
+                        case (int)VehDetectorRows.CarryOverRow:
                             CarryOver[colIndex] = validValue;
                             break;
                     }
                     setMultipleCells(rowIndex, colIndex, value, gr);
                     break;
 
-                case 4:
+                case (int)VehDetectorRows.QueueLimitRow:
                     String queueValue = "";
 
                     double dval = 0;
@@ -663,25 +663,25 @@ namespace RenreTor
                     setMultipleCells(rowIndex, colIndex, queueValue, gr);
                     break;
 
-                case 6:
+                case (int)VehDetectorRows.AddedInitialModeRow:
                     setMultipleCells(rowIndex, colIndex, gr.Rows[rowIndex].Cells[colIndex].Value, gr);
                     break;
 
                 // When the Call set is given and Extend SGs (row 10) is still empty, Extend SGs
                 // takes the same groups.
-                case 7:
+                case (int)VehDetectorRows.CallRow:
                     string extendValue = "";
                     getCell(rowIndex, colIndex, ref value);
-                    getCell(10, colIndex, ref extendValue);
+                    getCell((int)VehDetectorRows.ExtendPhasesRow, colIndex, ref extendValue);
 
                     if (extendValue == "")
-                        grid.Rows[10].Cells[colIndex].Value = value;
+                        grid.Rows[(int)VehDetectorRows.ExtendPhasesRow].Cells[colIndex].Value = value;
 
                     setMultipleCells(rowIndex, colIndex, value, gr);
                     break;
 
-                case 12:
-                case 13:
+                case (int)VehDetectorRows.BalCallID:
+                case (int)VehDetectorRows.BalSubCallID:
 
                     String validValue2 = "";
 
@@ -695,10 +695,10 @@ namespace RenreTor
 
                     switch (rowIndex)
                     {
-                        case 12:
+                        case (int)VehDetectorRows.BalCallID:
                             BalanceCallID[colIndex] = validNumVal;
                             break;
-                        case 13:
+                        case (int)VehDetectorRows.BalSubCallID:
                             BalanceSubCallID[colIndex] = validNumVal;
                             break;
                     }
@@ -784,28 +784,28 @@ namespace RenreTor
 
             switch (row)
             {
-                case 0:
+                case (int)VehDetectorRows.DetectorRow:
                     value = ConvertValToString(varsDetectors.DetectorNumber[col]);
                     break;
-                case 1:
+                case (int)VehDetectorRows.DelayRow:
                     value = ConvertValToString(varsDetectors.Delay[col]);
                     break;
-                case 2:
+                case (int)VehDetectorRows.ExtendRow:
                     value = ConvertValToString(varsDetectors.Extend[col]);
                     break;
-                case 3:
+                case (int)VehDetectorRows.CarryOverRow:
                     value = ConvertValToString(varsDetectors.CarryOver[col]);
                     break;
-                case 4:
+                case (int)VehDetectorRows.QueueLimitRow:
                     value = ConvertValToString(varsDetectors.QueueLimit[col]);
                     break;
-                case 5:
+                case (int)VehDetectorRows.DetectorModeRow:
                     value = ConvertValToString(varsDetectors.DetectorMode[col]);
                     break;
-                case 6:
+                case (int)VehDetectorRows.AddedInitialModeRow:
                     value = ConvertValToString(varsDetectors.AddedInitialMode[col]);
                     break;
-                case 7:
+                case (int)VehDetectorRows.CallRow:
                     // The group-set lists may be shorter than the column count; missing entries
                     // give an empty string.
                     if (varsDetectors.Call.Count > col)
@@ -813,34 +813,34 @@ namespace RenreTor
                         value = ConvertValToString(varsDetectors.Call[col]);
                     }
                     break;
-                case 8:
+                case (int)VehDetectorRows.YellowLockRow:
                     if (varsDetectors.YellowLock.Count > col)
                     {
                         value = ConvertValToString(varsDetectors.YellowLock[col]);
                     }
                     break;
-                case 9:
+                case (int)VehDetectorRows.RedLockRow:
                     if (varsDetectors.RedLock.Count > col)
                     {
                         value = ConvertValToString(varsDetectors.RedLock[col]);
                     }
                     break;
-                case 10:
+                case (int)VehDetectorRows.ExtendPhasesRow:
                     if (varsDetectors.ExtendPhases.Count > col)
                     {
                         value = ConvertValToString(varsDetectors.ExtendPhases[col]);
                     }
                     break;
-                case 11:
+                case (int)VehDetectorRows.XSwitchPhasesRow:
                     if (varsDetectors.XSwitchPhases.Count > col)
                     {
                         value = ConvertValToString(varsDetectors.XSwitchPhases[col]);
                     }
                     break;
-                case 12:
+                case (int)VehDetectorRows.BalCallID:
                     value = ConvertValToString(varsDetectors.BalanceCallID[col]);
                     break;
-                case 13:
+                case (int)VehDetectorRows.BalSubCallID:
                     value = ConvertValToString(varsDetectors.BalanceSubCallID[col]);
                     break;
             }
@@ -857,8 +857,8 @@ namespace RenreTor
                 clear(grid);
                 for (int i = 0; i < grid.Columns.Count; i++)
                 {
-                    grid.Rows[5].Cells[i].Value = "No Disconnect";
-                    grid.Rows[6].Cells[i].Value = "Disabled";
+                    grid.Rows[(int)VehDetectorRows.DetectorModeRow].Cells[i].Value = "No Disconnect";
+                    grid.Rows[(int)VehDetectorRows.AddedInitialModeRow].Cells[i].Value = "Disabled";
                 }
                 UnLock();
             }
@@ -918,45 +918,45 @@ namespace RenreTor
             for (int i = 0; i < VarsDetectors.maxDetectors; i++)
             {
                 // The number rows are shown as validateCell shows them: 0 as an empty cell.
-                grid.Rows[0].Cells[i].Value = (DetectorNumber[i] != 0) ? "" + DetectorNumber[i] : "";
+                grid.Rows[(int)VehDetectorRows.DetectorRow].Cells[i].Value = (DetectorNumber[i] != 0) ? "" + DetectorNumber[i] : "";
                 // Loaded numbers are in use, as validateCell records typed ones.
                 if (DetectorNumber[i] != 0)
                     detNum.Add(DetectorNumber[i]);
-                grid.Rows[1].Cells[i].Value = (Delay[i] != 0) ? "" + Delay[i] : "";
-                grid.Rows[2].Cells[i].Value = (Extend[i] != 0) ? "" + Extend[i] : "";
-                grid.Rows[3].Cells[i].Value = (CarryOver[i] != 0) ? "" + CarryOver[i] : "";
-                grid.Rows[4].Cells[i].Value = (QueueLimit[i] != 0) ? "" + QueueLimit[i] : "";
-                grid.Rows[5].Cells[i].Value = ParseDetectorMode(DetectorMode[i]);
-                grid.Rows[6].Cells[i].Value = ParseInitial(AddedInitialMode[i]);
-                grid.Rows[12].Cells[i].Value = (BalanceCallID[i] != 0) ? "" + BalanceCallID[i] : "";
-                grid.Rows[13].Cells[i].Value = (BalanceSubCallID[i] != 0) ? "" + BalanceSubCallID[i] : "";
+                grid.Rows[(int)VehDetectorRows.DelayRow].Cells[i].Value = (Delay[i] != 0) ? "" + Delay[i] : "";
+                grid.Rows[(int)VehDetectorRows.ExtendRow].Cells[i].Value = (Extend[i] != 0) ? "" + Extend[i] : "";
+                grid.Rows[(int)VehDetectorRows.CarryOverRow].Cells[i].Value = (CarryOver[i] != 0) ? "" + CarryOver[i] : "";
+                grid.Rows[(int)VehDetectorRows.QueueLimitRow].Cells[i].Value = (QueueLimit[i] != 0) ? "" + QueueLimit[i] : "";
+                grid.Rows[(int)VehDetectorRows.DetectorModeRow].Cells[i].Value = ParseDetectorMode(DetectorMode[i]);
+                grid.Rows[(int)VehDetectorRows.AddedInitialModeRow].Cells[i].Value = ParseInitial(AddedInitialMode[i]);
+                grid.Rows[(int)VehDetectorRows.BalCallID].Cells[i].Value = (BalanceCallID[i] != 0) ? "" + BalanceCallID[i] : "";
+                grid.Rows[(int)VehDetectorRows.BalSubCallID].Cells[i].Value = (BalanceSubCallID[i] != 0) ? "" + BalanceSubCallID[i] : "";
             }
-            if (grid.Rows[7].HeaderCell.Value != null)
+            if (grid.Rows[(int)VehDetectorRows.CallRow].HeaderCell.Value != null)
             {
                 // The list must be filled with this row's items before setValue maps the stored
                 // sets onto cell text.
-                setListBox(grid.Rows[7].HeaderCell.Value.ToString(), 0);
-                setValue(7, Call, VarsDetectors.maxDetectors);
+                setListBox(grid.Rows[(int)VehDetectorRows.CallRow].HeaderCell.Value.ToString(), 0);
+                setValue((int)VehDetectorRows.CallRow, Call, VarsDetectors.maxDetectors);
             }
-            if (grid.Rows[8].HeaderCell.Value != null)
+            if (grid.Rows[(int)VehDetectorRows.YellowLockRow].HeaderCell.Value != null)
             {
-                setListBox(grid.Rows[8].HeaderCell.Value.ToString(), 0);
-                setValue(8, YellowLock, VarsDetectors.maxDetectors);
+                setListBox(grid.Rows[(int)VehDetectorRows.YellowLockRow].HeaderCell.Value.ToString(), 0);
+                setValue((int)VehDetectorRows.YellowLockRow, YellowLock, VarsDetectors.maxDetectors);
             }
-            if (grid.Rows[9].HeaderCell.Value != null)
+            if (grid.Rows[(int)VehDetectorRows.RedLockRow].HeaderCell.Value != null)
             {
-                setListBox(grid.Rows[9].HeaderCell.Value.ToString(), 0);
-                setValue(9, RedLock, VarsDetectors.maxDetectors);
+                setListBox(grid.Rows[(int)VehDetectorRows.RedLockRow].HeaderCell.Value.ToString(), 0);
+                setValue((int)VehDetectorRows.RedLockRow, RedLock, VarsDetectors.maxDetectors);
             }
-            if (grid.Rows[10].HeaderCell.Value != null)
+            if (grid.Rows[(int)VehDetectorRows.ExtendPhasesRow].HeaderCell.Value != null)
             {
-                setListBox(grid.Rows[10].HeaderCell.Value.ToString(), 0);
-                setValue(10, ExtendPhases, VarsDetectors.maxDetectors);
+                setListBox(grid.Rows[(int)VehDetectorRows.ExtendPhasesRow].HeaderCell.Value.ToString(), 0);
+                setValue((int)VehDetectorRows.ExtendPhasesRow, ExtendPhases, VarsDetectors.maxDetectors);
             }
-            if (grid.Rows[11].HeaderCell.Value != null)
+            if (grid.Rows[(int)VehDetectorRows.XSwitchPhasesRow].HeaderCell.Value != null)
             {
-                setListBox(grid.Rows[11].HeaderCell.Value.ToString(), 0);
-                setValue(11, XSwitchPhases, VarsDetectors.maxDetectors);
+                setListBox(grid.Rows[(int)VehDetectorRows.XSwitchPhasesRow].HeaderCell.Value.ToString(), 0);
+                setValue((int)VehDetectorRows.XSwitchPhasesRow, XSwitchPhases, VarsDetectors.maxDetectors);
             }
             UnLock();
         }
@@ -975,27 +975,27 @@ namespace RenreTor
 
                 // The arrays are filled by ref from the grid, so grid text is what gets saved
                 // whatever was stored earlier.
-                getCell(0, i, ref DetectorNumber[i]);
-                getCell(1, i, ref Delay[i]);
-                getCell(2, i, ref Extend[i]);
-                getCell(3, i, ref CarryOver[i]);
-                getCell(4, i, ref QueueLimit[i]);
+                getCell((int)VehDetectorRows.DetectorRow, i, ref DetectorNumber[i]);
+                getCell((int)VehDetectorRows.DelayRow, i, ref Delay[i]);
+                getCell((int)VehDetectorRows.ExtendRow, i, ref Extend[i]);
+                getCell((int)VehDetectorRows.CarryOverRow, i, ref CarryOver[i]);
+                getCell((int)VehDetectorRows.QueueLimitRow, i, ref QueueLimit[i]);
 
-                getCell(12, i, ref BalanceCallID[i]);
-                getCell(13, i, ref BalanceSubCallID[i]);
+                getCell((int)VehDetectorRows.BalCallID, i, ref BalanceCallID[i]);
+                getCell((int)VehDetectorRows.BalSubCallID, i, ref BalanceSubCallID[i]);
 
-                getCell(5, i, ref value);
-                getCell(6, i, ref value2);
+                getCell((int)VehDetectorRows.DetectorModeRow, i, ref value);
+                getCell((int)VehDetectorRows.AddedInitialModeRow, i, ref value2);
 
                 DetectorMode[i] = ParseDetectorMode(value);
                 AddedInitialMode[i] = ParseInitial(value2);
             }
 
-            Call = GetValue(7, VarsDetectors.maxDetectors);
-            YellowLock = GetValue(8, VarsDetectors.maxDetectors);
-            RedLock = GetValue(9, VarsDetectors.maxDetectors);
-            ExtendPhases = GetValue(10, VarsDetectors.maxDetectors);
-            XSwitchPhases = GetValue(11, VarsDetectors.maxDetectors);
+            Call = GetValue((int)VehDetectorRows.CallRow, VarsDetectors.maxDetectors);
+            YellowLock = GetValue((int)VehDetectorRows.YellowLockRow, VarsDetectors.maxDetectors);
+            RedLock = GetValue((int)VehDetectorRows.RedLockRow, VarsDetectors.maxDetectors);
+            ExtendPhases = GetValue((int)VehDetectorRows.ExtendPhasesRow, VarsDetectors.maxDetectors);
+            XSwitchPhases = GetValue((int)VehDetectorRows.XSwitchPhasesRow, VarsDetectors.maxDetectors);
 
             vars.writeToFile(writer);
             if(rbc.Enable64Detectors)
