@@ -190,7 +190,7 @@ namespace RenreTor
                 setListBox(Preempt1RowNames.ChangePhaseNext);
                 // Row 2 is Change SG Next. It is stored inverted: 0 shows "Yes" and any other
                 // value shows "No".
-                grid.Rows[2].Cells[i].Value = ParseChangePhsNxt(ChangePhaseNext[i]);
+                grid.Rows[(int)Preempt1RowNames.ChangePhaseNext].Cells[i].Value = ParseChangePhsNxt(ChangePhaseNext[i]);
                 setListBox(Preempt1RowNames.PreemptInputs);
                 setinputValue((int)Preempt1RowNames.PreemptInputs, this.PreemptInputs, PreemptSize);
             }
@@ -398,8 +398,8 @@ namespace RenreTor
             // ParseEnabled(0) and ParseExitMode(0) return.
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[0].Cells[i].Value = "No";
-                grid.Rows[1].Cells[i].Value = "Normal";
+                grid.Rows[(int)Preempt1RowNames.Enabled].Cells[i].Value = "No";
+                grid.Rows[(int)Preempt1RowNames.ExitMode].Cells[i].Value = "Normal";
             }
         }
 
@@ -430,8 +430,8 @@ namespace RenreTor
             // Update Preempt enable SGs and Preempt Inputs
             for (int c = 0; c < PreemptSize; c++)
             {
-                ((ExtendedDGVCell)grid.Rows[3].Cells[c]).validate(temp, SG, index);
-                ((ExtendedDGVCell)grid2.Rows[2].Cells[c]).validate(temp, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)Preempt1RowNames.EnablePhases].Cells[c]).validate(temp, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)Preempt2RowNames.ZeroPhaseGreen].Cells[c]).validate(temp, SG, index);
             }
         }
 
@@ -450,8 +450,8 @@ namespace RenreTor
             pedsgNums[index] = SG;
             for (int c = 0; c < PreemptSize; c++)
             {
-                ((ExtendedDGVCell)grid2.Rows[0].Cells[c]).validate(temp, SG, index);
-                ((ExtendedDGVCell)grid2.Rows[1].Cells[c]).validate(temp, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)Preempt2RowNames.ZeroPhaseWalk].Cells[c]).validate(temp, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)Preempt2RowNames.ZeroPhasePedClr].Cells[c]).validate(temp, SG, index);
             }
         }
 
@@ -462,7 +462,7 @@ namespace RenreTor
             overlapNums[index] = SG;
             for (int c = 0; c < PreemptSize; c++)
             {
-                ((ExtendedDGVCell)grid2.Rows[3].Cells[c]).validate(temp, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)Preempt2RowNames.ZeroOVLGreen].Cells[c]).validate(temp, SG, index);
             }
         }
 
@@ -698,26 +698,26 @@ namespace RenreTor
                     String val = "";
                     switch (rowIndex)
                     {
-                        case 0://Enabled
+                        case (int)Preempt1RowNames.Enabled:
                             getCell(rowIndex, colIndex, ref val);
                             Enabled[colIndex] = ParseEnabled(val);
                             break;
 
-                        case 1://ExitMode
+                        case (int)Preempt1RowNames.ExitMode:
                             getCell(rowIndex, colIndex, ref val);
                             ExitMode[colIndex] = ParseExitMode(val);
                             break;
 
-                        case 2://Change SG Next
+                        case (int)Preempt1RowNames.ChangePhaseNext:
                             getCell(rowIndex, colIndex, ref val);
                             ChangePhaseNext[colIndex] = ParseChangePhsNxt(val);
                             break;
 
-                        case 3://Enable SG
+                        case (int)Preempt1RowNames.EnablePhases:
                             EnablePhases[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                             break;
 
-                        case 4://Preempt Inputs
+                        case (int)Preempt1RowNames.PreemptInputs:
                             PreemptInputs[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                             break;
                     }
@@ -835,22 +835,22 @@ namespace RenreTor
                         ((ExtendedDGVCell)grid2.Rows[rowIndex].Cells[colIndex]).SetSelected(sgListCopy2.SelectedItems, sgListCopy2.Items);
                     switch (rowIndex)
                     {
-                        case 0://Zero Yellow State Walking
+                        case (int)Preempt2RowNames.ZeroPhaseWalk://Zero Yellow State Walking
                             // The walk and ped clear rows decode against pedestrian groups and the
                             // overlap row against overlaps, matching the lists built in
                             // setListBox.
                             ZeroPhaseWalk[colIndex] = GetPedCellValue(rowIndex, colIndex, grid2);
                             break;
 
-                        case 1://Zero Yellow State Ped Clr
+                        case (int)Preempt2RowNames.ZeroPhasePedClr://Zero Yellow State Ped Clr
                             ZeroPhaseClear[colIndex] = GetPedCellValue(rowIndex, colIndex, grid2);
                             break;
 
-                        case 2://Zero Yellow State Green
+                        case (int)Preempt2RowNames.ZeroPhaseGreen://Zero Yellow State Green
                             ZeroPhaseGreen[colIndex] = GetCellValue(rowIndex, colIndex, grid2);
                             break;
 
-                        case 3://Zero OVL Green
+                        case (int)Preempt2RowNames.ZeroOVLGreen:
                             ZeroOvlGreen[colIndex] = GetOVLCellValue(rowIndex, colIndex, grid2);
                             break;
                     }
@@ -1054,8 +1054,8 @@ namespace RenreTor
                 clear(grid2);
                 for (int i = 0; i < grid.Columns.Count; i++)
                 {
-                    grid.Rows[0].Cells[i].Value = "No";
-                    grid.Rows[1].Cells[i].Value = "Normal";
+                    grid.Rows[(int)Preempt1RowNames.Enabled].Cells[i].Value = "No";
+                    grid.Rows[(int)Preempt1RowNames.ExitMode].Cells[i].Value = "Normal";
                 }
                 UnLock();
             }
@@ -1116,9 +1116,9 @@ namespace RenreTor
             {
                 switch (rowIndex)
                 {
-                    case 5://Start Green
-                    case 6://Start Walk
-                    case 7://Start Ped Clr
+                    case (int)Preempt1RowNames.StartGreen:
+                    case (int)Preempt1RowNames.StartWalk:
+                    case (int)Preempt1RowNames.StartPedClr:
                         double temp = 0;
                         getCell(rowIndex, colIndex, ref temp, gr);
                         // The timing rows are clamped to 0 to 255 by getIntValue. A result of 0
@@ -1129,15 +1129,15 @@ namespace RenreTor
 
                         switch (rowIndex)
                         {
-                            case 5:
+                            case (int)Preempt1RowNames.StartGreen:
                                 StartGreen[colIndex] = tempVal;
                                 break;
 
-                            case 6:
+                            case (int)Preempt1RowNames.StartWalk:
                                 StartWalk[colIndex] = tempVal;
                                 break;
 
-                            case 7:
+                            case (int)Preempt1RowNames.StartPedClr:
                                 StartPedClr[colIndex] = tempVal;
                                 break;
                         }
@@ -1153,9 +1153,9 @@ namespace RenreTor
             {
                 switch (rowIndex)
                 {
-                    case 4://Reservice Inh. Same
-                    case 5://Reservice Inh. All
-                    case 6://Service priority
+                    case (int)Preempt2RowNames.ReserviceInhSame:
+                    case (int)Preempt2RowNames.ReserviceInhAll:
+                    case (int)Preempt2RowNames.ServicePriority:
                         double temp = 0;
                         getCell(rowIndex, colIndex, ref temp, gr);
                         // Reservice inhibits and priority use the same 0 to 255 clamp, and 0
@@ -1166,15 +1166,15 @@ namespace RenreTor
 
                         switch (rowIndex)
                         {
-                            case 4:
+                            case (int)Preempt2RowNames.ReserviceInhSame:
                                 ReserviceInSame[colIndex] = tempVal;
                                 break;
 
-                            case 5:
+                            case (int)Preempt2RowNames.ReserviceInhAll:
                                 ReserviceInAll[colIndex] = tempVal;
                                 break;
 
-                            case 6:
+                            case (int)Preempt2RowNames.ServicePriority:
                                 ServicePriority[colIndex] = tempVal;
                                 break;
                         }
