@@ -186,15 +186,15 @@ namespace RenreTor
             {
                 // As validateCell does for the type: presence shows row 1, check-in/check-out rows 2 and 3.
                 bool checkInOut = DetectorType[c] == (int)PreemptInputDetectorTableTypes.CheckinCheckout;
-                grid.Rows[0].Cells[c].Value = ParseDetectorType(DetectorType[c]);
-                grid.Rows[1].Cells[c].Value = checkInOut ? "" : "" + Presence[c];
-                grid.Rows[2].Cells[c].Value = checkInOut ? "" + CheckIn[c] : "";
-                grid.Rows[3].Cells[c].Value = checkInOut ? "" + CheckOut[c] : "";
-                grid.Rows[4].Cells[c].Value = CallingPoint[c];
-                grid.Rows[5].Cells[c].Value = (CallingPoint[c] || Lateness[c] != 0) ? "" + Lateness[c] : "";
-                grid.Rows[6].Cells[c].Value = (DelayCallTime[c] != 0) ? "" + DelayCallTime[c] : "";
-                grid.Rows[7].Cells[c].Value = (CheckOutLimitTime[c] != 0) ? "" + CheckOutLimitTime[c] : "";
-                grid.Rows[8].Cells[c].Value = ParseLockedCall(LockedCall[c]);
+                grid.Rows[(int)PreemptInputRowNames.DetectorType].Cells[c].Value = ParseDetectorType(DetectorType[c]);
+                grid.Rows[(int)PreemptInputRowNames.Presence].Cells[c].Value = checkInOut ? "" : "" + Presence[c];
+                grid.Rows[(int)PreemptInputRowNames.CheckIn].Cells[c].Value = checkInOut ? "" + CheckIn[c] : "";
+                grid.Rows[(int)PreemptInputRowNames.CheckOut].Cells[c].Value = checkInOut ? "" + CheckOut[c] : "";
+                grid.Rows[(int)PreemptInputRowNames.CallingPoint].Cells[c].Value = CallingPoint[c];
+                grid.Rows[(int)PreemptInputRowNames.Lateness].Cells[c].Value = (CallingPoint[c] || Lateness[c] != 0) ? "" + Lateness[c] : "";
+                grid.Rows[(int)PreemptInputRowNames.DelayCallTime].Cells[c].Value = (DelayCallTime[c] != 0) ? "" + DelayCallTime[c] : "";
+                grid.Rows[(int)PreemptInputRowNames.CheckoutLimTime].Cells[c].Value = (CheckOutLimitTime[c] != 0) ? "" + CheckOutLimitTime[c] : "";
+                grid.Rows[(int)PreemptInputRowNames.LockedCall].Cells[c].Value = ParseLockedCall(LockedCall[c]);
             }
             UnLock();
         }
@@ -215,15 +215,15 @@ namespace RenreTor
             {
                 string t = "";
                 string l = "";
-                getCell(1, c, ref Presence[c]);
-                getCell(2, c, ref CheckIn[c]);
-                getCell(3, c, ref CheckOut[c]);
-                getCell(0, c, ref t);
-                getCell(6, c, ref DelayCallTime[c]);
-                getCell(7, c, ref CheckOutLimitTime[c]);
-                getCell(8, c, ref l);
-                getCell(5, c, ref Lateness[c]);
-                getCell(4, c, ref CallingPoint[c]);
+                getCell((int)PreemptInputRowNames.Presence, c, ref Presence[c]);
+                getCell((int)PreemptInputRowNames.CheckIn, c, ref CheckIn[c]);
+                getCell((int)PreemptInputRowNames.CheckOut, c, ref CheckOut[c]);
+                getCell((int)PreemptInputRowNames.DetectorType, c, ref t);
+                getCell((int)PreemptInputRowNames.DelayCallTime, c, ref DelayCallTime[c]);
+                getCell((int)PreemptInputRowNames.CheckoutLimTime, c, ref CheckOutLimitTime[c]);
+                getCell((int)PreemptInputRowNames.LockedCall, c, ref l);
+                getCell((int)PreemptInputRowNames.Lateness, c, ref Lateness[c]);
+                getCell((int)PreemptInputRowNames.CallingPoint, c, ref CallingPoint[c]);
                 // Unknown text parses to 0 ("Presence" or "Yes"), so a blank cell saves as the
                 // default.
                 DetectorType[c] = ParseDetectorType(t);
@@ -291,11 +291,11 @@ namespace RenreTor
             // check-in and check-out rows blank and Locked Call set to Yes.
             for (int c = 0; c < grid.Columns.Count; c++)
             {
-                grid.Rows[0].Cells[c].Value = "Presence";
-                grid.Rows[2].Cells[c].Value = "";
-                grid.Rows[3].Cells[c].Value = "";
-                grid.Rows[1].Cells[c].Value = "" + Presence[c];
-                grid.Rows[8].Cells[c].Value = "Yes";
+                grid.Rows[(int)PreemptInputRowNames.DetectorType].Cells[c].Value = "Presence";
+                grid.Rows[(int)PreemptInputRowNames.CheckIn].Cells[c].Value = "";
+                grid.Rows[(int)PreemptInputRowNames.CheckOut].Cells[c].Value = "";
+                grid.Rows[(int)PreemptInputRowNames.Presence].Cells[c].Value = "" + Presence[c];
+                grid.Rows[(int)PreemptInputRowNames.LockedCall].Cells[c].Value = "Yes";
             }
         }
 
@@ -309,11 +309,11 @@ namespace RenreTor
                 clear(grid);
                 for (int c = 0; c < grid.Columns.Count; c++)
                 {
-                    grid.Rows[0].Cells[c].Value = "Presence";
-                    grid.Rows[2].Cells[c].Value = "";
-                    grid.Rows[3].Cells[c].Value = "";
-                    grid.Rows[1].Cells[c].Value = "" + Presence[c];
-                    grid.Rows[8].Cells[c].Value = "Yes";
+                    grid.Rows[(int)PreemptInputRowNames.DetectorType].Cells[c].Value = "Presence";
+                    grid.Rows[(int)PreemptInputRowNames.CheckIn].Cells[c].Value = "";
+                    grid.Rows[(int)PreemptInputRowNames.CheckOut].Cells[c].Value = "";
+                    grid.Rows[(int)PreemptInputRowNames.Presence].Cells[c].Value = "" + Presence[c];
+                    grid.Rows[(int)PreemptInputRowNames.LockedCall].Cells[c].Value = "Yes";
                 }
                 UnLock();
             }
@@ -329,7 +329,7 @@ namespace RenreTor
             {
                 // Rows 1 to 3 hold detector numbers and are refilled by the loop below, so the
                 // general reset skips them.
-                if (r != 1 && r != 2 && r != 3)
+                if (r != (int)PreemptInputRowNames.Presence && r != (int)PreemptInputRowNames.CheckIn && r != (int)PreemptInputRowNames.CheckOut)
                 {
                     for (int c = 0; c < g.Columns.Count; c++)
                     {
@@ -345,13 +345,13 @@ namespace RenreTor
 
             for (int c = 0; c < grid.Columns.Count; c++)
             {
-                grid.Rows[0].Cells[c].Value = "Presence";
-                grid.Rows[2].Cells[c].Value = "";
-                grid.Rows[3].Cells[c].Value = "";
+                grid.Rows[(int)PreemptInputRowNames.DetectorType].Cells[c].Value = "Presence";
+                grid.Rows[(int)PreemptInputRowNames.CheckIn].Cells[c].Value = "";
+                grid.Rows[(int)PreemptInputRowNames.CheckOut].Cells[c].Value = "";
                 // Here the cell gets the int itself rather than a string, unlike the same loop in
                 // clear().
-                grid.Rows[1].Cells[c].Value = Presence[c];
-                grid.Rows[8].Cells[c].Value = "Yes";
+                grid.Rows[(int)PreemptInputRowNames.Presence].Cells[c].Value = Presence[c];
+                grid.Rows[(int)PreemptInputRowNames.LockedCall].Cells[c].Value = "Yes";
             }
         }
 
@@ -455,15 +455,15 @@ namespace RenreTor
                     // only, and check-in/check-out shows rows 2 and 3.
                     if (ParseDetectorType(firstArg) == (int)PreemptInputDetectorTableTypes.Presence)
                     {
-                        grid.Rows[1].Cells[colIndex].Value = "" + Presence[colIndex];
-                        grid.Rows[2].Cells[colIndex].Value = "";
-                        grid.Rows[3].Cells[colIndex].Value = "";
+                        grid.Rows[(int)PreemptInputRowNames.Presence].Cells[colIndex].Value = "" + Presence[colIndex];
+                        grid.Rows[(int)PreemptInputRowNames.CheckIn].Cells[colIndex].Value = "";
+                        grid.Rows[(int)PreemptInputRowNames.CheckOut].Cells[colIndex].Value = "";
                     }
                     if (ParseDetectorType(firstArg) == (int)PreemptInputDetectorTableTypes.CheckinCheckout)
                     {
-                        grid.Rows[1].Cells[colIndex].Value = "";
-                        grid.Rows[2].Cells[colIndex].Value = "" + CheckIn[colIndex];
-                        grid.Rows[3].Cells[colIndex].Value = "" + CheckOut[colIndex];
+                        grid.Rows[(int)PreemptInputRowNames.Presence].Cells[colIndex].Value = "";
+                        grid.Rows[(int)PreemptInputRowNames.CheckIn].Cells[colIndex].Value = "" + CheckIn[colIndex];
+                        grid.Rows[(int)PreemptInputRowNames.CheckOut].Cells[colIndex].Value = "" + CheckOut[colIndex];
                     }
                     setMultipleCells(rowIndex, colIndex, firstArg, gr);
                     break;
@@ -480,7 +480,7 @@ namespace RenreTor
                     getCell(rowIndex, colIndex, ref tmpA);
                     // The detector number is capped at 65535 by getIntValue.
                     int detNumA = getIntValue(tmpA, 65535);
-                    getCell(0, colIndex, ref firstArg);
+                    getCell((int)PreemptInputRowNames.DetectorType, colIndex, ref firstArg);
                     if (ParseDetectorType(firstArg) == (int)PreemptInputDetectorTableTypes.CheckinCheckout)
                     {
                         // A number that is already in detNums is refused and the old check-in is
@@ -563,15 +563,15 @@ namespace RenreTor
             VarsPreemptInput v = ver ? vars : bVars;
             switch (row)
             {
-                case 0: val = ConvertValToString(v.DetectorType[col]); break;
-                case 1: val = ConvertValToString(v.Presence[col]); break;
-                case 2: val = ConvertValToString(v.CheckIn[col]); break;
-                case 3: val = ConvertValToString(v.CheckOut[col]); break;
-                case 4: val = ConvertValToString(v.CallingPoint[col]); break;
-                case 5: val = ConvertValToString(v.Lateness[col]); break;
-                case 6: val = ConvertValToString(v.DelayCallTime[col]); break;
-                case 7: val = ConvertValToString(v.CheckOutLimitTime[col]); break;
-                case 8: val = ConvertValToString(v.LockedCall[col]); break;
+                case (int)PreemptInputRowNames.DetectorType: val = ConvertValToString(v.DetectorType[col]); break;
+                case (int)PreemptInputRowNames.Presence: val = ConvertValToString(v.Presence[col]); break;
+                case (int)PreemptInputRowNames.CheckIn: val = ConvertValToString(v.CheckIn[col]); break;
+                case (int)PreemptInputRowNames.CheckOut: val = ConvertValToString(v.CheckOut[col]); break;
+                case (int)PreemptInputRowNames.CallingPoint: val = ConvertValToString(v.CallingPoint[col]); break;
+                case (int)PreemptInputRowNames.Lateness: val = ConvertValToString(v.Lateness[col]); break;
+                case (int)PreemptInputRowNames.DelayCallTime: val = ConvertValToString(v.DelayCallTime[col]); break;
+                case (int)PreemptInputRowNames.CheckoutLimTime: val = ConvertValToString(v.CheckOutLimitTime[col]); break;
+                case (int)PreemptInputRowNames.LockedCall: val = ConvertValToString(v.LockedCall[col]); break;
             }
             return val;
         }
