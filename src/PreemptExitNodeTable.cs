@@ -251,8 +251,8 @@ namespace RenreTor
             sgNums[index] = SG;
             for (int i = 0; i < PreemptSize; ++i)
             {
-                ((ExtendedDGVCell)grid.Rows[0].Cells[i]).validate(original, SG, index);
-                ((ExtendedDGVCell)grid2.Rows[0].Cells[i]).validate(original, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)PreemptExit1RowNames.DwellVehSGs].Cells[i]).validate(original, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)PreemptExit2RowNames.ExitVehSGs].Cells[i]).validate(original, SG, index);
             }
         }
 
@@ -262,8 +262,8 @@ namespace RenreTor
             pedsgNums[index] = SG;
             for (int i = 0; i < PreemptSize; ++i)
             {
-                ((ExtendedDGVCell)grid.Rows[1].Cells[i]).validate(original, SG, index);
-                ((ExtendedDGVCell)grid2.Rows[1].Cells[i]).validate(original, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)PreemptExit1RowNames.DwellPedSGs].Cells[i]).validate(original, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)PreemptExit2RowNames.ExitPedSGs].Cells[i]).validate(original, SG, index);
             }
         }
 
@@ -276,7 +276,7 @@ namespace RenreTor
             overlapNums[index] = SG;
             for (int i = 0; i < PreemptSize; ++i)
             {
-                ((ExtendedDGVCell)grid.Rows[2].Cells[i]).validate(original, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)PreemptExit1RowNames.DwellOVLSGs].Cells[i]).validate(original, SG, index);
             }
         }
 
@@ -300,12 +300,12 @@ namespace RenreTor
             {
                 // A list left short by the file only fills its first columns; the rest stay empty.
                 currentGrid = grid;
-                setValue(0, DwellVehPermit, Math.Min(DwellVehPermit.Count, PreemptSize));
-                setPedValue(1, DwellPedPermit, Math.Min(DwellPedPermit.Count, PreemptSize));
-                setOVLValue(2, DwellOvlPermit, Math.Min(DwellOvlPermit.Count, PreemptSize));
+                setValue((int)PreemptExit1RowNames.DwellVehSGs, DwellVehPermit, Math.Min(DwellVehPermit.Count, PreemptSize));
+                setPedValue((int)PreemptExit1RowNames.DwellPedSGs, DwellPedPermit, Math.Min(DwellPedPermit.Count, PreemptSize));
+                setOVLValue((int)PreemptExit1RowNames.DwellOVLSGs, DwellOvlPermit, Math.Min(DwellOvlPermit.Count, PreemptSize));
                 currentGrid = grid2;
-                setValue(0, ExitVehPermit, Math.Min(ExitVehPermit.Count, PreemptSize));
-                setPedValue(1, ExitPedPermit, Math.Min(ExitPedPermit.Count, PreemptSize));
+                setValue((int)PreemptExit2RowNames.ExitVehSGs, ExitVehPermit, Math.Min(ExitVehPermit.Count, PreemptSize));
+                setPedValue((int)PreemptExit2RowNames.ExitPedSGs, ExitPedPermit, Math.Min(ExitPedPermit.Count, PreemptSize));
             }
             finally
             {
@@ -326,12 +326,12 @@ namespace RenreTor
             grid.EndEdit();
             grid2.EndEdit();
             currentGrid = grid;
-            DwellPedPermit = GetPedValue(1, PreemptSize);
-            DwellVehPermit = GetValue(0, PreemptSize);
-            DwellOvlPermit = GetOVLValue(2, PreemptSize);
+            DwellPedPermit = GetPedValue((int)PreemptExit1RowNames.DwellPedSGs, PreemptSize);
+            DwellVehPermit = GetValue((int)PreemptExit1RowNames.DwellVehSGs, PreemptSize);
+            DwellOvlPermit = GetOVLValue((int)PreemptExit1RowNames.DwellOVLSGs, PreemptSize);
             currentGrid = grid2;
-            ExitPedPermit = GetPedValue(1, PreemptSize);
-            ExitVehPermit = GetValue(0, PreemptSize);
+            ExitPedPermit = GetPedValue((int)PreemptExit2RowNames.ExitPedSGs, PreemptSize);
+            ExitVehPermit = GetValue((int)PreemptExit2RowNames.ExitVehSGs, PreemptSize);
             vars.writeToFile(writer);
             // After the write, the backup matches what was saved, so a later revert returns to
             // this state.
@@ -559,11 +559,11 @@ namespace RenreTor
                     // Cells of other types skip the store step but are still validated.
                     switch (rowIndex)
                     {
-                        case 0: DwellVehPermit[colIndex] = GetCellValue(rowIndex, colIndex, grid);
+                        case (int)PreemptExit1RowNames.DwellVehSGs: DwellVehPermit[colIndex] = GetCellValue(rowIndex, colIndex, grid);
                             break;
-                        case 1: DwellPedPermit[colIndex] = GetPedCellValue(rowIndex, colIndex, grid);
+                        case (int)PreemptExit1RowNames.DwellPedSGs: DwellPedPermit[colIndex] = GetPedCellValue(rowIndex, colIndex, grid);
                             break;
-                        case 2: DwellOvlPermit[colIndex] = GetOVLCellValue(rowIndex, colIndex, grid);
+                        case (int)PreemptExit1RowNames.DwellOVLSGs: DwellOvlPermit[colIndex] = GetOVLCellValue(rowIndex, colIndex, grid);
                             break;
                     }
                 }
@@ -597,9 +597,9 @@ namespace RenreTor
 
                     switch (rowIndex)
                     {
-                        case 0: ExitVehPermit[colIndex] = GetCellValue(rowIndex, colIndex, grid2);
+                        case (int)PreemptExit2RowNames.ExitVehSGs: ExitVehPermit[colIndex] = GetCellValue(rowIndex, colIndex, grid2);
                             break;
-                        case 1: ExitPedPermit[colIndex] = GetPedCellValue(rowIndex, colIndex, grid2);
+                        case (int)PreemptExit2RowNames.ExitPedSGs: ExitPedPermit[colIndex] = GetPedCellValue(rowIndex, colIndex, grid2);
                             break;
                     }
                 }
@@ -627,17 +627,17 @@ namespace RenreTor
             VarsPreemptExit vExit = ver ? vars : bVars;
             switch (row)
             {
-                case 0:
+                case (int)PreemptExit1RowNames.DwellVehSGs:
                     if (vExit.DwellVehPermit.Count > col)
                     {
                         ret = ConvertValToString(vExit.DwellVehPermit[col]);
                     }
                     break;
-                case 1:
+                case (int)PreemptExit1RowNames.DwellPedSGs:
                     if (vExit.DwellPedPermit.Count > col)
                         ret = ConvertValToString(vExit.DwellPedPermit[col]);
                     break;
-                case 2:
+                case (int)PreemptExit1RowNames.DwellOVLSGs:
                     if (vExit.DwellOvlPermit.Count > col)
                     {
 
@@ -654,13 +654,13 @@ namespace RenreTor
             VarsPreemptExit vExit = ver ? vars : bVars;
             switch (row)
             {
-                case 0:
+                case (int)PreemptExit2RowNames.ExitVehSGs:
                     if (vExit.ExitVehPermit.Count > col)
                     {
                         ret = ConvertValToString(vExit.ExitVehPermit[col]);
                     }
                     break;
-                case 1:
+                case (int)PreemptExit2RowNames.ExitPedSGs:
                     if (vExit.ExitPedPermit.Count > col)
                         ret = ConvertValToString(vExit.ExitPedPermit[col]);
                     break;
