@@ -265,8 +265,8 @@ namespace RenreTor
 
             for (int i = 0; i < PreemptSize; i++)
             {
-                ((ExtendedDGVCell)grid.Rows[1].Cells[i]).validate(oldSG, SG, index);
-                ((ExtendedDGVCell)grid2.Rows[1].Cells[i]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)TrackClearance1RowNames.TCVehSGs].Cells[i]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)TrackClearance2RowNames.TCVehSGs].Cells[i]).validate(oldSG, SG, index);
             }
         }
 
@@ -281,8 +281,8 @@ namespace RenreTor
 
             for (int i = 0; i < PreemptSize; i++)
             {
-                ((ExtendedDGVCell)grid.Rows[2].Cells[i]).validate(oldSG, SG, index);
-                ((ExtendedDGVCell)grid2.Rows[2].Cells[i]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)TrackClearance1RowNames.TCPedSGs].Cells[i]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)TrackClearance2RowNames.TCPedSGs].Cells[i]).validate(oldSG, SG, index);
             }
         }
 
@@ -297,8 +297,8 @@ namespace RenreTor
 
             for (int i = 0; i < PreemptSize; i++)
             {
-                ((ExtendedDGVCell)grid.Rows[3].Cells[i]).validate(oldSG, SG, index);
-                ((ExtendedDGVCell)grid2.Rows[3].Cells[i]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)TrackClearance1RowNames.TCOvlSGs].Cells[i]).validate(oldSG, SG, index);
+                ((ExtendedDGVCell)grid2.Rows[(int)TrackClearance2RowNames.TCOvlSGs].Cells[i]).validate(oldSG, SG, index);
             }
         }
 
@@ -326,20 +326,20 @@ namespace RenreTor
             {
                 for (int i = 0; i < PreemptSize; i++)
                 {
-                    grid.Rows[0].Cells[i].Value = (TrackClearance1[i] != 0) ? "" + TrackClearance1[i] : "";
-                    grid2.Rows[0].Cells[i].Value = (TrackClearance2[i] != 0) ? "" + TrackClearance2[i] : "";
+                    grid.Rows[(int)TrackClearance1RowNames.TrackClearance].Cells[i].Value = (TrackClearance1[i] != 0) ? "" + TrackClearance1[i] : "";
+                    grid2.Rows[(int)TrackClearance2RowNames.TrackClearance].Cells[i].Value = (TrackClearance2[i] != 0) ? "" + TrackClearance2[i] : "";
                 }
 
                 // A list left short by the file only fills its first columns; the rest stay empty.
                 currentGrid = grid;
-                setValue(1, TC1VehPermit, Math.Min(TC1VehPermit.Count, PreemptSize));
-                setPedValue(2, TC1PedPermit, Math.Min(TC1PedPermit.Count, PreemptSize));
-                setOVLValue(3, TC1OvlPermit, Math.Min(TC1OvlPermit.Count, PreemptSize));
+                setValue((int)TrackClearance1RowNames.TCVehSGs, TC1VehPermit, Math.Min(TC1VehPermit.Count, PreemptSize));
+                setPedValue((int)TrackClearance1RowNames.TCPedSGs, TC1PedPermit, Math.Min(TC1PedPermit.Count, PreemptSize));
+                setOVLValue((int)TrackClearance1RowNames.TCOvlSGs, TC1OvlPermit, Math.Min(TC1OvlPermit.Count, PreemptSize));
 
                 currentGrid = grid2;
-                setValue(1, TC2VehPermit, Math.Min(TC2VehPermit.Count, PreemptSize));
-                setPedValue(2, TC2PedPermit, Math.Min(TC2PedPermit.Count, PreemptSize));
-                setOVLValue(3, TC2OvlPermit, Math.Min(TC2OvlPermit.Count, PreemptSize));
+                setValue((int)TrackClearance2RowNames.TCVehSGs, TC2VehPermit, Math.Min(TC2VehPermit.Count, PreemptSize));
+                setPedValue((int)TrackClearance2RowNames.TCPedSGs, TC2PedPermit, Math.Min(TC2PedPermit.Count, PreemptSize));
+                setOVLValue((int)TrackClearance2RowNames.TCOvlSGs, TC2OvlPermit, Math.Min(TC2OvlPermit.Count, PreemptSize));
             }
             finally
             {
@@ -364,21 +364,21 @@ namespace RenreTor
 
             for (int i = 0; i < PreemptSize; i++)
             {
-                getCell(0, i, ref TrackClearance1[i], grid);
-                getCell(0, i, ref TrackClearance2[i], grid2);
+                getCell((int)TrackClearance1RowNames.TrackClearance, i, ref TrackClearance1[i], grid);
+                getCell((int)TrackClearance2RowNames.TrackClearance, i, ref TrackClearance2[i], grid2);
             }
 
             // GetValue, GetPedValue and GetOVLValue read from currentGrid, so it must be set to
             // the right grid before each group of three calls.
             currentGrid = grid;
-            TC1VehPermit = GetValue(1, PreemptSize);
-            TC1PedPermit = GetPedValue(2, PreemptSize);
-            TC1OvlPermit = GetOVLValue(3, PreemptSize);
+            TC1VehPermit = GetValue((int)TrackClearance1RowNames.TCVehSGs, PreemptSize);
+            TC1PedPermit = GetPedValue((int)TrackClearance1RowNames.TCPedSGs, PreemptSize);
+            TC1OvlPermit = GetOVLValue((int)TrackClearance1RowNames.TCOvlSGs, PreemptSize);
 
             currentGrid = grid2;
-            TC2VehPermit = GetValue(1, PreemptSize);
-            TC2PedPermit = GetPedValue(2, PreemptSize);
-            TC2OvlPermit = GetOVLValue(3, PreemptSize);
+            TC2VehPermit = GetValue((int)TrackClearance2RowNames.TCVehSGs, PreemptSize);
+            TC2PedPermit = GetPedValue((int)TrackClearance2RowNames.TCPedSGs, PreemptSize);
+            TC2OvlPermit = GetOVLValue((int)TrackClearance2RowNames.TCOvlSGs, PreemptSize);
 
 
             vars.writeToFile(writer);
@@ -685,7 +685,7 @@ namespace RenreTor
             {
                 // Clearance time is clamped by getIntValue with 255 as the limit; zero shows as an
                 // empty cell but is still stored as 0.
-                if (rowIndex == 0)
+                if (rowIndex == (int)TrackClearance1RowNames.TrackClearance)
                 {
                     double temp = 0;
                     getCell(rowIndex, colIndex, ref temp, gr);
@@ -700,7 +700,7 @@ namespace RenreTor
             }
             else if (gr.Equals(grid2))
             {
-                if (rowIndex == 0)
+                if (rowIndex == (int)TrackClearance2RowNames.TrackClearance)
                 {
                     double temp = 0;
                     getCell(rowIndex, colIndex, ref temp, gr);
@@ -728,20 +728,20 @@ namespace RenreTor
             VarsTrackClearance cur = ver ? vars : bVars;
             switch (row)
             {
-                case 0:
+                case (int)TrackClearance1RowNames.TrackClearance:
                     output = ConvertValToString(cur.TrackClearance1[col]);
                     break;
-                case 1:
+                case (int)TrackClearance1RowNames.TCVehSGs:
                     // Permit lists can be shorter than the column count, for example before they
                     // have been filled; missing entries give an empty string.
                     if (cur.TC1VehPermit.Count > col)
                         output = ConvertValToString(cur.TC1VehPermit[col]);
                     break;
-                case 2:
+                case (int)TrackClearance1RowNames.TCPedSGs:
                     if (cur.TC1PedPermit.Count > col)
                         output = ConvertValToString(cur.TC1PedPermit[col]);
                     break;
-                case 3:
+                case (int)TrackClearance1RowNames.TCOvlSGs:
                     if (cur.TC1OvlPermit.Count > col)
                         output = ConvertValToString(cur.TC1OvlPermit[col]);
                     break;
@@ -756,18 +756,18 @@ namespace RenreTor
             VarsTrackClearance cur = ver ? vars : bVars;
             switch (row)
             {
-                case 0:
+                case (int)TrackClearance2RowNames.TrackClearance:
                     output = ConvertValToString(cur.TrackClearance2[col]);
                     break;
-                case 1:
+                case (int)TrackClearance2RowNames.TCVehSGs:
                     if (cur.TC2VehPermit.Count > col)
                         output = ConvertValToString(cur.TC2VehPermit[col]);
                     break;
-                case 2:
+                case (int)TrackClearance2RowNames.TCPedSGs:
                     if (cur.TC2PedPermit.Count > col)
                         output = ConvertValToString(cur.TC2PedPermit[col]);
                     break;
-                case 3:
+                case (int)TrackClearance2RowNames.TCOvlSGs:
                     if (cur.TC2OvlPermit.Count > col)
                         output = ConvertValToString(cur.TC2OvlPermit[col]);
                     break;
