@@ -317,37 +317,37 @@ namespace RenreTor
         private void fillGrid()
         {
             Lock();
-            setValue(0, Call, 8);
-            setPedValue(1, CallLRV, 8);
-            setOVLValue(2, CheckOut, 8);
+            setValue((int)TransDetectRowNames.TransDetectCall, Call, 8);
+            setPedValue((int)TransDetectRowNames.TransDetectCallLRV, CallLRV, 8);
+            setOVLValue((int)TransDetectRowNames.TransDetect, CheckOut, 8);
             for (int i = 0; i < 8; i++)
             {
                 // The number rows are shown as validateCell shows them: 0 as an empty cell.
-                grid.Rows[3].Cells[i].Value = (DelayTime[i] != 0) ? DelayTime[i] + "" : "";
-                grid.Rows[4].Cells[i].Value = (ExtendTime[i] != 0) ? ExtendTime[i] + "" : "";
-                grid.Rows[5].Cells[i].Value = (TravelTime[i] != 0) ? TravelTime[i] + "" : "";
-                grid.Rows[6].Cells[i].Value = (TravelTimeSlack[i] != 0) ? TravelTimeSlack[i] + "" : "";
-                grid.Rows[7].Cells[i].Value = (AdjustStep[i] != 0) ? AdjustStep[i] + "" : "";
-                grid.Rows[8].Cells[i].Value = (AdjustMax[i] != 0) ? AdjustMax[i] + "" : "";
-                grid.Rows[9].Cells[i].Value = CallingPoint[i];
+                grid.Rows[(int)TransDetectRowNames.TransDetectDelay].Cells[i].Value = (DelayTime[i] != 0) ? DelayTime[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectExtend].Cells[i].Value = (ExtendTime[i] != 0) ? ExtendTime[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectTravel].Cells[i].Value = (TravelTime[i] != 0) ? TravelTime[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectSlack].Cells[i].Value = (TravelTimeSlack[i] != 0) ? TravelTimeSlack[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectAdStep].Cells[i].Value = (AdjustStep[i] != 0) ? AdjustStep[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectAdMax].Cells[i].Value = (AdjustMax[i] != 0) ? AdjustMax[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectCallingPoint].Cells[i].Value = CallingPoint[i];
                 // Lateness shows 0 as "0" once the calling point is on, as validateCell does.
-                grid.Rows[10].Cells[i].Value = (CallingPoint[i] || Lateness[i] != 0) ? Lateness[i] + "" : "";
-                grid.Rows[11].Cells[i].Value = (CheckoutLimit[i] != 0) ? CheckoutLimit[i] + "" : "";
-                grid.Rows[12].Cells[i].Value = ParseCheckoutMode(CheckoutMode[i]);
-                grid.Rows[13].Cells[i].Value = ParseDetectorType(DetectorType[i]);
+                grid.Rows[(int)TransDetectRowNames.TransDetectLateness].Cells[i].Value = (CallingPoint[i] || Lateness[i] != 0) ? Lateness[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectCOLimit].Cells[i].Value = (CheckoutLimit[i] != 0) ? CheckoutLimit[i] + "" : "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectCOMode].Cells[i].Value = ParseCheckoutMode(CheckoutMode[i]);
+                grid.Rows[(int)TransDetectRowNames.TransDetectType].Cells[i].Value = ParseDetectorType(DetectorType[i]);
                 // The number rows follow the type as validateCell sets them; writeToFile does not
                 // read them back.
                 if (DetectorType[i] == 0)
                 {
-                    grid.Rows[14].Cells[i].Value = PresenceNumber[i] + "";
-                    grid.Rows[15].Cells[i].Value = "";
-                    grid.Rows[16].Cells[i].Value = "";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectPresence].Cells[i].Value = PresenceNumber[i] + "";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectCheckin].Cells[i].Value = "";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectCheckout].Cells[i].Value = "";
                 }
                 else
                 {
-                    grid.Rows[14].Cells[i].Value = "";
-                    grid.Rows[15].Cells[i].Value = CheckinNumber[i] + "";
-                    grid.Rows[16].Cells[i].Value = CheckoutNumber[i] + "";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectPresence].Cells[i].Value = "";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectCheckin].Cells[i].Value = CheckinNumber[i] + "";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectCheckout].Cells[i].Value = CheckoutNumber[i] + "";
                 }
             }
             UnLock();
@@ -369,24 +369,24 @@ namespace RenreTor
                 string mode = "";
                 // Row indexes are fixed: 13 is Detector Type and 12 is Check Out Mode. If the
                 // order in addRows changes, these indexes must change with it.
-                getCell(13, i, ref cell);
-                getCell(12, i, ref mode);
-                getCell(3, i, ref DelayTime[i]);
-                getCell(4, i, ref ExtendTime[i]);
-                getCell(5, i, ref TravelTime[i]);
-                getCell(6, i, ref TravelTimeSlack[i]);
-                getCell(7, i, ref AdjustStep[i]);
-                getCell(8, i, ref AdjustMax[i]);
-                getCell(10, i, ref Lateness[i]);
-                getCell(11, i, ref CheckoutLimit[i]);
+                getCell((int)TransDetectRowNames.TransDetectType, i, ref cell);
+                getCell((int)TransDetectRowNames.TransDetectCOMode, i, ref mode);
+                getCell((int)TransDetectRowNames.TransDetectDelay, i, ref DelayTime[i]);
+                getCell((int)TransDetectRowNames.TransDetectExtend, i, ref ExtendTime[i]);
+                getCell((int)TransDetectRowNames.TransDetectTravel, i, ref TravelTime[i]);
+                getCell((int)TransDetectRowNames.TransDetectSlack, i, ref TravelTimeSlack[i]);
+                getCell((int)TransDetectRowNames.TransDetectAdStep, i, ref AdjustStep[i]);
+                getCell((int)TransDetectRowNames.TransDetectAdMax, i, ref AdjustMax[i]);
+                getCell((int)TransDetectRowNames.TransDetectLateness, i, ref Lateness[i]);
+                getCell((int)TransDetectRowNames.TransDetectCOLimit, i, ref CheckoutLimit[i]);
                 // Row 9 is the checkbox row for the calling point, so it is read into a bool.
-                getCell(9, i, ref CallingPoint[i]);
+                getCell((int)TransDetectRowNames.TransDetectCallingPoint, i, ref CallingPoint[i]);
                 DetectorType[i] = ParseDetectorType(cell);
                 CheckoutMode[i] = ParseCheckoutMode(mode);
             }
-            Call = GetValue(0, 8);
-            CallLRV = GetPedValue(1, 8);
-            CheckOut = GetOVLValue(2, 8);
+            Call = GetValue((int)TransDetectRowNames.TransDetectCall, 8);
+            CallLRV = GetPedValue((int)TransDetectRowNames.TransDetectCallLRV, 8);
+            CheckOut = GetOVLValue((int)TransDetectRowNames.TransDetect, 8);
             vars.writeToFile(writer);
             bVars.Copy(vars);
             return true;
@@ -450,9 +450,9 @@ namespace RenreTor
             // numbers in rows 15 and 16.
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[13].Cells[i].Value = "Checkin / Checkout";
-                grid.Rows[15].Cells[i].Value = CheckinNumber[i];
-                grid.Rows[16].Cells[i].Value = CheckoutNumber[i];
+                grid.Rows[(int)TransDetectRowNames.TransDetectType].Cells[i].Value = "Checkin / Checkout";
+                grid.Rows[(int)TransDetectRowNames.TransDetectCheckin].Cells[i].Value = CheckinNumber[i];
+                grid.Rows[(int)TransDetectRowNames.TransDetectCheckout].Cells[i].Value = CheckoutNumber[i];
             }
         }
         /// <summary>
@@ -467,10 +467,10 @@ namespace RenreTor
                 clear(grid);
                 for (int i = 0; i < grid.Columns.Count; i++)
                 {
-                    grid.Rows[13].Cells[i].Value = "Checkin / Checkout";
-                    grid.Rows[15].Cells[i].Value = CheckinNumber[i];
-                    grid.Rows[16].Cells[i].Value = CheckoutNumber[i];
-                    grid.Rows[14].Cells[i].Value = "";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectType].Cells[i].Value = "Checkin / Checkout";
+                    grid.Rows[(int)TransDetectRowNames.TransDetectCheckin].Cells[i].Value = CheckinNumber[i];
+                    grid.Rows[(int)TransDetectRowNames.TransDetectCheckout].Cells[i].Value = CheckoutNumber[i];
+                    grid.Rows[(int)TransDetectRowNames.TransDetectPresence].Cells[i].Value = "";
                 }
                 UnLock();
             }
@@ -484,7 +484,7 @@ namespace RenreTor
             // they are never left blank.
             for (int r = 0; r < g.Rows.Count; r++)
             {
-                if (r != 14 && r != 15 && r != 16)
+                if (r != (int)TransDetectRowNames.TransDetectPresence && r != (int)TransDetectRowNames.TransDetectCheckin && r != (int)TransDetectRowNames.TransDetectCheckout)
                 {
                     for (int c = 0; c < g.Columns.Count; c++)
                     {
@@ -502,10 +502,10 @@ namespace RenreTor
             }
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                grid.Rows[13].Cells[i].Value = "Checkin / Checkout";
-                grid.Rows[15].Cells[i].Value = CheckinNumber[i];
-                grid.Rows[16].Cells[i].Value = CheckoutNumber[i];
-                grid.Rows[14].Cells[i].Value = "";
+                grid.Rows[(int)TransDetectRowNames.TransDetectType].Cells[i].Value = "Checkin / Checkout";
+                grid.Rows[(int)TransDetectRowNames.TransDetectCheckin].Cells[i].Value = CheckinNumber[i];
+                grid.Rows[(int)TransDetectRowNames.TransDetectCheckout].Cells[i].Value = CheckoutNumber[i];
+                grid.Rows[(int)TransDetectRowNames.TransDetectPresence].Cells[i].Value = "";
             }
         }
         /// <summary>
@@ -528,7 +528,7 @@ namespace RenreTor
             sgList.Items.Clear();
             for (int i = 0; i < grid.Columns.Count; i++)
             {
-                ((ExtendedDGVCell)grid.Rows[0].Cells[i]).validate(tSG, SG, index);
+                ((ExtendedDGVCell)grid.Rows[(int)TransDetectRowNames.TransDetectCall].Cells[i]).validate(tSG, SG, index);
             }
         }
         public string ParseDetectorType(int i)
