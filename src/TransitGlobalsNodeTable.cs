@@ -108,10 +108,10 @@ namespace RenreTor
         {
             Lock();
             // Shown as validateCell shows them: 0 as an empty cell.
-            grid.Rows[0].Cells[0].Value = (DetectorSlack != 0) ? "" + DetectorSlack : "";
-            grid.Rows[1].Cells[0].Value = (DetectorThreshold != 0) ? "" + DetectorThreshold : "";
-            grid.Rows[2].Cells[0].Value = ParseAltSequence(FreeAltSequence);
-            grid.Rows[3].Cells[0].Value = ParseAltSequence(CoordAltSequence);
+            grid.Rows[(int)TransitGlobalsRowNames.DetectorSlack].Cells[0].Value = (DetectorSlack != 0) ? "" + DetectorSlack : "";
+            grid.Rows[(int)TransitGlobalsRowNames.DetectorThreshold].Cells[0].Value = (DetectorThreshold != 0) ? "" + DetectorThreshold : "";
+            grid.Rows[(int)TransitGlobalsRowNames.FreeAltSequence].Cells[0].Value = ParseAltSequence(FreeAltSequence);
+            grid.Rows[(int)TransitGlobalsRowNames.CoordAltSequence].Cells[0].Value = ParseAltSequence(CoordAltSequence);
             UnLock();
         }
 
@@ -129,13 +129,13 @@ namespace RenreTor
                 string freeAlt = "";
                 string coordAlt = "";
                 int d = 0, t = 0;
-                getCell(0, 0, ref d);
+                getCell((int)TransitGlobalsRowNames.DetectorSlack, 0, ref d);
                 DetectorSlack = d;
-                getCell(1, 0, ref t);
+                getCell((int)TransitGlobalsRowNames.DetectorThreshold, 0, ref t);
                 DetectorThreshold = t;
-                getCell(2, 0, ref freeAlt);
+                getCell((int)TransitGlobalsRowNames.FreeAltSequence, 0, ref freeAlt);
                 FreeAltSequence = ParseAltSequence(freeAlt);
-                getCell(3, 0, ref coordAlt);
+                getCell((int)TransitGlobalsRowNames.CoordAltSequence, 0, ref coordAlt);
                 CoordAltSequence = ParseAltSequence(coordAlt);
             }
             vars.writeToFile(writer);
@@ -266,7 +266,7 @@ namespace RenreTor
 
             string str = "";
             double prev = 0.0;
-            if (rowIndex >= 0 && rowIndex <= 1)//slack and threshold
+            if (rowIndex >= (int)TransitGlobalsRowNames.DetectorSlack && rowIndex <= (int)TransitGlobalsRowNames.DetectorThreshold)
             {
                 getCell(rowIndex, colIndex, ref prev);
                 int val = getIntValue(prev, 255);
@@ -280,10 +280,10 @@ namespace RenreTor
                 }
                 switch (rowIndex)
                 {
-                    case 0:
+                    case (int)TransitGlobalsRowNames.DetectorSlack:
                         DetectorSlack = val;
                         break;
-                    case 1:
+                    case (int)TransitGlobalsRowNames.DetectorThreshold:
                         DetectorThreshold = val;
                         break;
                 }
@@ -315,11 +315,11 @@ namespace RenreTor
                     string str = "";
                     switch (rowIndex)
                     {
-                        case 2:
+                        case (int)TransitGlobalsRowNames.FreeAltSequence:
                             getCell(rowIndex,colIndex,ref str);
                             FreeAltSequence = ParseAltSequence(str);
                             break;
-                        case 3:
+                        case (int)TransitGlobalsRowNames.CoordAltSequence:
                             getCell(rowIndex, colIndex, ref str);
                             CoordAltSequence = ParseAltSequence(str);
                             break;
@@ -349,16 +349,16 @@ namespace RenreTor
             VarsTransitGlobals tmpVars = ver ? vars : bVars;
             switch (row)
             {
-                case 0:
+                case (int)TransitGlobalsRowNames.DetectorSlack:
                     val = ConvertValToString(tmpVars.DetectorSlack);
                     break;
-                case 1:
+                case (int)TransitGlobalsRowNames.DetectorThreshold:
                     val = ConvertValToString(tmpVars.DetectorThreshold);
                     break;
-                case 2:
+                case (int)TransitGlobalsRowNames.FreeAltSequence:
                     val = ConvertValToString(tmpVars.FreeAltSequence);
                     break;
-                case 3:
+                case (int)TransitGlobalsRowNames.CoordAltSequence:
                     val = ConvertValToString(tmpVars.CoordAltSequence);
                     break;
             }
