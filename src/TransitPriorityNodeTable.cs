@@ -124,17 +124,17 @@ namespace RenreTor
             Lock();
             for (int j = 0; j < 8; j++)
             {
-                grid.Rows[0].Cells[j].Value = parseUseAsSG(UseAsSG[j]);
+                grid.Rows[(int)TransitPriorityRowNames.UseAsSG].Cells[j].Value = parseUseAsSG(UseAsSG[j]);
                 // The number rows are shown as validateCell shows them: 0 as an empty cell.
-                grid.Rows[4].Cells[j].Value = (MinGreen[j] != 0) ? "" + MinGreen[j] : "";
-                grid.Rows[5].Cells[j].Value = (Yellow[j] != 0) ? "" + Yellow[j] : "";
-                grid.Rows[6].Cells[j].Value = (RedClearance[j] != 0) ? "" + RedClearance[j] : "";
-                grid.Rows[7].Cells[j].Value = (AdvancedCallTime[j] != 0) ? "" + AdvancedCallTime[j] : "";
-                grid.Rows[8].Cells[j].Value = (Extension[j] != 0) ? "" + Extension[j] : "";
-                grid.Rows[9].Cells[j].Value = ParseCallMode(CallMode[j]);
-                grid.Rows[10].Cells[j].Value = (Priority[j] != 0) ? "" + Priority[j] : "";
-                grid.Rows[11].Cells[j].Value = (ReserviceSame[j] != 0) ? "" + ReserviceSame[j] : "";
-                grid.Rows[12].Cells[j].Value = (ReserviceAll[j] != 0) ? "" + ReserviceAll[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.PriotityMinGreen].Cells[j].Value = (MinGreen[j] != 0) ? "" + MinGreen[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.PriorityYellow].Cells[j].Value = (Yellow[j] != 0) ? "" + Yellow[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.PriorityClearance].Cells[j].Value = (RedClearance[j] != 0) ? "" + RedClearance[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.AdvCallTime].Cells[j].Value = (AdvancedCallTime[j] != 0) ? "" + AdvancedCallTime[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.PriorityExtension].Cells[j].Value = (Extension[j] != 0) ? "" + Extension[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.PriorityCallMode].Cells[j].Value = ParseCallMode(CallMode[j]);
+                grid.Rows[(int)TransitPriorityRowNames.Priority].Cells[j].Value = (Priority[j] != 0) ? "" + Priority[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.ReserviceSame].Cells[j].Value = (ReserviceSame[j] != 0) ? "" + ReserviceSame[j] : "";
+                grid.Rows[(int)TransitPriorityRowNames.ReserviceAll].Cells[j].Value = (ReserviceAll[j] != 0) ? "" + ReserviceAll[j] : "";
             }
             // The SG lists are empty when the file has no block for them, and setValue needs one
             // entry per column.
@@ -144,9 +144,9 @@ namespace RenreTor
                 NoCallPhase.Add(new bool[16]);
             while (PriorityPhase.Count < 8)
                 PriorityPhase.Add(new bool[16]);
-            setValue(1, ParentPhase, 8);
-            setValue(2, NoCallPhase, 8);
-            setValue(3, PriorityPhase, 8);
+            setValue((int)TransitPriorityRowNames.PriorityParent, ParentPhase, 8);
+            setValue((int)TransitPriorityRowNames.NoCallPriority, NoCallPhase, 8);
+            setValue((int)TransitPriorityRowNames.PriorityPhases, PriorityPhase, 8);
             UnLock();
         }
 
@@ -166,27 +166,27 @@ namespace RenreTor
             {
                 var signalMode = "";
                 bool val = false;
-                getCell(0, j,ref val);
+                getCell((int)TransitPriorityRowNames.UseAsSG, j,ref val);
                 // A ticked box at column 2 stores 303, an empty one stores 0.
                 UseAsSG[j] = !val ? 0 : (j+301);
-                getCell(4, j, ref MinGreen[j]);
-                getCell(5, j, ref Yellow[j]);
-                getCell(6, j, ref RedClearance[j]);
-                getCell(7, j, ref AdvancedCallTime[j]);
-                getCell(8, j, ref Extension[j]);
-                getCell(9, j, ref signalMode);
-                getCell(10, j, ref Priority[j]);
-                getCell(11, j, ref ReserviceSame[j]);
-                getCell(12, j, ref ReserviceAll[j]);
+                getCell((int)TransitPriorityRowNames.PriotityMinGreen, j, ref MinGreen[j]);
+                getCell((int)TransitPriorityRowNames.PriorityYellow, j, ref Yellow[j]);
+                getCell((int)TransitPriorityRowNames.PriorityClearance, j, ref RedClearance[j]);
+                getCell((int)TransitPriorityRowNames.AdvCallTime, j, ref AdvancedCallTime[j]);
+                getCell((int)TransitPriorityRowNames.PriorityExtension, j, ref Extension[j]);
+                getCell((int)TransitPriorityRowNames.PriorityCallMode, j, ref signalMode);
+                getCell((int)TransitPriorityRowNames.Priority, j, ref Priority[j]);
+                getCell((int)TransitPriorityRowNames.ReserviceSame, j, ref ReserviceSame[j]);
+                getCell((int)TransitPriorityRowNames.ReserviceAll, j, ref ReserviceAll[j]);
                 // The Call Mode cell holds text, so it is changed back to its code; unknown text
                 // becomes 0.
                 CallMode[j] = ParseCallMode(signalMode);
             }
 
             // The multi-select rows are read in one pass over all eight columns.
-            NoCallPhase = GetValue(2, 8);
-            ParentPhase = GetValue(1, 8);
-            PriorityPhase = GetValue(3, 8);
+            NoCallPhase = GetValue((int)TransitPriorityRowNames.NoCallPriority, 8);
+            ParentPhase = GetValue((int)TransitPriorityRowNames.PriorityParent, 8);
+            PriorityPhase = GetValue((int)TransitPriorityRowNames.PriorityPhases, 8);
 
             vars.writeToFile(writer);
             bVars.Copy(vars);
@@ -492,48 +492,48 @@ namespace RenreTor
             switch (row)
             {
 
-                case 0:
+                case (int)TransitPriorityRowNames.UseAsSG:
                     temp = ConvertValToString(tempVars.UseAsSG[col]);
                     break;
-                case 1:
+                case (int)TransitPriorityRowNames.PriorityParent:
                     // The list rows are checked against Count because these lists may hold fewer
                     // than eight entries.
                     if (tempVars.ParentPhase.Count > col)
                         temp = ConvertValToString(tempVars.ParentPhase[col]);
                     break;
-                case 2:
+                case (int)TransitPriorityRowNames.NoCallPriority:
                     if (tempVars.NoCallPhase.Count > col)
                         temp = ConvertValToString(tempVars.NoCallPhase[col]);
                     break;
-                case 3:
+                case (int)TransitPriorityRowNames.PriorityPhases:
                     if (tempVars.PriorityPhase.Count > col)
                         temp = ConvertValToString(tempVars.PriorityPhase[col]);
                     break;
-                case 4:
+                case (int)TransitPriorityRowNames.PriotityMinGreen:
                     temp = ConvertValToString(tempVars.MinGreen[col]);
                     break;
-                case 5:
+                case (int)TransitPriorityRowNames.PriorityYellow:
                     temp = ConvertValToString(tempVars.Yellow[col]);
                     break;
-                case 6:
+                case (int)TransitPriorityRowNames.PriorityClearance:
                     temp = ConvertValToString(tempVars.RedClearance[col]);
                     break;
-                case 7:
+                case (int)TransitPriorityRowNames.AdvCallTime:
                     temp = ConvertValToString(tempVars.AdvancedCallTime[col]);
                     break;
-                case 8:
+                case (int)TransitPriorityRowNames.PriorityExtension:
                     temp = ConvertValToString(tempVars.Extension[col]);
                     break;
-                case 9:
+                case (int)TransitPriorityRowNames.PriorityCallMode:
                     temp = ConvertValToString(tempVars.CallMode[col]);
                     break;
-                case 10:
+                case (int)TransitPriorityRowNames.Priority:
                     temp = ConvertValToString(tempVars.Priority[col]);
                     break;
-                case 11:
+                case (int)TransitPriorityRowNames.ReserviceSame:
                     temp = ConvertValToString(tempVars.ReserviceSame[col]);
                     break;
-                case 12:
+                case (int)TransitPriorityRowNames.ReserviceAll:
                     temp = ConvertValToString(tempVars.ReserviceAll[col]);
                     break;
 
