@@ -269,8 +269,8 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// The row order decides the numeric indexes used everywhere else, so moving a row means
-        /// changing the fixed numbers in writeToFile, clear and GetStoredValueAsString.
+        /// The row order must match PreemptInputRowNames, which writeToFile, clear and
+        /// GetStoredValueAsString use, so moving a row means changing the enum too.
         /// </summary>
         protected override void addRows()
         {

@@ -367,8 +367,8 @@ namespace RenreTor
             {
                 string cell = "";
                 string mode = "";
-                // Row indexes are fixed: 13 is Detector Type and 12 is Check Out Mode. If the
-                // order in addRows changes, these indexes must change with it.
+                // Row indexes follow TransDetectRowNames. If the order in addRows changes, the
+                // enum must change with it.
                 getCell((int)TransDetectRowNames.TransDetectType, i, ref cell);
                 getCell((int)TransDetectRowNames.TransDetectCOMode, i, ref mode);
                 getCell((int)TransDetectRowNames.TransDetectDelay, i, ref DelayTime[i]);
