@@ -496,19 +496,19 @@ namespace RenreTor
 				seconds = (Math.Round(max, 1, MidpointRounding.ToEven)).ToString() + "sec";
 			}
 
-			Font phaseFont = new System.Drawing.Font("Times New Roman", (float)8, System.Drawing.FontStyle.Bold);
+			Font phaseFont = new System.Drawing.Font("Times New Roman", 8, System.Drawing.FontStyle.Bold);
 			SolidBrush phaseBrush = new SolidBrush(Color.Black);
 			// Text begins just right of the pre-green segment so it is not covered.
 			PointF phasePoint = new PointF(preGreenPanel.Width + 2, 2);
 
-			Font secFont = new System.Drawing.Font("Arial", (float)8, System.Drawing.FontStyle.Regular);
+			Font secFont = new System.Drawing.Font("Arial", 8, System.Drawing.FontStyle.Regular);
 			SolidBrush secBrush = new SolidBrush(Color.Black);
 			PointF secPoint = new PointF((float)(g.MeasureString(phase, phaseFont).Width + (double)phasePoint.X + 2), 2);
 
 			if (IsPedPhase == false)
 			{
 				string signalGroupName = RB.BasicNodeTable.SignalGroupName[PhaseNumber - 1];
-				Font signalGroupFont = new System.Drawing.Font("Times New Roman", (float)8, System.Drawing.FontStyle.Regular);
+				Font signalGroupFont = new System.Drawing.Font("Times New Roman", 8, System.Drawing.FontStyle.Regular);
 				SolidBrush signalGroupBrush = new SolidBrush(Color.Black);
 				PointF signalGroupPoint = new PointF(secPoint.X, (float)(g.MeasureString(phase, phaseFont).Height + phasePoint.Y + 2));
 
