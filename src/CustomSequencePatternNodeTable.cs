@@ -511,6 +511,15 @@ namespace RenreTor
 			vars.Copy(bVars);
 		}
 
+		/// <summary>
+		/// The base clears the values through PatternVars; this table's own backup is cleared too.
+		/// </summary>
+		public override void clear()
+		{
+			base.clear();
+			bVars.clear();
+		}
+
         /// <summary>
         /// The order of these rows defines the row indices used everywhere else in this class.
         /// Boolean rows use the second argument true; all rows from 12 to 25 are boolean.

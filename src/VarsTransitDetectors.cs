@@ -123,8 +123,8 @@ namespace RenreTor
         }
 
         /// <summary>
-        /// clear leaves the lists empty, so they are padded to 8 rows (16 flags for Call, 8 for
-        /// the others) first.
+        /// The lists are padded to 8 rows (16 flags for Call, 8 for the others) first, whatever
+        /// the setters handed in.
         /// </summary>
         public override bool writeToFile(Writer writer)
         {
@@ -145,6 +145,10 @@ namespace RenreTor
             call.Clear();
             callLRV.Clear();
             checkOut.Clear();
+            // Back to 8 empty rows, as the constructor makes them and the table shows them.
+            fillList(ref call, 8, 16);
+            fillList(ref callLRV, 8, 8);
+            fillList(ref checkOut, 8, 8);
             Array.Clear(delay, 0, delay.Length);
             Array.Clear(extend, 0, extend.Length);
             Array.Clear(travel, 0, travel.Length);
