@@ -102,7 +102,7 @@ namespace RenreTor
                 gui.FileName = Path.GetFileName(tspImport1);
                 if (!gui.openFile()) { throw new IOException(tspImport1 + " could not be opened."); }
                 if (!gui.importTSP(tspImport2)) { throw new IOException(tspImport2 + " could not be imported."); }
-                gui.WriteFile(gui.PathName, gui.FileName, true);
+                gui.WriteFile(gui.PathName, gui.FileName, false);
             }
             catch (Exception ex)
             {
