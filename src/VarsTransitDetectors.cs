@@ -110,27 +110,17 @@ namespace RenreTor
 
         #region crud
         /// <summary>
-        /// The lists are padded after reading, because the table shows all 8 rows of each right
-        /// away, even when the file has no block for them.
+        /// clear leaves the lists at 8 rows, which the reader replaces, so the table can show all 8
+        /// rows of each even when the file has no block for them.
         /// </summary>
         public override void readFromFile(Reader reader)
         {
             clear();
             reader.read(this);
-            fillList(ref call, 8, 16);
-            fillList(ref callLRV, 8, 8);
-            fillList(ref checkOut, 8, 8);
         }
 
-        /// <summary>
-        /// The lists are padded to 8 rows (16 flags for Call, 8 for the others) first, whatever
-        /// the setters handed in.
-        /// </summary>
         public override bool writeToFile(Writer writer)
         {
-            fillList(ref call, 8, 16);
-            fillList(ref callLRV, 8, 8);
-            fillList(ref checkOut, 8, 8);
             writer.write(this);
             return true;
         }
